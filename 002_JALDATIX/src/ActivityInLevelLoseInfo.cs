@@ -1,0 +1,6 @@
+public class ActivityInLevelLoseInfo
+{
+    public ActivityTaskType Type;
+    public EnumActivityType ActivityType;
+    public int ProgressNum = 0;
+}

@@ -1,0 +1,48 @@
+using SimpleJSON;
+
+
+/// <summary>
+/// GET request for "/gift/to". It has no parameters, so ToJson always yields an empty object.
+/// </summary>
+public class C2SGetGiftTo : C2SBaseProtocol
+{
+    private readonly	string	protocol = "/gift/to";
+    public override string Protocol 
+	{
+		get{ return this.protocol; }
+	}
+    private readonly	string	protocolName = "GetGiftTo";
+    public override string ProtocolName 
+	{
+		get{ return this.protocolName; }
+	}
+
+	public override HttpType GetHttpType()
+	{
+		return HttpType.GET;
+	}
+
+    public JSONNode ToJson()
+    {
+        JSONObject o = new JSONObject();
+        return o;
+    }
+
+    /// <summary>
+    /// This message has no fields, so the node is ignored whether it is null or not.
+    /// </summary>
+    protected virtual void _Parse(JSONNode N)
+    {
+        if (N == null)
+        {
+            return;
+        }
+    }
+
+    public static C2SGetGiftTo Parse(JSONNode N)
+    {
+        C2SGetGiftTo n = new C2SGetGiftTo();
+        n._Parse(N);
+        return n;
+    }
+}

@@ -1,0 +1,9 @@
+namespace JALDATIX.Robot
+{
+    /// <summary>
+    /// Runs exactly as an auto task.
+    /// </summary>
+    public class RobotTaskMultiTiled : RobotTaskAuto
+    {
+    }
+}

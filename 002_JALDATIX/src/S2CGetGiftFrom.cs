@@ -1,0 +1,90 @@
+using UnityEngine;
+using System.Collections.Generic;
+using SimpleJSON;
+using System.Linq;
+using UnityEngine.Purchasing;
+
+
+
+
+
+/// <summary>
+/// Reply listing gifts received. "data" is a top-level array parsed into GiftData entries.
+/// </summary>
+public class S2CGetGiftFrom : S2CBaseProtocol{
+    readonly string protocol = "/gift/from";
+    readonly string protocolName = "GetGiftFrom";
+    public override string Protocol{
+        get { return protocol;}
+    }
+
+    public override string ProtocolName{
+        get { return protocolName;}
+    }
+
+    public List<GiftData> data = new List<GiftData>();
+
+
+    public  JSONNode ToJson(){
+        JSONObject jSONData = new JSONObject();
+        JSONNode node = null;
+        jSONData["errno"] = errno;
+        jSONData["errmsg"] = errmsg;
+        node = jSONData;
+
+        S2CGetGiftFrom d = this;
+        // Indexing with -1 appends to the SimpleJSON array, so the output keeps the list order.
+        node["data"] =new JSONArray();
+        for (int i0 = 0; i0 < d.data.Count; i0++)
+        {
+            node["data"][-1] = d.data[i0].ToJson();
+        }
+
+
+        return jSONData;
+   }
+
+
+    public static S2CGetGiftFrom Parse(string json){
+        S2CGetGiftFrom _parseData = new S2CGetGiftFrom();
+        JSONNode jSONData = null;
+        JSONNode tmpNode = null;
+
+        S2CGetGiftFrom d = _parseData;
+        jSONData = JSON.Parse(json);
+        // tmpNode is the whole reply rather than its "data" field, because the array is read from
+        // "data" below.
+        tmpNode = jSONData;
+        if (jSONData != null)
+        {
+            if (jSONData["errno"] != null)
+            {
+                _parseData.errno= jSONData["errno"].AsInt;
+            }
+            if (jSONData["errmsg"] != null)
+            {
+                _parseData.errmsg = jSONData["errmsg"].Value;
+            }
+        }
+        if (tmpNode == null) return _parseData;
+
+        // A missing "data" keeps the empty list from the initializer. A non-array "data" also
+        // gives an empty list, because AsArray returns null.
+        if (tmpNode["data"] != null)
+        {
+            d.data =new List<GiftData>();
+            JSONArray array1 = tmpNode["data"].AsArray;
+            if (array1 != null)
+            {
+                for (int i1 = 0; i1 < array1.Count; i1++)
+                {
+                    // Null elements are skipped, so the gift count can be lower than the JSON
+                    // array length.
+                    if (array1[i1] == null) continue;
+                    d.data.Add(GiftData.Parse(array1[i1]));
+                }
+            }
+        }
+        return _parseData;
+    }
+}

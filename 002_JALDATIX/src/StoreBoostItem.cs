@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.U2D;
+using UnityEngine.UI;
+
+/// <summary>
+/// One scroll-list row of the booster tab, holding two shop entries stacked top and bottom.
+/// </summary>
+public class StoreBoostItem : SuperScrollView.LoopListViewItem2
+{
+    public StoreBoostSubItem SubTopItems;
+    public StoreBoostSubItem SubBottomItems;
+    public SpriteAtlas m_IconAtlas;
+    public Animator Animator;
+
+    /// <summary>
+    /// props must hold one or two entries; an empty list throws on props[0]. With one entry, the
+    /// bottom slot is hidden.
+    /// </summary>
+    public void Refresh(List<TablePropsShop> props, StoreController storeController)
+    {
+        SubTopItems.Refresh(props[0], storeController, this);
+        if (props.Count == 2)
+        {
+            SubBottomItems.Refresh(props[1], storeController, this);
+        }
+        else
+        {
+            // The bottom slot is never reactivated here, so a recycled row that once held a single
+            // entry keeps it hidden even when later given two.
+            SubBottomItems.gameObject.SetActive(false);
+        }
+    }
+
+    public void PlayAnimation(bool play)
+    {
+        if (Animator)
+        {
+            if (play)
+            {
+                Animator.SetTrigger("show");
+            }
+            else
+            {
+                // The pending "show" trigger is cleared first so that a queued show cannot play
+                // after the reset.
+                Animator.ResetTrigger("show");
+                Animator.SetTrigger("reset");
+            }
+        }
+    }
+}
