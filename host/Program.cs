@@ -1,0 +1,113 @@
+// The start: runs the game on the engine stand-in and reads commands that stand for what a person
+// does to the phone. One line of output a command (or the tree):
+//   frames N         run N frames
+//   tap PATH         tap the object at PATH (a UI object gets a pointer click, a level object a finger down and up)
+//   type PATH TEXT   type TEXT into the input field at PATH and submit it
+//   tree             print the active objects with their texts
+//   quit             quit the game
+using System;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Scenes.Launch();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            if (!Run(line)) break;
+        }
+        Application.Quit();
+        return 0;
+    }
+
+    /// <summary>Runs one command; false after quit.</summary>
+    public static bool Run(string line)
+    {
+        string[] parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        switch (parts[0])
+        {
+            case "frames":
+                int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+                Engine.RunFrames(n);
+                Console.WriteLine("> frames " + n + ": frame " + Time.frameCount + ", " + Time.time.ToString("0.00") + " s");
+                return true;
+            case "tap":
+                GameObject target = parts.Length > 1 ? Find(parts[1]) : null;
+                Console.WriteLine(target == null ? "> tap: no active object " + Arg(parts, 1) : "> tap " + parts[1] + ": " + (Tap(target) ? "handled" : "nothing took it"));
+                return true;
+            case "type":
+                GameObject field = parts.Length > 1 ? Find(parts[1]) : null;
+                Console.WriteLine(field == null ? "> type: no active object " + Arg(parts, 1) : "> type " + parts[1] + ": " + (EventSystem.TypeText(field, Arg(parts, 2)) ? "typed" : "no input field"));
+                return true;
+            case "tree":
+                Console.Write(Tree());
+                return true;
+            case "quit":
+                Console.WriteLine("> quit");
+                return false;
+            default:
+                Console.WriteLine("> unknown command: " + parts[0] + " (frames N, tap PATH, type PATH TEXT, tree, quit)");
+                return true;
+        }
+    }
+
+    static string Arg(string[] parts, int i) { return parts.Length > i ? parts[i] : ""; }
+
+    /// <summary>The active object at a path of names from a scene root, e.g. "LoginLoader/login_copy(Clone)/btn_guest".</summary>
+    public static GameObject Find(string path)
+    {
+        string[] names = path.Split(new[] { '/' }, 2);
+        foreach (GameObject root in Engine.Roots())
+        {
+            if (root.name != names[0] || !root.activeInHierarchy) continue;
+            Transform t = names.Length == 1 ? root.transform : root.transform.Find(names[1]);
+            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+        }
+        return null;
+    }
+
+    /// <summary>A UI object gets a pointer click; anything else a finger down and up at its screen position.</summary>
+    public static bool Tap(GameObject target)
+    {
+        if (target.GetComponentInParent<Canvas>() != null) return EventSystem.Tap(target);
+        Camera cam = Camera.main;
+        Vector3 screen = cam != null ? cam.WorldToScreenPoint(target.transform.position) : target.transform.position;
+        Input.SetTouch(0, screen, TouchPhase.Began);
+        Engine.Frame();
+        Input.SetTouch(0, screen, TouchPhase.Ended);
+        Engine.Frame();
+        return true;
+    }
+
+    /// <summary>The active objects, indented by depth, with the text each shows.</summary>
+    public static string Tree()
+    {
+        var sb = new StringBuilder();
+        foreach (GameObject root in Engine.Roots()) Print(root.transform, 0, sb);
+        return sb.ToString();
+    }
+
+    static void Print(Transform t, int depth, StringBuilder sb)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        sb.Append(' ', depth * 2).Append(t.gameObject.name);
+        Text text = t.GetComponent<Text>();
+        if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        InputField input = t.GetComponent<InputField>();
+        if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
+        Toggle toggle = t.GetComponent<Toggle>();
+        if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
+        Slider slider = t.GetComponent<Slider>();
+        if (slider != null) sb.Append(" [").Append(slider.value.ToString("0.##")).Append(']');
+        sb.Append('\n');
+        foreach (Transform child in t) Print(child, depth + 1, sb);
+    }
+}

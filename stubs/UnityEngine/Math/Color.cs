@@ -1,0 +1,79 @@
+// Stand-in for Unity's Color, Color32 and ColorUtility.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Color : IEquatable<Color>
+    {
+        public float r, g, b, a;
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+        public static Color white { get { return new Color(1, 1, 1, 1); } }
+        public static Color black { get { return new Color(0, 0, 0, 1); } }
+        public static Color red { get { return new Color(1, 0, 0, 1); } }
+        public static Color green { get { return new Color(0, 1, 0, 1); } }
+        public static Color blue { get { return new Color(0, 0, 1, 1); } }
+        public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
+        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
+        public static Color grey { get { return gray; } }
+        public static Color clear { get { return new Color(0, 0, 0, 0); } }
+        public static Color cyan { get { return new Color(0, 1, 1, 1); } }
+        public static Color magenta { get { return new Color(1, 0, 1, 1); } }
+        public static Color Lerp(Color x, Color y, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
+        }
+        public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
+        public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+        public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
+        public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
+        public static bool operator ==(Color x, Color y) { return x.Equals(y); }
+        public static bool operator !=(Color x, Color y) { return !x.Equals(y); }
+        public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
+        public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
+        public bool Equals(Color o) { return r == o.r && g == o.g && b == o.b && a == o.a; }
+        public override bool Equals(object o) { return o is Color c && Equals(c); }
+        public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
+        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+    }
+
+    [Serializable]
+    public struct Color32 : IEquatable<Color32>
+    {
+        public byte r, g, b, a;
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        static byte B(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
+        public static implicit operator Color32(Color c) { return new Color32(B(c.r), B(c.g), B(c.b), B(c.a)); }
+        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+        public static Color32 Lerp(Color32 x, Color32 y, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color32((byte)(x.r + (y.r - x.r) * t), (byte)(x.g + (y.g - x.g) * t), (byte)(x.b + (y.b - x.b) * t), (byte)(x.a + (y.a - x.a) * t));
+        }
+        public bool Equals(Color32 o) { return r == o.r && g == o.g && b == o.b && a == o.a; }
+        public override bool Equals(object o) { return o is Color32 c && Equals(c); }
+        public override int GetHashCode() { return r | (g << 8) | (b << 16) | (a << 24); }
+        public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
+    }
+
+    public static class ColorUtility
+    {
+        static string Hex(float f) { return ((byte)Math.Round(Mathf.Clamp01(f) * 255f)).ToString("X2"); }
+        public static string ToHtmlStringRGB(Color c) { return Hex(c.r) + Hex(c.g) + Hex(c.b); }
+        public static string ToHtmlStringRGBA(Color c) { return Hex(c.r) + Hex(c.g) + Hex(c.b) + Hex(c.a); }
+        public static bool TryParseHtmlString(string s, out Color color)
+        {
+            color = Color.white;
+            if (string.IsNullOrEmpty(s) || s[0] != '#') return false;
+            string h = s.Substring(1);
+            if (h.Length != 6 && h.Length != 8) return false;
+            if (!uint.TryParse(h, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint v)) return false;
+            if (h.Length == 6) v = (v << 8) | 0xFF;
+            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+            return true;
+        }
+    }
+}
