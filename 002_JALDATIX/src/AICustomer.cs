@@ -1,5 +1,4 @@
 using UnityEngine;
-using CK.Core;
 using JALDATIX.Framework;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using AdjustSdk;
 using System;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FenvoVan;
-using Games.Scripts.Config;
 
 /// <summary>
 /// Daily bonus-stage event: picks random stages on each daily refresh, counts the stars won on them

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Google2u;
 
 /// <summary>
 /// Energy discount buff activity; its args JSON may carry a one-off energy gift per activity

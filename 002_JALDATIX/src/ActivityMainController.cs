@@ -1,4 +1,3 @@
-using AdjustSdk;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Games.Scripts.Activity;
-using Games.Scripts.Activity.Survey;
 
 /// <summary>
 /// Owns every activity instance built from the activity table; instances are rebuilt from scratch

@@ -1,12 +1,5 @@
 using System;
 using UnityEngine;
-using CK.Bridge;
-using CK.Business;
-using CK.Slots3;
-using CK.Slots3.BI;
-using CK.Slots3.Commands;
-using CK.Slots3.UI;
-using CK.Slots3.Serive.Message;
 
 /// <summary>
 /// Weekly chef tournament: a warm-up count must be reached before scores go to the leaderboard,

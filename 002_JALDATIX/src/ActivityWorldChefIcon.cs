@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using CK.LoginEvent;
 
 public class ActivityWorldChefIcon : ActivityEntranceIcon
 {

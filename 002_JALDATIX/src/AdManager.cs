@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using JALDATIX;
 using JALDATIX.Framework.TimerUtil;
-using CK.Slots;
 using Games.Scripts;
 using Games.Scripts.Ad;
 using UnityEngine;

@@ -1,10 +1,7 @@
 using JALDATIX;
 using JALDATIX.Framework;
-using Games.Plugins;
 using Games.Scripts;
 using Games.Scripts.Ad;
-using Games.Scripts.Network;
-using Games.Scripts.User;
 using Spine;
 using Spine.Unity;
 using Spine.Unity.AttachmentTools;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CK.Slots3;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.U2D;

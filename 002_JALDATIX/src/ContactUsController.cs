@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using JALDATIX;
 using JALDATIX.Framework;
 using DG.Tweening;
-using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

@@ -6,7 +6,6 @@ using JALDATIX.LevelBuff;
 using Spine.Unity;
 using Spine;
 using UnityEngine.Rendering;
-using Level;
 
 /// <summary>
 /// A guest at the restaurant; patience drains over time and its ratio to MaxPatience picks the mood

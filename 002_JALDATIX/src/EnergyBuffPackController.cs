@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using FenvoVan.UI;
-using FenvoVan.Common;
 
 /// <summary>
 /// Popup for the energy buff festival pack; it shows only the first product and closes when its

@@ -1,7 +1,5 @@
 using JALDATIX;
 using JALDATIX.Framework;
-using CK.LogicEvent;
-using zaldeto_packets.einfo;
 using UnityEngine;
 using UnityEngine.UI;
 

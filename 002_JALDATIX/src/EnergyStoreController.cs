@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using constants;
 using static JALDATIX.Slots3;
 
 [Serializable]

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using JALDATIX;
 using UnityEngine;
-using ObviLia.Network.API.Protocol;
-using ObviLia.Network.API.ILProtocol;
 
 /// <summary>
 /// Singleton that owns every limited-time offer: remote festival packs first, then the table-driven

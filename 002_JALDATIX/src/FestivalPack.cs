@@ -1,4 +1,3 @@
-using Framework.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

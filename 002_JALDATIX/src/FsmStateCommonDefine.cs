@@ -52,13 +52,3 @@ public enum PatienceStage
     Smile = 4
 }
 
-/// <summary>
-/// Invalid is -1 so the zero value stays a real facing.
-/// </summary>
-internal enum SpineAnimType
-{
-    Invalid     = -1,
-    Side        = 0,
-    Positive    = 1,
-    Back        = 2,
-}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using JALDATIX.Challenge;
 using JALDATIX.Delivery;
-using CK.News;
 using JALDATIX.PlayerInfo;
 using UnityEngine;
 

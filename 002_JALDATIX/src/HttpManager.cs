@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CK.Core;
 using UnityEngine;
 
 public class HttpManager : Singleton<HttpManager>

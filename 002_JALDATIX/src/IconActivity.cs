@@ -1,4 +1,3 @@
-using Google2u;
 
 /// <summary>
 /// Activity shown through an entrance icon; it holds the entrance id, whether the icon is in the

@@ -28,14 +28,6 @@ public interface IObjectPool
     void Shrink();
 }
 
-public interface IPlayerBuff
-{
-    int GetEnergyCost();
-    int GetBuffEndTime(int buffType);
-    bool UpdateUnique(StorageBuff data);
-    void Test();
-}
-
 public interface IPriceLocalizable
 {
     void RefreshLocalizedPrice(string localizedPriceString);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CK.Core;
 using UnityEngine;
 using UnityEngine.UI;
 

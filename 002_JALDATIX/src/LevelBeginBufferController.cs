@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Assertions;
 using UnityEngine.U2D;
-using Better;
 
 /// <summary>
 /// One booster slot in the pre-level popup. It shows lock, count, buy (+), chosen and

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Better;
 using UnityEngine.Assertions;
-using BraneDor.Debuger;
 using UnityEngine.U2D;
 
 /// <summary>

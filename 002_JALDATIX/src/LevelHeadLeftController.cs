@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 using UnityEngine.U2D;
-using GameUnit;
 
 /// <summary>
 /// 关卡界面左上方控制类，负责管理里面的组件

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using CK.LevelHelper;
-using CK.ProcessPipeline;
 
 public class LevelHeadRightController : UITopWindow, IEventHandler<GamePauseEvent>, IEventHandler<AndroidEscapeEvent>, IEventHandler<OfflineStateChangeEvent>
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using JALDATIX.Framework.Audio;
 using UnityEngine;
-using LevelLogic;
 using UnityEngine.Events;
 
 public class LevelInitState : LevelState

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using LevelLogic;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using CK.Activity;
-using CK.Task;
 using UnityEngine;
 
 /// <summary>

@@ -1,12 +1,9 @@
 using System;
 using System.Net.Sockets;
 using System.Collections.Generic;
-using AOS3Game.IO;
 using UnityEngine;
 using UnityEngine.Networking;
-using StringFormat = AOS3Game.Formating.FormatUtils;
 
-using Nsqos3Game.Player;
 
 
 /// <summary>

@@ -10,57 +10,6 @@ enum GMGroupKind
 
 }
 
-enum GMUIType
-{
-    BUTTON, INPUT_FIELD
-}
-
-class GMGroup
-{
-    public List<GMUIItem> uiItemList;
-    public string groupName;
-}
-
-class GMUIItem
-{
-    public string btnName;
-    public GMUIType type;
-    public UnityEngine.Events.UnityAction btnCallback;
-    public UnityEngine.Events.UnityAction<string, string> inputCallback1;
-    public UnityEngine.Events.UnityAction<string, string> inputCallback2;
-    public string placeText1;
-    public string placeText2;
-    public string btnName2;
-    public Text buttonLabel;
-
-    public static GMUIItem CreateInput(string placeText1, string placeText2, string btnName1, string btnName2, UnityEngine.Events.UnityAction<string, string> callback1, UnityEngine.Events.UnityAction<string, string> callback2)
-    {
-        var item = new GMUIItem
-        {
-            placeText1 = placeText1,
-            placeText2 = placeText2,
-            btnName = btnName1,
-            btnName2 = btnName2,
-            type = GMUIType.INPUT_FIELD,
-            inputCallback1 = callback1,
-            inputCallback2 = callback2
-        };
-
-        return item;
-    }
-
-    public static GMUIItem CreateButton(string btnName, UnityEngine.Events.UnityAction callback)
-    {
-        var item = new GMUIItem
-        {
-            btnName = btnName,
-            type = GMUIType.BUTTON,
-            btnCallback = callback
-        };
-
-        return item;
-    }
-}
 
 public class NewDebuggerController : MonoBehaviour, IEventHandler<DebuggerEvents.DebugSetValue>, IEventHandler<DebuggerEvents.DebugLog>
 {

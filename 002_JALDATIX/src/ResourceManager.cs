@@ -1,7 +1,5 @@
 using JALDATIX.Framework;
-using DG.DemiLib;
 using Rentelix.Tools;
-using Valsaro.Framework;
 using Spine.Unity;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using System;
 using JALDATIX;
 using JALDATIX.Framework;
-using CK.LogicEvent;
-using zaldeto_packets.einfo;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;

@@ -1,4 +1,3 @@
-using CK.News;
 
 /// <summary>
 /// Settings entry button whose red point reflects unread support replies and unseen news.

@@ -1,6 +1,5 @@
 using JALDATIX;
 using JALDATIX.Framework;
-using CK.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

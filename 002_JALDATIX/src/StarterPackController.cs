@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using FenvoVan.UI;
-using FenvoVan.Common;
 
 /// <summary>
 /// Popup for the starter pack; the product comes from the store, not the pack.

@@ -1,4 +1,3 @@
-using MiniJSON;
 using SimpleJSON;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,8 +7,6 @@ using System.Text;
 using System;
 using Games.Scripts.MgSdk;
 using JALDATIX.Framework;
-using EasyAndroidAlerts;
-using constants;
 
 public class StorageManager : SingletonPersistent<StorageManager>
 {

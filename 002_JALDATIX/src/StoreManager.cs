@@ -1,5 +1,3 @@
-using constants;
-using CrashReportSystem;
 using Games.Scripts.MgSdk;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using SuperScrollView;
-using SuperScrollView.Utils;
 
 public class StorePackageItem : StoreItem
 {

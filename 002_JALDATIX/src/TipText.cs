@@ -2,16 +2,6 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Which bubble variant Show activates; only one of the three child objects is ever active at once.
-/// </summary>
-public enum TipType
-{
-    Down,
-    Up,
-    Left,
-}
-
-/// <summary>
 /// Tooltip bubble in three orientations, driven by an Animator whose events call ShowOver and
 /// HideOver.
 /// </summary>

@@ -1,9 +1,5 @@
 using DG.Tweening;
-using DG.Tweening.Core;
 using UnityEngine;
-using DG.Tweening.Core.Easing;
-using DG.Tweening.Plugins.Core;
-using DG.Tweening.Plugins.Options;
 
 public static class TransformExtension
 {

@@ -1,4 +1,4 @@
-using InputSystem;
+using static InputSystem;
 using System.Security.Cryptography;
 using UnityEngine;
 

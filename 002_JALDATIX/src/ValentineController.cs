@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using FenvoVan.UI;
-using FenvoVan.Common;
 using UnityEngine.Purchasing;
 
 /// <summary>

@@ -1,6 +1,3 @@
-using CK.Bridge;
-using CK.Business;
-using CK.NetAction;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,12 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CK.Bridge;
-using CK.Business;
-using CK.Slots3;
-using CK.Slots3.BI;
-using CK.Slots3.Commands;
-using CK.Slots3.UI;
-using CK.Slots3.Serive.Message;
 
 public class WorldChefStageChangeController : UISubPopWindow
 {

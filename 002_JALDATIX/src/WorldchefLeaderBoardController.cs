@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using JALDATIX;
 using DG.Tweening;
-using Games.SaveStorage;
 using LoopScrollViewExtern;
 using UnityEngine;
 using UnityEngine.UI;

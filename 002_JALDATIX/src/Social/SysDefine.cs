@@ -23,15 +23,6 @@ public enum HttpType
     POST = 1,
 }
 
-public enum GMGroupKind
-{
-    COMMON = 0,
-    INPUT = 1,
-    LEVEL = 2,
-    EVENT = 3,
-    MISC = 4
-}
-
 public enum GMUIType
 {
     BUTTON,

@@ -1,4 +1,3 @@
-using CK.Props;
 using UnityEngine.UI;
 
 namespace JALDATIX.Delivery

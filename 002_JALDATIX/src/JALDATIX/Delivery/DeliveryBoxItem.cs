@@ -1,4 +1,3 @@
-using DUCK;
 using UnityEngine;
 using UnityEngine.UI;
 

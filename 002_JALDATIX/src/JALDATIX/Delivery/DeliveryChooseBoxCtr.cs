@@ -3,7 +3,6 @@ using JALDATIX.Framework;
 using JALDATIX.Framework.TimerUtil;
 using UnityEngine;
 using UnityEngine.UI;
-using Framework;
 
 namespace JALDATIX.Delivery
 {

@@ -1,6 +1,5 @@
 namespace JALDATIX.Delivery
 {
-    using JALDATIX.Framework.EventSystem;
     using UnityEngine;
     using UnityEngine.UI;
 

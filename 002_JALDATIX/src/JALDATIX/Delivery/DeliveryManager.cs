@@ -1,6 +1,5 @@
 namespace JALDATIX.Delivery
 {
-    using JALDATIX.Framework.EventSystem;
     using JALDATIX.Framework.TimerUtil;
     using System;
     using System.Collections.Generic;

@@ -4,7 +4,6 @@ namespace JALDATIX.Delivery
     using DG.Tweening;
     using System;
     using System.Collections;
-    using JALDATIX.Framework.EventSystem;
     using UnityEngine;
     using UnityEngine.UI;
 

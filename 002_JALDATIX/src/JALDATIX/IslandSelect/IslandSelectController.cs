@@ -4,7 +4,6 @@ using UnityEngine;
 using SuperScrollView;
 using UnityEngine.UI;
 using UnityEngine.U2D;
-using Framework;
 using JALDATIX.Framework;
 
 namespace JALDATIX.IslandSelect

@@ -1,4 +1,3 @@
-using JALDATIX.LevelLogic.Logic;
 using System.Collections.Generic;
 
 namespace JALDATIX.LevelBuff

@@ -3,9 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using JALDATIX.Framework;
-using JALDATIX.Framework.ResourceLoad;
 using JALDATIX.Framework.TimerUtil;
-using JALDATIX.Export.Platform.Shares;
 
 namespace JALDATIX.Survey
 {

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using JALDATIX.Framework;
-using JALDATIX.Framework.ResourceLoad;
 using JALDATIX.Framework.TimerUtil;
-using JALDATIX.AndroidUtils;
 
 namespace JALDATIX.VersionUpdate
 {

@@ -1,4 +1,3 @@
-using JALDATIX.AndroidUtils;
 
 namespace JALDATIX.VersionUpdate
 {

@@ -1,10 +1,6 @@
-using JALDATIX.LevelLogic.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ASL;
-using JALDATIX.Utility;
-using JALDATIX.BusinessLogic;
 
 namespace JALDATIX.LevelLogic.UI.LevelGoal
 {

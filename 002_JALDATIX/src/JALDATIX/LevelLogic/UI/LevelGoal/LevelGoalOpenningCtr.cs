@@ -1,4 +1,3 @@
-using JALDATIX.LevelLogic.Logic;
 using UnityEngine;
 using UnityEngine.UI;
 
