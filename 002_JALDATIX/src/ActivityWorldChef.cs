@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using static JALDATIX.Slots3;
 
 /// <summary>
 /// Weekly chef tournament: a warm-up count must be reached before scores go to the leaderboard,
@@ -362,7 +363,7 @@ public class ActivityWorldChef : IconActivity, IEventHandler<LevelSuccessEvent>,
     
     #region DataCollect 
     
-    [SerializeField]
+    [System.Serializable]
     class WorldChefInfo
     {
         public int id;

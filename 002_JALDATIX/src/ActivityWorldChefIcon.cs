@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using static JALDATIX.Slots3;
 
 public class ActivityWorldChefIcon : ActivityEntranceIcon
 {

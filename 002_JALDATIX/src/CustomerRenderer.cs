@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
-using Constants;
+using static Constants;
 
 /// <summary>
 /// Customer visuals: mood from patience, sorting around hand items and a touch highlight through a

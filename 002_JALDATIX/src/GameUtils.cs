@@ -822,7 +822,7 @@ public static class GameUtils
         {
             var rounds = roundsList[i];
             //此大关都没有开启
-            if (Singleton<MainDataManager>.Instance.GetRoundsState(rounds) == EnumRoundsState.Lock) { break; }
+            if (Singleton<MainDataManager>.Instance.GetRoundsState(rounds) == MainDataManager.RoundsState.Locked) { break; }
 
             levelData = mapData.FindUnpassedStage1Level(rounds);
             if (levelData != null) { break; }
@@ -836,7 +836,7 @@ public static class GameUtils
             {
                 var rounds = roundsList[i];
                 //此大关都没有开启
-                if (Singleton<MainDataManager>.Instance.GetRoundsState(rounds) == EnumRoundsState.Lock) { break; }
+                if (Singleton<MainDataManager>.Instance.GetRoundsState(rounds) == MainDataManager.RoundsState.Locked) { break; }
 
                 levelData = mapData.FindKeyLevel(rounds);
                 if (levelData != null) { break; }
@@ -848,7 +848,7 @@ public static class GameUtils
                 {
                     var rounds = roundsList[i];
                     //此大关都没有开启
-                    if (Singleton<MainDataManager>.Instance.GetRoundsState(rounds) == EnumRoundsState.Lock) { break; }
+                    if (Singleton<MainDataManager>.Instance.GetRoundsState(rounds) == MainDataManager.RoundsState.Locked) { break; }
 
                     levelData = mapData.FindLevel(rounds);
                     if (levelData != null) { break; }
@@ -1001,7 +1001,7 @@ public static class GameUtils
             {
                 Singleton<CurrencyManager>.Instance.AddCoupon(coupon, "buy_cloth_return", false);
 
-                var couponTable = TableManager.GetPropsByID((int)PropsId.COUPON);
+                var couponTable = TableManager.GetPropsByID(PropsID.Coupon);
                 if (couponTable != null)
                 {
                     callBack = () =>
@@ -1049,11 +1049,11 @@ public static class GameUtils
     public static string GetPropsCountShowStyle(int propsId, int count)
     {
         var nums = "";
-        if (propsId == (int)PropsId.VIP || propsId == (int)PropsId.IAP_NO_ADS || propsId == (int)PropsId.BONUS_LEVEL_BUFF || propsId == (int)PropsId.JACKPOT_BUFF || propsId == (int)PropsId.DOUBLE_COIN_BUFF)
+        if (propsId == PropsID.InfiniteEnergy || propsId == PropsID.EnergyBuff1 || propsId == PropsID.UnlimitedSuperCooker || propsId == PropsID.UnlimitedInstanceCook || propsId == PropsID.UnlimitedFastFeet)
         {
             nums = GetDurationDisplayText(count);
         }
-        else if (propsId == (int)PropsId.FREE_SPIN)
+        else if (propsId == PropsID.EnergyBuff1_TS)
         {
             int spins = 0;
             var curT = GameUtils.GetServerTimeInSecond();
@@ -1070,7 +1070,7 @@ public static class GameUtils
 
             nums = GetDurationDisplayText(spins);
         }
-        else if (propsId == (int)PropsId.SHIELD || propsId == (int)PropsId.ADD_POINTS)
+        else if (propsId == PropsID.Clothes || propsId == PropsID.ClothesForever)
         {
             // These items always show x1 whatever the count.
             nums = "x1";
@@ -1124,7 +1124,7 @@ public static class GameUtils
             {
                 // These items take their minimum amount and are never merged, so repeated ids give
                 // separate entries.
-                if (rewards[i].id == (int)PropsId.SHIELD || rewards[i].id == (int)PropsId.ADD_POINTS)
+                if (rewards[i].id == PropsID.Clothes || rewards[i].id == PropsID.ClothesForever)
                 {
                     var p = new Props()
                     {

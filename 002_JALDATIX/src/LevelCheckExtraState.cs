@@ -22,8 +22,8 @@ public class LevelCheckExtraState : LevelState
         var result = levelMan.GetGameBehaviour().GetLevelResult();
         // Extra time is offered only when the level is limited by time or count and the matching
         // prop is valid.
-        if ((result.TimeLimit > 0 && GameUtils.IsPropsValid((int) PropsId.FastFeet)) ||
-            (result.CountLimit > 0 && GameUtils.IsPropsValid((int) PropsId.Instance)))
+        if ((result.TimeLimit > 0 && GameUtils.IsPropsValid(PropsID.MoreTime)) ||
+            (result.CountLimit > 0 && GameUtils.IsPropsValid(PropsID.MoreCustomer)))
         {
             if (result.NeedExtra) //检查是否已经达到通关分数
             {

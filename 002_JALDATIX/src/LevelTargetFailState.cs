@@ -42,7 +42,7 @@ public class LevelTargetFailState : LevelState
     {
         // The retry popup is offered only while the target is broken and the Timeout prop is
         // valid; otherwise the level goes to celebration.
-        if (levelMan.GetGameBehaviour().GetLevelResult().NeedTryAgain && GameUtils.IsPropsValid((int)PropsId.Timeout))
+        if (levelMan.GetGameBehaviour().GetLevelResult().NeedTryAgain && GameUtils.IsPropsValid(PropsID.TryAgain))
         {
             Singleton<UIManager>.Instance.OpenPopWindow<UIPopWindow>("Level/Prefabs/more_quest");
             return;

@@ -115,7 +115,7 @@ public class MainDataManager : Singleton<MainDataManager>
 
                     for (int i = levelData.stages.Count - 1; i >= 0; i--)
                     {
-                        TableStage table = levelData.stages[i];
+                        TableLevel table = levelData.stages[i];
                         if (table.id == stageId)
                         {
                             LevelData = levelData;

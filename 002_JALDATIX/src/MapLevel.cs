@@ -103,6 +103,20 @@ public static class PropsID
     public const int UnlimitedInstanceCook = 21;                 //快速烹饪不计次数
     public const int UnlimitedFastFeet = 22;                //迅速步伐不计次数
 
+    // The same ids under the names the currency and buff code uses.
+    public const int DIAMOND = Diamond;
+    public const int COIN = Coin;
+    public const int ENERGY = Energy;
+    public const int ENERGY_UNLIMIT = InfiniteEnergy;
+    public const int VIP_COUPON = Coupon;
+    public const int CLOSET = Clothes;
+    public const int HAIR = ClothesForever;
+    public const int CLOSET_TIME_BUFF = EnergyBuff1;
+    public const int BUFF_ADD_SPEED_TIMELIMIT = EnergyBuff1_TS;
+    public const int ADD_COIN_TIME_BUFF = UnlimitedSuperCooker;
+    public const int ADD_LEVEL_SPEED_TIME_BUFF = UnlimitedInstanceCook;
+    public const int ADD_ENERGY = UnlimitedFastFeet;
+
     /// <summary>
     /// 获得日志中记录的装备名
     /// </summary>

@@ -1,5 +1,4 @@
 using QUARINIX;
-using static Static;
 using static Constants;
 
 /// <summary>

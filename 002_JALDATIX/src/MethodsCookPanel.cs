@@ -1,4 +1,3 @@
-using static Static;
 using static Constants;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using JALDATIX.Framework.BundleChecker;
+using static JALDATIX.Framework.BundleChecker;
 using UnityEngine;
 using UnityEngine.U2D;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
-using Constants;
+using static Constants;
 
 /// <summary>
 /// The values index the hand attachment arrays, in the order Side, Positive, Back.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using static JALDATIX.Slots3;
 
 public class WorldChefStageChangeController : UISubPopWindow
 {

@@ -1,6 +1,7 @@
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
+using static JALDATIX.Slots3;
 
 public class WorldChefStartController : UIPopWindow
 {

@@ -33,7 +33,7 @@ namespace UnityEngine
         /// <summary>Clears every object and timer: a new run of the program in the same process.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_Objects.ToArray()) go.m_Destroyed = true;
+            foreach (GameObject go in s_Objects.ToArray()) { go.m_Destroyed = true; foreach (Component c in go.m_Components) c.m_Destroyed = true; }
             s_Objects.Clear(); s_Behaviours.Clear(); s_PendingStart.Clear(); s_Coroutines.Clear();
             s_Invokes.Clear(); s_Destroys.Clear(); s_NextFrame.Clear();
             FrameCount = 0;
@@ -67,6 +67,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in s_Behaviours.ToArray()) if (IsRunning(b)) Call(b, "LateUpdate");
             OnLateFrame?.Invoke();
             ResumeCoroutines(true);
+            Input.EndFrame();
             RunDestroys();
             PlayerPrefs.FlushIfDirty();
         }

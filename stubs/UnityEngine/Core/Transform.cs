@@ -46,6 +46,7 @@ namespace UnityEngine
             bool wasLive = go.IsLive;
             Scene oldScene = go.scene;
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
+            BeforeParentChange();
             DetachFromParent();
             if (p == null)
             {
@@ -62,10 +63,14 @@ namespace UnityEngine
                 Vector3 ps = m_Parent != null ? m_Parent.lossyScale : Vector3.one;
                 m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
+            AfterParentChange(worldPositionStays);
             bool nowLive = go.IsLive;
             if (!wasLive && nowLive) Engine.Activate(go);
             else if (wasLive && !nowLive) Engine.Deactivate(go);
         }
+        /// <summary>Hooks around a parent change, for RectTransform to keep its anchored values.</summary>
+        internal virtual void BeforeParentChange() { }
+        internal virtual void AfterParentChange(bool worldPositionStays) { }
         static float Div(float a, float b) { return b == 0f ? a : a / b; }
         internal void DetachFromParent()
         {
@@ -157,10 +162,11 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { Rotate(axis * angle); }
         public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 worldPosition)
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d);
+            if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, worldUp);
         }
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
     }

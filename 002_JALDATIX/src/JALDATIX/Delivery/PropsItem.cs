@@ -33,7 +33,7 @@ public class PropsItem : MonoBehaviour {
     /// </summary>
     protected virtual void UpdatePropSprite()
     {
-        Table_Props  props = TableManager.GetPropsByID(this._propsId);
+        TableProps  props = TableManager.GetPropsByID(this._propsId);
 		string sptName = props.icon;
         ResourceManager.LoadCommonAtlas(delegate(UnityEngine.U2D.SpriteAtlas atlas){
             image.sprite = atlas.GetSprite(sptName);

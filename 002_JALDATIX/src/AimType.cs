@@ -1,0 +1,7 @@
+// Where a customer is walking to: nowhere, its seat at the bar, or the exit.
+public enum AimType
+{
+    None,
+    Bar,
+    Exit,
+}

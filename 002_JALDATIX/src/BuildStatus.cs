@@ -1,0 +1,9 @@
+// Build flavour that Config picks the server addresses and the app secret by.
+public enum BuildStatus
+{
+    DEBUG,
+    RELEASE,
+    LOG,
+    ONLINE,
+    TEST,
+}

@@ -1,0 +1,6 @@
+// Which end of a customer in/out pair the map editor is setting: the entrance or the exit tile.
+public enum EnumInOut
+{
+    IN,
+    OUT,
+}

@@ -1,0 +1,7 @@
+// Extra targets a level can set (TableLevelTarget.levelTarget holds the name): no unhappy customer, no burnt food, nothing thrown away.
+public enum EnumLevelTarget
+{
+    AllHappy,
+    NoBurn,
+    NoGarbage,
+}

@@ -1,0 +1,5 @@
+// Item kinds the store grants, numbered as their prop ids (a diamond is prop 1, see PropsID.Diamond).
+public enum ItemType
+{
+    Diamond = 1,
+}

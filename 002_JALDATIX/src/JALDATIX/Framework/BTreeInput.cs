@@ -1,0 +1,7 @@
+// What a behaviour tree runs for: each node gets it on every tick (a customer's AI derives from it).
+namespace JALDATIX.Framework
+{
+    public class BTreeInput
+    {
+    }
+}

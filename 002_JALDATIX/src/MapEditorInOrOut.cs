@@ -1,0 +1,5 @@
+// Names for the map editor's in/out choice (MapEditorManager.InOrOut), as used by MapEditorInOutState.
+public static class MapEditorInOrOut
+{
+    public const EnumInOut In = EnumInOut.IN;
+}
