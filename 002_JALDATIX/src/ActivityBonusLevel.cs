@@ -299,7 +299,7 @@ public class ActivityBonusLevel : IconActivity
         for (int i = 0; i < levels.Count; ++i)
         {
             data.lvs.Add(new StorageBonusLevelData(
-                isBonus: true
+                firstCreate: true
             )
             {
                 id = levels[i],

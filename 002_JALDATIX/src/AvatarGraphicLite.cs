@@ -25,7 +25,7 @@ public class AvatarGraphicLite : SpineGraphic
     /// Slots filled on the previous call are reset to null, so any slot the new list does not set
     /// again is cleared. A null or empty slotSprites therefore strips everything set last time.
     /// </summary>
-    public void DoAvatar(string assetName, List<SlotSpriteData> slotSprites, System.Action callback)
+    public void DoAvatar(string assetName, List<SlotSpriteData> slotSprites, System.Action callback = null)
     {
         var slotAttachments = new Dictionary<string, Sprite>();
 

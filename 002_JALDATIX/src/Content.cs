@@ -925,6 +925,16 @@ public class Content : MonoBehaviour
         get { return m_Progress != null && m_Progress.gameObject.activeSelf; }
         set { if (m_Progress) m_Progress.gameObject.SetActive(value); }
     }
+    // The cooking progress in percent; the bar takes it as 0 to 1.
+    public void UpdateRadio(float radio)
+    {
+        ProgressValue = radio / 100f;
+    }
+    // A dish that cannot burn is done: the bar leaves its red burn look for the next cook.
+    public void OnBurnEnd()
+    {
+        IsProgressRed = false;
+    }
 
 
     #endregion

@@ -91,7 +91,7 @@ public class DailyBonusController : UIPopWindow , IEventHandler<CheckRewardAdsEv
                 // Centres the marker on the slider's parent width, e.g. width 600 and day 14 of 28
                 // gives 600 * (0.5 - 0.5) = 0, the middle.
                 var d = sliderLength * (percent - 0.5f);
-                m_grandTotals[i].transform.SetLocalPositionX(d);
+                UIUtils.SetLocalPositionX(m_grandTotals[i].transform, d);
             }
         }
         // Run once now so the labels are right before the first timer tick.

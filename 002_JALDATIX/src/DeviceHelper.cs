@@ -194,7 +194,9 @@ public static class DeviceHelper
         Unknown,
         NoNetwork,
         Cellular,
-        Wifi
+        Wifi,
+        // Offline checks pair it with NoNetwork, as LoginController pairs Unknown.
+        NotReachable = Unknown
     };
 
     public static NetworkStatus GetNetworkStatus()

@@ -691,10 +691,20 @@ UI_worldchef_helptext2,
     UI_upgrade_map4_food_topy_name,
     UI_upgrade_map4_food_toast_name,
     /// <summary>
-    /// Last member, numbered 220. Any member added below it continues at 221 unless it is given an
-    /// explicit value.
+    /// Numbered 220. 221 is already taken (UI_tvshopping_order), so the members below it carry
+    /// explicit values after the highest one in use, 788.
     /// </summary>
-    UI_upgrade_map4_food_bacon_name
+    UI_upgrade_map4_food_bacon_name,
+    level_rank_start_easy = 789,
+    level_rank_start_hard,
+    key_props_buybooster_use,
+    UI_starlevel_win_buy,
+    UI_starlevel_fail1,
+    UI_starlevel_fail,
+    ui_normal,
+    ui_hardlevel,
+    UI_dailydeals_soldout,
+    common_clamed
     
 
 

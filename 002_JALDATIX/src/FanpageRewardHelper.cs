@@ -20,7 +20,7 @@ public static class FanpageRewardHelper {
         SendRewardKey(rk, callBack);
     }
 
-    public static void SendRewardKey(string key, Action callBack) {
+    public static void SendRewardKey(string key, Action callBack = null) {
         C2SRewardKey request = new C2SRewardKey();
         request.rewardkey = key;
         DebugUtil.Log("C2SREWARDKEY send.");

@@ -23,6 +23,7 @@ public enum MethodStateType
     Cooking  = 4,
     Done     = 5,
     Burn     = 6,
+    None     = Invalid,
 }
 
 
@@ -49,6 +50,8 @@ public enum PatienceStage
     // 高兴
     Happy = 3,
     // 满足
-    Smile = 4
+    Smile = 4,
+    // The worst stage, as the customer renderer names it.
+    VeryUpset = Angry
 }
 

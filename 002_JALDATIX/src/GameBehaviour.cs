@@ -454,7 +454,7 @@ public class GameBehaviour
 		}
 	}
 
-	public void PlayTargetAnimation(int state, Action<int> onAnimationEnded)
+	public void PlayTargetAnimation(int state, Action<int> onAnimationEnded = null)
 	{
 		if (m_LevelHeader != null)
 		{

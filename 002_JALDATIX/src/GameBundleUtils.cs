@@ -9,7 +9,7 @@ public class GameBundleUtils : SingletonPersistent<GameBundleUtils>
   /// <summary>
   /// Queues the missing bundles of a map; returns true only if at least one download started.
   /// </summary>
-  public bool StartDownloadMap(int mapId, int priority, bool forceStart, Action<bool> onFinish, Action<float> onProgress, bool notifyEvent = true)
+  public bool StartDownloadMap(int mapId, int priority, bool forceStart = false, Action<bool> onFinish = null, Action<float> onProgress = null, bool notifyEvent = true)
   {
     var map = TableManager.GetMapByID(mapId);
     List<string> mResPath = new List<string>();

@@ -17,6 +17,10 @@ public enum GameMode
 {
     CountLimit  = 0,
     TimeLimit   = 1,
+    Spin        = 2,
+    // The customer-count limit under the names the level code uses.
+    QuotaLimit  = CountLimit,
+    GuestLimit  = CountLimit,
 }
 
 public enum GiftState
@@ -66,6 +70,10 @@ public enum StoreTableType
     Diamond     = 0,
     Props       = 1,
     DailyStore  = 2,
+    // The same tabs under the names the store buttons use.
+    Daily       = DailyStore,
+    Gold        = Diamond,
+    Fans        = Diamond,
 }
 
 public enum TipType

@@ -265,7 +265,7 @@ public static class GameUtils
 	/// <param name="levelLimitId"></param>
 	/// <param name="isPass"></param>
 	/// <returns></returns>
-	public static bool IsPassLevel(int mapId, int levelLimitId, bool isPass)
+	public static bool IsPassLevel(int mapId, int levelLimitId, bool isPass = true)
 	{
 		var ret = false;
 
@@ -280,7 +280,7 @@ public static class GameUtils
 		return ret;
 	}
 
-	public static bool IsPassLevel(int levelLimitId, bool isPass)
+	public static bool IsPassLevel(int levelLimitId, bool isPass = true)
 	{
 		return IsPassLevel(GetMapIdByLevelId(levelLimitId), levelLimitId, isPass);
 	}
@@ -609,7 +609,7 @@ public static class GameUtils
         });
     }
 
-    public static void ShowTextureMsgBox(int id, int amount, string desc, Action callback = null)
+    public static void ShowTextureMsgBox(int id, int amount, string desc = "", Action callback = null)
 	{
 		ResourceManager.LoadCommonAtlas ((atlas) => {
             var props = new Props ();
@@ -970,7 +970,7 @@ public static class GameUtils
             TableManager.GetAvatar(item => (item.isDefault == (int)AvatarDefaultType.DEFAULT && item.avatarType == type));
     }
 
-    public static Action AddNewClothes(TableAvatar table, bool isForever, Sprite icon)
+    public static Action AddNewClothes(TableAvatar table, bool isForever = false, Sprite icon = null)
     {
         Action callBack = null;
 
@@ -1154,6 +1154,12 @@ public static class GameUtils
             }
         }
         return propsList;
+    }
+
+    // The player's newest level, read from the saved maps.
+    public static int CurrentLevel
+    {
+        get { return GetNewestLevel(SingletonPersistent<StorageManager>.Instance.GetStorage().mapProxy); }
     }
 
     public static int GetNewestLevel(StorageMapProxy mapProxy)

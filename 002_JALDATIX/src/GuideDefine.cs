@@ -11,6 +11,17 @@ public enum GuideStepActionType
     MaskPatientProp     = 7,
     MaskTimeMode        = 8,
     MaskCombo           = 9,
+
+    // The same values under the names the guide step runner uses.
+    ShowCustomer                = Customer,
+    ShowMask                    = Mask,
+    ShowCookTool                = MaskCooker,
+    ShowCustomerRoomMask        = MaskCustomer,
+    ShowCustomerOrderMask       = MaskCustomerLike,
+    ShowCustomerOrderFrameMask  = MaskCustomerOrder,
+    ShowDiamondFood             = MaskPatientProp,
+    ShowTimeCountDown           = MaskTimeMode,
+    ShowComboCountDown          = MaskCombo,
 }
 
 /// <summary>
@@ -31,6 +42,18 @@ public enum GuideStepTriggerType
     CookerCooking       = 9,
     WithFood2           = 10,
     CookerHasInput      = 11,
+
+    // The same values under the names the guide step runner uses.
+    None                = Auto,
+    PushFood            = WithFood,
+    RecycleFood         = WithoutFood,
+    RecycleTwice        = WithFood2,
+    OrderReady          = CustomerCheckout,
+    PatienceZero        = CustomerLeave,
+    TouchFood           = CustomerOrdered,
+    CookShow            = CookerHasOutput,
+    CookCompleted       = CookerCooking,
+    AddMaterial         = CookerHasInput,
 }
 
 public enum GuideTriggerType

@@ -201,7 +201,7 @@ public class LevelHeadLeftController : UITopWindow, IEventHandler<ManualGamePaus
                     // after a pause.
                     isWarningEnded = false;
                     SingletonPersistent<SoundManager>.Instance.PlayEffectMusic(EnumAudioKey.snd_TimeClock,
-                        isLoop: true);
+                        loop: true);
                 }
 
                 // 在结束的时候停止音乐

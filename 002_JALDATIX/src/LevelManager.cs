@@ -999,7 +999,7 @@ public class LevelManager : GestureSingleton
     }
 
     public void ShowUsingPropsAnim(
-        bool fastFeet, bool instanceCook, bool doubleCoins, bool superCooker, Action onFinish)
+        bool fastFeet, bool instanceCook, bool doubleCoins, bool superCooker, Action onFinish = null)
     {
         List<string> effectNames = new List<string>();
         var useInfo = Singleton<BackgroundDataManager>.Instance.UseLevelPropsInfo();

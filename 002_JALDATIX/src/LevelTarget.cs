@@ -13,7 +13,7 @@ public class LevelTarget : MonoBehaviour
     /// -1 hides the whole target. 0 is no angry, 1 is no throw and 2 is no burnt. Other values show
     /// an empty active target.
     /// </summary>
-    public void ShowTarget(int target, bool checkVisible)
+    public void ShowTarget(int target, bool checkVisible = false)
     {
         if (target == -1)
         {

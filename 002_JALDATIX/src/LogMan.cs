@@ -76,7 +76,7 @@ public class LogMan : Singleton<LogMan>
 
     public LogMan.IDContext CurrentShopOpenId = new LogMan.IDContext();
 
-    public void EnterLevelRecord(int map, int level, string tag)
+    public void EnterLevelRecord(int map, int level, string tag = "None")
     {
         EnterLevel enterLevel = ObjectPool.Get<EnterLevel>().AllocTyped();
 

@@ -174,7 +174,7 @@ public class LoginManager : Singleton<LoginManager>
     /// <param name="isNotifyOffline">不满足和需要弹出提示</param>
     /// <param name="callback">离线提示之后需要执行的</param>
     /// <returns></returns>
-    public bool CheckNetAndNotifyOffline(LoginStatus targetStatus, bool isNotifyOffline = false, Action callback = null)
+    public bool CheckNetAndNotifyOffline(LoginStatus targetStatus = LoginStatus.Online, bool isNotifyOffline = false, Action callback = null)
     {
         LoginStatus currentStatus = LoginStatus.Online;
         //只判断离线,在线时票据Token过期,Storage不重载

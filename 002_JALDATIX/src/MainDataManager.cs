@@ -472,7 +472,7 @@ public class MainDataManager : Singleton<MainDataManager>
         return newestWorld;
     }
 
-    public WorldLevelData GetWorldNewestLevel(int worldId, bool isPass)
+    public WorldLevelData GetWorldNewestLevel(int worldId, bool isPass = false)
     {
         WorldData worldData = GetWorldData(worldId);
         if (worldData == null)
@@ -502,7 +502,7 @@ public class MainDataManager : Singleton<MainDataManager>
     /// isPass true: the furthest passed level, or null. Otherwise the level after it if opened by
     /// key, else the passed one; with nothing passed, the first level if open, else null.
     /// </summary>
-    public WorldLevelData GetNewestLevel(int mapId, bool isPass)
+    public WorldLevelData GetNewestLevel(int mapId, bool isPass = false)
     {
         WorldMapData mapData = GetMapDataById(mapId);
         if (mapData == null)

@@ -15,7 +15,7 @@ public class MethodsMulti : MethodsProto
     protected int maxMultiNum = 1;
     protected int inputCount = 1;
 
-    public MethodsMulti(TableMethods methodsData, Content ct,bool isTiled) : base(methodsData, ct)
+    public MethodsMulti(TableMethods methodsData, Content ct,bool isTiled = false) : base(methodsData, ct)
     {
         this.isTiled = isTiled;
         TableUpgrade upgradeInfo = LevelManager.Instance.CurrentWorlMap.upgradeTable.GetLevelDataByTargetId(ct.id, ct.Level, UpgradeType.Cook);

@@ -39,7 +39,7 @@ public class MethodsProto : Methods
         id = methodsData.id;
 
         StorageManager storageMgr = SingletonPersistent<StorageManager>.Instance;
-        StorageMap storageMap = storageMgr.GetStorage();
+        StorageMap storageMap = storageMgr.GetStorage().mapProxy.GetStorageMap(LevelManager.m_MapId);
 
         var upgradeInfo = LevelManager.Instance.CurrentWorlMap.upgradeTable.GetLevelDataByTargetId(content.id, content.Level, UpgradeType.Cook);
         // An upgrade value of 0 means the table value is used, so an upgrade cannot set a time or

@@ -50,7 +50,7 @@ public class PlayerBuffManager : Singleton<PlayerBuffManager> {
     /// <param name="buffType">buff类型</param>
     /// <param name="duration">持续时间</param>
     /// <param name="isUnique">同一类型buff是否唯一</param>
-    public void AddBuff(int buffType, int duration, bool isUnique) {
+    public void AddBuff(int buffType, int duration, bool isUnique = false) {
         // With isUnique, an expired entry of the same type is restarted at now with zero length
         // before the new duration is added, so time stacks only onto a still-running buff.
         StorageCurrency c = SingletonPersistent<StorageManager>.Instance.GetStorage().currency;
@@ -119,7 +119,7 @@ public class PlayerBuffManager : Singleton<PlayerBuffManager> {
         }
     }
 
-    public void AddOrSaveProp(int propId, int num, string reason)
+    public void AddOrSaveProp(int propId, int num, string reason = "")
     {
         // Valid props turn straight into buffs; otherwise the count is stored to be activated
         // later.

@@ -41,11 +41,11 @@ public class SettingEntryBtn : RedPointEntryBtn, IEventHandler<ReadComplainEvent
     }
 
     /// <summary>
-    /// Only refreshes for setting-type red point events; others are ignored.
+    /// Only refreshes for the news red point events, which this button shows; others are ignored.
     /// </summary>
     public void OnNotify(RedPointRefreshEvent message)
     {
-        if (message.redPointType == RedPointRefreshEvent.RedPointType.Setting)
+        if (message.redPointType == RedPointRefreshType.ReadNews)
         {
             RefreshRedPoint();
         }

@@ -28,6 +28,11 @@ public class SingletonPersistent<T> : MonoBehaviour where T : Component
             return instance;
         }
     }
+    // True once an instance exists; unlike Instance it never creates one.
+    public static bool HasInstance
+    {
+        get { return instance != null; }
+    }
     protected virtual void Awake()
     {
         //注销不需要的类

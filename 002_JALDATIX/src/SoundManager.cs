@@ -185,7 +185,7 @@ public class SoundManager : SingletonPersistent<SoundManager> {
         m_AudioRefs.Clear();
         m_AudioWaitPlay.Clear();
     }
-    public void StopMusic(bool isBackground, string audioKey = null) {
+    public void StopMusic(bool isBackground = true, string audioKey = null) {
         if (isBackground) {
             m_BgAudioSource.Stop();
             m_BgAudioSource.clip = null;

@@ -49,7 +49,7 @@ public class SpineGraphic : MonoBehaviour
     slotMap.Clear();
   }
 
-  public virtual void PlayAnimation(string animationName, bool isLoop, string nextAnimation, bool isNextLoop = true, float delay = 0)
+  public virtual void PlayAnimation(string animationName, bool isLoop = false, string nextAnimation = null, bool isNextLoop = true, float delay = 0)
   {
     if (m_Graphic != null && m_Graphic.AnimationState != null)
     {

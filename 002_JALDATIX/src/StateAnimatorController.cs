@@ -7,6 +7,12 @@ using UnityEngine;
 [RequireComponent(typeof(Animator))]
 public class StateAnimatorController : MonoBehaviour
 {
+    // States of a shown effect: it plays in state 0, and close plays it out.
+    public enum humsType
+    {
+        close = 1,
+    }
+
     public int m_State;
 
     protected Animator m_Animator;

@@ -14,7 +14,7 @@ public static class StorageExtension
     /// stays permanent. A timed purchase is added on top of the later of now and the current
     /// expiry. Example: expiry now+100 plus 2 days gives now+100+172800.
     /// </summary>
-    public static void SetOwned(this StorageAvatar _this, int avatarId, int durationDays)
+    public static void SetOwned(this StorageAvatar _this, int avatarId, int durationDays = -1)
     {
         string avatarIdStr = avatarId.ToString();
         int serverTime = NewTimeUtils.GetLocalStableTime();
@@ -210,7 +210,7 @@ public static class StorageExtension
     }
 
 
-    public static bool IsWearing(this StorageAvatar _this, TableAvatar table, bool checkValidity)
+    public static bool IsWearing(this StorageAvatar _this, TableAvatar table, bool checkValidity = false)
     {
         if (table == null)
             return false;
@@ -358,7 +358,7 @@ public static class StorageExtension
     /// device on the server is higher than locally. Both true gives Conflict. Equal versions give
     /// UseLocal.
     /// </summary>
-    public static StorageManager.StorageMergeResult GetMergeResult(StorageVersionMap localVersionMap, StorageVersionMap servVersionMap)
+    public static StorageManager.StorageMergeResult GetMergeResult(this StorageVersionMap localVersionMap, StorageVersionMap servVersionMap)
     {
         string openUDID = DeviceHelper.GetOpenUDID();
 

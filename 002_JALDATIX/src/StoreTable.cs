@@ -65,6 +65,7 @@ public class StoreTable : MonoBehaviour
     {
         if (redPointController != null)
         {
+            RedPointData redPointData = null;
             switch (this.TableType)
             {
                 case StoreTableType.DailyStore:
@@ -72,7 +73,7 @@ public class StoreTable : MonoBehaviour
                     // Free daily box available only when the daily shop is open.
                     if (storeDaily.IsOpen() && storeDaily.CanBuyCount(StoreDaily.StoreDailyBoxType.FreeBox) > 0)
                     {
-                        RedPointData redPointData = new RedPointData();
+                        redPointData = new RedPointData();
                         redPointData.Type = RedPointType.Number;
                         redPointData.Num = 1;                        
                     }
@@ -81,8 +82,8 @@ public class StoreTable : MonoBehaviour
                 default:
                     break;
             }
-            // Show runs for every tab type, whatever the check above found.
-            redPointController.Show();
+            // Show runs for every tab type; with no data from the check above it hides the point.
+            redPointController.Show(redPointData);
         }
     }
 }

@@ -60,6 +60,28 @@ public static class TransformExtension
     }
 
     /// <summary>
+    /// The first T on a child or deeper, depth first (this object itself is not looked at); null
+    /// if none.
+    /// </summary>
+    public static T FindChildTypeRecursive<T>(this Transform _this) where T : Component
+    {
+        for (int i = 0; i < _this.childCount; i++)
+        {
+            Transform child = _this.GetChild(i);
+            T found = child.GetComponent<T>();
+            if (found == null)
+            {
+                found = child.FindChildTypeRecursive<T>();
+            }
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
     /// Children are collected first so the destroy loop does not walk the hierarchy it is changing.
     /// </summary>
     public static void RemoveAllChildren(this Transform parent)

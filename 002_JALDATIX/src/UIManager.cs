@@ -155,6 +155,14 @@ public class UIManager : Singleton<UIManager>
     }
 
     /// <summary>
+    /// Same as OpenPopWindow, handing the loaded window to onLoaded as T.
+    /// </summary>
+    public void OpenPopWindow<T>(string name, Action<T> onLoaded = null, object args = null, Action callBack = null, bool forceOpen = false) where T : UIPopWindow
+    {
+        OpenPopWindow(name, onLoaded == null ? (Action<UIPopWindow>)null : (window) => onLoaded(window as T), args, callBack, forceOpen);
+    }
+
+    /// <summary>
     /// 打开弹窗使用已存在的对象
     /// </summary>
     /// <param name="obj"></param>
@@ -524,7 +532,7 @@ public class UIManager : Singleton<UIManager>
     /// <param name="onCloseEvent"></param>
     /// <param name="autoClose"></param>
     /// <param name="destroyOnLoad"></param>
-    public void ShowMsgBoxByKey(EnumTextKey contentKey, EnumTextKey buttonKey,UIMsgBox.CloseEvent onCloseEvent = null, bool autoClose = true, bool destroyOnLoad = true)
+    public void ShowMsgBoxByKey(EnumTextKey contentKey, EnumTextKey buttonKey = EnumTextKey.common_ok,UIMsgBox.CloseEvent onCloseEvent = null, bool autoClose = true, bool destroyOnLoad = true)
     {
         string content = Singleton<LanguageManager>.instance.GetStringByKey(contentKey);
         string btnText = Singleton<LanguageManager>.instance.GetStringByKey(buttonKey);
@@ -546,7 +554,7 @@ public class UIManager : Singleton<UIManager>
     /// <param name="content"></param>
     /// <param name="btnText"></param>
     /// <param name="onCloseEvent"></param>
-    public void ShowMsgBox(string content, string btnText, UIMsgBox.CloseEvent onCloseEvent = null, bool autoClose = true, bool destroyOnLoad = true, string title = null)
+    public void ShowMsgBox(string content, string btnText = null, UIMsgBox.CloseEvent onCloseEvent = null, bool autoClose = true, bool destroyOnLoad = true, string title = null)
     {
         UIMsgBox window = null;
         LoadWindow("Common/Prefabs/common_notice", (obj) =>

@@ -31,6 +31,13 @@ public class UIMsgBox : UIPopWindow
     public delegate void CloseEvent(object arg = null);
     public event CloseEvent OnCloseEvent;
 
+    // The clicked button index as OnCloseEvent passes it: the first button confirms.
+    public enum ButtonType
+    {
+        OK      = 0,
+        Cancel  = 1,
+    }
+
     protected UIMsgBoxArg m_arg; // MsgArg
     /// <summary>
     /// When set, hiding does not free the window.

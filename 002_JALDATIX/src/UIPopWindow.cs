@@ -48,7 +48,7 @@ public class UIPopWindow : UIBase {
 	
 	protected virtual void OnBtnClose()
 	{
-        SoundManager.Instance.PlayEffectMusic(EnumAudioKey.snd_BtnClose, isplayloopmusic: false);
+        SoundManager.Instance.PlayEffectMusic(EnumAudioKey.snd_BtnClose, loop: false);
 		Close();
 	}
 	
@@ -201,7 +201,7 @@ public class UIPopWindow : UIBase {
 	{
 		base.OnShow ();
 
-        SoundManager.Instance.PlayEffectMusic(EnumAudioKey.snd_PanelIn, isplayloopmusic: false);
+        SoundManager.Instance.PlayEffectMusic(EnumAudioKey.snd_PanelIn, loop: false);
     }
 
     //打开界面动画完成by Animator
@@ -214,7 +214,7 @@ public class UIPopWindow : UIBase {
 	{
 		base.OnHide ();
 
-        SoundManager.Instance.PlayEffectMusic(EnumAudioKey.snd_PanelOut, isplayloopmusic: false);
+        SoundManager.Instance.PlayEffectMusic(EnumAudioKey.snd_PanelOut, loop: false);
     }
 
     public void AddSubWindow(UISubPopWindow window)

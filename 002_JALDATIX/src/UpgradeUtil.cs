@@ -223,7 +223,7 @@ public class UpgradeUtil : Singleton<UpgradeUtil>
                             type = type,
                             m_MapAtlas = atlas,
                         };
-                        UIManager.Instance.OpenPopWindow("cook_upgrade/Prefabs/upgrade", arg: arg);
+                        UIManager.Instance.OpenPopWindow("cook_upgrade/Prefabs/upgrade", args: arg);
                     }
                 });
         };

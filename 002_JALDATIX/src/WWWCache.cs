@@ -244,7 +244,7 @@ public class WWWCache : Singleton<WWWCache>
         }
     }
 
-    public string SaveToCache(string path, byte[] data, bool isTemp)
+    public string SaveToCache(string path, byte[] data, bool isTemp = false)
     {
         string full_path = isTemp ? Path.Combine(tempPath, path) : Path.Combine(cachePath, path);
         using (FileStream file_stream = File.Create(full_path))

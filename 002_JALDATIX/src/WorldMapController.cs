@@ -150,7 +150,7 @@ public class WorldMapController : MonoBehaviour
             downloadSlider.gameObject.SetActive(true);
             // A download already in progress is re-attached with a fixed priority of 10000, so
             // progress and finish callbacks reach this node.
-            SingletonPersistent<GameBundleUtils>.Instance.StartDownloadMap(mapId, 10000, true, OnDownloadFinished, OnDownloadProgress, hideSinglelLoader: false);
+            SingletonPersistent<GameBundleUtils>.Instance.StartDownloadMap(mapId, 10000, true, OnDownloadFinished, OnDownloadProgress, notifyEvent: true);
         }
         else if (state == JALDATIX.Framework.BundleChecker.BundleState.WaitDownLoad)
         {
@@ -255,7 +255,7 @@ public class WorldMapController : MonoBehaviour
         {
             downloadSlider.gameObject.SetActive(true);
             // Priority is 200 minus mapId, so lower map ids rank higher. Map 5 gets 195.
-            SingletonPersistent<GameBundleUtils>.Instance.StartDownloadMap(mapId, 100 + (100 - mapId), true, OnDownloadFinished, OnDownloadProgress, hideSinglelLoader: false);
+            SingletonPersistent<GameBundleUtils>.Instance.StartDownloadMap(mapId, 100 + (100 - mapId), true, OnDownloadFinished, OnDownloadProgress, notifyEvent: true);
         }
     }
 }

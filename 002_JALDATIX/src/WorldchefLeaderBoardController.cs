@@ -87,7 +87,7 @@ public class WorldchefLeaderBoardController : UIPopWindow
     void GetLeaderBoard()
     {
         // A live, displayed activity resets the last fetch time before requesting, so the board is
-        // fetched again. Otherwise the score is force-committed with a single try, and the board
+        // fetched again. Otherwise a pending score is committed with a single try, and the board
         // is fetched whether or not the commit succeeded.
         if (m_Activity.IsOpen() && m_Activity.IsDisplay())
         {
@@ -98,7 +98,7 @@ public class WorldchefLeaderBoardController : UIPopWindow
         {
             m_Activity.GetLeaderBoard().TryCommitUnCommitScore(m_Activity.GetScore(), delegate(bool commitSuccess) {
                 m_Activity.GetLeaderBoard().GetLeadboardInfo(GetLeadboardEnd);
-            }, tryMax:1, forceCommit: true, calNext: false);
+            }, retryCount: 1);
         }
     }
 

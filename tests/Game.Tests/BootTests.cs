@@ -15,7 +15,7 @@ public class BootTests
             Assert.Contains("Scene loaded: AppLoader", run.Log);
             GameManager manager = Object.FindObjectOfType<GameManager>();
             Assert.NotNull(manager);
-            Assert.Equal("GameManager", manager.gameObject.name);
+            Assert.Contains(run.Log, line => line.StartsWith("SchemeParams: Parse"));
             Assert.Null(GameObject.Find("Splash"));
         }
     }

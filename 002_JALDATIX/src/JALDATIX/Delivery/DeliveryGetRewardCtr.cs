@@ -436,7 +436,7 @@ namespace JALDATIX.Delivery
                     SingletonOnce<UIGuider>.Instance.GuidePoint(rect, true, () =>
                     {
                         button.onClick.Invoke();
-                        SingletonOnce<UIGuider>.Instance.GuidePoint(Vector2.zero, 10000.0f, false);
+                        SingletonOnce<UIGuider>.Instance.GuidePoint(Vector2.zero, 10000, false);
                     });
                 });
             }
@@ -456,7 +456,7 @@ namespace JALDATIX.Delivery
                     SingletonOnce<UIGuider>.Instance.GuidePoint(rect, true, () =>
                     {
                         button.onClick.Invoke();
-                        SingletonOnce<UIGuider>.Instance.GuidePoint(Vector2.zero, 10000.0f, false);
+                        SingletonOnce<UIGuider>.Instance.GuidePoint(Vector2.zero, 10000, false);
                     });
                 });
             }

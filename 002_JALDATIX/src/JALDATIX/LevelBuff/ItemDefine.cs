@@ -7,6 +7,9 @@ public enum UpgradeType
     Cook        = 0,
     Food        = 1,
     None        = 2,
+    // The cooker upgrade under the names the upgrade data code uses.
+    content     = Cook,
+    Upgrade_cook = Cook,
 }
 
 public enum UpgradePropertyType
