@@ -178,6 +178,9 @@ public class Config
             }
         }
 
+        // Each address is a setting, the environment variable GAME_<type> (e.g. GAME_LOGIN_SERVER_URL);
+        // the fixed addresses above are not called.
+        url = System.Environment.GetEnvironmentVariable("GAME_" + urlType) ?? "";
         return url;
     }
 }

@@ -29,7 +29,7 @@ namespace NTP
 
     public class NtpTimeManager
     {
-        private const int port = 123;
+        private int port = 123;
         private List<RegionURLs> _ntpUrlList;
         /// <summary>
         /// Sockets still open on the callback path. Each is removed once it is closed.
@@ -124,6 +124,17 @@ namespace NTP
 
                 return 0;
             });
+
+            // A setting, GAME_NTP_SERVER ("host:port"), takes the place of the fixed list, which is
+            // not called; with no setting no server is asked.
+            string setting = Environment.GetEnvironmentVariable("GAME_NTP_SERVER");
+            _ntpUrlList.Clear();
+            if (!string.IsNullOrEmpty(setting))
+            {
+                string[] hostPort = setting.Split(':');
+                port = hostPort.Length > 1 ? int.Parse(hostPort[1]) : 123;
+                AddRegionUrl(countryCode, new List<string> { hostPort[0] });
+            }
         }
 
         private void AddRegionUrl(string region, List<string> urls)
