@@ -88,7 +88,7 @@ namespace Device
                 case "android.provider.Settings$Secure":
                     if (method == "getString" && args.Length > 1 && (args[1] as string) == "android_id") return GuestId().Substring(16);
                     return null;
-                case "com.notifications.NotificationCenter": Notifications(method, args); return null;
+                case "com.notifications.NotificationCenter": NotificationCenter(method, args); return null;
                 case "com.nativeshare.NativeShare":
                     if (method == "share") lock (s_Lock) s_SharedTexts.Add(Str(args, 0));
                     return null;
@@ -134,7 +134,7 @@ namespace Device
             return null;
         }
 
-        static void Notifications(string method, object[] args)
+        static void NotificationCenter(string method, object[] args)
         {
             lock (s_Lock)
             {
