@@ -47,11 +47,23 @@ namespace UnityEngine
 
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
+        static int s_PendingIO;
+        /// <summary>Counts a request on the wire (a web call): while one is pending, frames keep to
+        /// real time (one step of wall-clock time each), as on a phone, so the answer arrives within
+        /// the frames it would take there.</summary>
+        public static void BeginIO() { System.Threading.Interlocked.Increment(ref s_PendingIO); }
+        public static void EndIO() { System.Threading.Interlocked.Decrement(ref s_PendingIO); }
+        static void PaceToIO(System.Diagnostics.Stopwatch frameClock)
+        {
+            while (s_PendingIO > 0 && frameClock.ElapsedMilliseconds < FrameStep * 1000f) System.Threading.Thread.Sleep(1);
+        }
+
         /// <summary>Runs the given action at the start of the next frame (native callbacks, queued work).</summary>
         public static void RunNextFrame(Action a) { lock (s_NextFrame) s_NextFrame.Add(a); }
 
         public static void Frame()
         {
+            var frameClock = System.Diagnostics.Stopwatch.StartNew();
             FrameCount++;
             Time.Advance(FrameStep);
             Action[] queued;
@@ -70,6 +82,7 @@ namespace UnityEngine
             Input.EndFrame();
             RunDestroys();
             PlayerPrefs.FlushIfDirty();
+            PaceToIO(frameClock);
         }
 
         static bool IsRunning(MonoBehaviour b) { return !b.m_Destroyed && b.m_Started && b.enabled && b.gameObject.IsLive; }

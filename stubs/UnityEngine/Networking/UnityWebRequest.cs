@@ -39,6 +39,7 @@ namespace UnityEngine.Networking
             var call = new WebCall { m_OnDoneNextFrame = onDoneNextFrame };
             headers = headers != null ? new List<KeyValuePair<string, string>>(headers) : new List<KeyValuePair<string, string>>();
             if (timeoutSeconds > 0) call.m_Cancel.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
+            Engine.BeginIO();
             Task.Run(() => call.Run(url, method ?? "GET", data, contentType, headers));
             return call;
         }
@@ -109,6 +110,7 @@ namespace UnityEngine.Networking
             finally
             {
                 m_Done = true;
+                Engine.EndIO();
                 if (m_OnDoneNextFrame != null) Engine.RunNextFrame(m_OnDoneNextFrame);
             }
         }

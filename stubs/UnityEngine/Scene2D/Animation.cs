@@ -42,6 +42,26 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
 
+        /// <summary>The end events a view gives this animator (its clips are art and not shipped): when
+        /// an event's condition is met, the state it starts ends at once and the event's method is sent
+        /// to the object on the next frame. Conditions: "enable", "trigger:NAME", "int:NAME=V",
+        /// "bool:NAME=V", "state:NAME".</summary>
+        public List<AnimatorEndEvent> m_EndEvents = new List<AnimatorEndEvent>();
+
+        void Raise(string kind, int hash, string value)
+        {
+            foreach (AnimatorEndEvent e in m_EndEvents)
+            {
+                string[] parts = (e.on ?? "").Split(new[] { ':', '=' });
+                if (parts[0] != kind) continue;
+                if (parts.Length > 1 && StringToHash(parts[1]) != hash) continue;
+                if (parts.Length > 2 && parts[2] != value) continue;
+                string method = e.method;
+                Engine.RunNextFrame(() => { if (this && isActiveAndEnabled) gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver); });
+            }
+        }
+        internal override void OnEngineEnable() { Raise("enable", 0, null); }
+
         /// <summary>A stable hash of a name (CRC-32 of its UTF-8 bytes), used for states and parameters.</summary>
         public static int StringToHash(string name) { return (int)Crc32.Compute(Encoding.UTF8.GetBytes(name ?? "")); }
 
@@ -52,17 +72,17 @@ namespace UnityEngine
         public void SetFloat(int id, float value) { m_Floats[id] = value; }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { return m_Floats.TryGetValue(id, out float v) ? v : 0f; }
-        public void SetInteger(string name, int value) { m_Ints[StringToHash(name)] = value; }
-        public void SetInteger(int id, int value) { m_Ints[id] = value; }
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+        public void SetInteger(int id, int value) { m_Ints[id] = value; Raise("int", id, value.ToString()); }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return m_Ints.TryGetValue(id, out int v) ? v : 0; }
-        public void SetBool(string name, bool value) { m_Bools[StringToHash(name)] = value; }
-        public void SetBool(int id, bool value) { m_Bools[id] = value; }
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+        public void SetBool(int id, bool value) { m_Bools[id] = value; Raise("bool", id, value ? "true" : "false"); }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { return m_Bools.TryGetValue(id, out bool v) && v; }
         /// <summary>A trigger stays set until a transition would use it; with no controller graph, until ResetTrigger.</summary>
-        public void SetTrigger(string name) { m_Bools[StringToHash(name)] = true; }
-        public void SetTrigger(int id) { m_Bools[id] = true; }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { m_Bools[id] = true; Raise("trigger", id, null); }
         public void ResetTrigger(string name) { m_Bools[StringToHash(name)] = false; }
         public void ResetTrigger(int id) { m_Bools[id] = false; }
 
@@ -77,6 +97,7 @@ namespace UnityEngine
             int shortHash = StringToHash(dot >= 0 ? name.Substring(dot + 1) : name);
             int fullHash = StringToHash(dot >= 0 ? name : LayerName(l) + "." + name);
             Queue(l, shortHash, fullHash, normalizedTime);
+            Raise("state", shortHash, null);
         }
         public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
         public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
@@ -132,6 +153,13 @@ namespace UnityEngine
                 if (m_Layers[i].m_FullPathHash != 0 && m_Layers[i].m_NormalizedTime < 1f) m_Layers[i].m_NormalizedTime = 1f;
             }
         }
+    }
+
+    [System.Serializable]
+    public class AnimatorEndEvent
+    {
+        public string on;
+        public string method;
     }
 
     /// <summary>The legacy Animation component: a clip played ends at once (it plays during the frame it was started).</summary>
