@@ -61,15 +61,28 @@ public static class Program
 
     static string Arg(string[] parts, int i) { return parts.Length > i ? parts[i] : ""; }
 
-    /// <summary>The active object at a path of names from a scene root, e.g. "LoginLoader/login_copy(Clone)/btn_guest".</summary>
+    /// <summary>The active object at a path of names from a scene root, e.g. "LoginLoader/login_copy(Clone)/login/guest".
+    /// A name may itself hold '/' (a window named after its prefab path).</summary>
     public static GameObject Find(string path)
     {
-        string[] names = path.Split(new[] { '/' }, 2);
         foreach (GameObject root in Engine.Roots())
         {
-            if (root.name != names[0] || !root.activeInHierarchy) continue;
-            Transform t = names.Length == 1 ? root.transform : root.transform.Find(names[1]);
-            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+            GameObject found = Match(root.transform, path);
+            if (found != null) return found;
+        }
+        return null;
+    }
+
+    static GameObject Match(Transform t, string path)
+    {
+        if (!t.gameObject.activeInHierarchy || !path.StartsWith(t.gameObject.name)) return null;
+        string rest = path.Substring(t.gameObject.name.Length);
+        if (rest.Length == 0) return t.gameObject;
+        if (rest[0] != '/') return null;
+        foreach (Transform child in t)
+        {
+            GameObject found = Match(child, rest.Substring(1));
+            if (found != null) return found;
         }
         return null;
     }

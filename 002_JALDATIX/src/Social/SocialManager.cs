@@ -75,7 +75,7 @@ namespace Social
 
         /// <summary>
         /// Signs in to the platform; the callback (may be null) hears whether it worked. An unsupported platform
-        /// fails at once. Without force a session that is already open counts as a success; with force the
+        /// fails on the next frame, as the phone's answer would come. Without force a session that is already open counts as a success; with force the
         /// player signs in again, so the token is a fresh one.
         /// </summary>
         public void Login(SocialPlatformType type, Action<bool> callback, bool force)
@@ -86,7 +86,7 @@ namespace Social
                 Debug.Log("Social: " + type + " is not supported on this device");
                 if (callback != null)
                 {
-                    callback(false);
+                    JALDATIX.Framework.TimerUtil.Timer.StartNextFrame(() => callback(false));
                 }
                 return;
             }
