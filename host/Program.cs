@@ -49,6 +49,7 @@ public static class Program
                 return true;
             case "tree":
                 Console.Write(Tree());
+                Console.WriteLine("> tree: scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
                 return true;
             case "quit":
                 Console.WriteLine("> quit");

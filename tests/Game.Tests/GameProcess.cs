@@ -1,0 +1,71 @@
+// Test helper: the program started as a person starts it (the host, in its own process), with its
+// own data folder and settings, driven by the host's commands; what it prints is kept.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text.Json.Nodes;
+
+public sealed class GameProcess : IDisposable
+{
+    readonly Process m_Process;
+    readonly BlockingCollection<string> m_Lines = new BlockingCollection<string>();
+    public readonly List<string> Output = new List<string>();
+    public readonly string DataDir;
+
+    public GameProcess(string dataDir, string serverUrl = null)
+    {
+        DataDir = dataDir;
+        var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        info.Environment["GAME_PERSISTENT_DATA_PATH"] = dataDir;
+        info.Environment.Remove("GAME_LOGIN_SERVER_URL");
+        info.Environment.Remove("GAME_NTP_SERVER");
+        if (serverUrl != null) info.Environment["GAME_LOGIN_SERVER_URL"] = serverUrl;
+        m_Process = Process.Start(info);
+        m_Process.OutputDataReceived += (s, e) => { if (e.Data != null) m_Lines.Add(e.Data); };
+        m_Process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (Output) Output.Add(e.Data); };
+        m_Process.BeginOutputReadLine();
+        m_Process.BeginErrorReadLine();
+    }
+
+    public static string NewDataDir() { return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")); }
+
+    /// <summary>Sends one command and returns what the program printed until its answer line.</summary>
+    public string Run(string command)
+    {
+        m_Process.StandardInput.WriteLine(command);
+        var said = new List<string>();
+        string line;
+        while (m_Lines.TryTake(out line, TimeSpan.FromSeconds(120)))
+        {
+            lock (Output) Output.Add(line);
+            said.Add(line);
+            if (line.StartsWith("> ")) return string.Join("\n", said);
+        }
+        throw new TimeoutException("no answer to " + command + "\n" + string.Join("\n", said));
+    }
+
+    public bool Printed(string text) { lock (Output) return Output.Exists(l => l.Contains(text)); }
+
+    /// <summary>The save as the game keeps it on the phone (the archive file).</summary>
+    public JsonNode Save() { return JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "archive", "game_data.sav"))); }
+
+    public string GuestId() { return File.ReadAllText(Path.Combine(DataDir, "phone_guest_id.txt")).Trim(); }
+
+    public void Dispose()
+    {
+        if (!m_Process.HasExited)
+        {
+            try { m_Process.StandardInput.WriteLine("quit"); m_Process.StandardInput.Close(); } catch (IOException) { }
+            if (!m_Process.WaitForExit(30000)) m_Process.Kill(true);
+        }
+        m_Process.WaitForExit();
+    }
+}
