@@ -347,7 +347,8 @@ public static class DeviceHelper
 
     public static long GetSystemBootTime()
     {
-#if UNITY_ANDROID
+    // Asked of the same native Utils class as the region, on every device build.
+#if !BUILD_PLATFORM_STEAM && !UNITY_EDITOR
         return Convert.ToInt64(new AndroidJavaClass("com.cooking.cookingdom.Utils").CallStatic<string>("getSystemUpTime"));
         #else
         return 0;

@@ -14,7 +14,7 @@ public sealed class GameProcess : IDisposable
     public readonly List<string> Output = new List<string>();
     public readonly string DataDir;
 
-    public GameProcess(string dataDir, string serverUrl = null)
+    public GameProcess(string dataDir, string serverUrl = null, string ntpServer = null)
     {
         DataDir = dataDir;
         var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"")
@@ -28,6 +28,7 @@ public sealed class GameProcess : IDisposable
         info.Environment.Remove("GAME_LOGIN_SERVER_URL");
         info.Environment.Remove("GAME_NTP_SERVER");
         if (serverUrl != null) info.Environment["GAME_LOGIN_SERVER_URL"] = serverUrl;
+        if (ntpServer != null) info.Environment["GAME_NTP_SERVER"] = ntpServer;
         m_Process = Process.Start(info);
         m_Process.OutputDataReceived += (s, e) => { if (e.Data != null) m_Lines.Add(e.Data); };
         m_Process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (Output) Output.Add(e.Data); };
@@ -57,7 +58,17 @@ public sealed class GameProcess : IDisposable
     /// <summary>The save as the game keeps it on the phone (the archive file).</summary>
     public JsonNode Save() { return JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "archive", "game_data.sav"))); }
 
+    public JsonNode Prefs() { return JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json"))); }
+
     public string GuestId() { return File.ReadAllText(Path.Combine(DataDir, "phone_guest_id.txt")).Trim(); }
+
+    /// <summary>Quits the game as the host's quit command does, and waits for it to end.</summary>
+    public void Quit()
+    {
+        Run("quit");
+        m_Process.StandardInput.Close();
+        m_Process.WaitForExit();
+    }
 
     public void Dispose()
     {
