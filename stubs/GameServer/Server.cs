@@ -1,4 +1,4 @@
-// Stands in for the game's server: the HTTP paths of the game's C2S requests, answered from players and profiles kept in memory, and an NTP answer on UDP.
+// Stands in for the game's server: the HTTP paths of the game's C2S requests, answered from players and profiles kept in memory (the social paths are in Social.cs), and an NTP answer on UDP.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -18,7 +18,7 @@ namespace GameServer
     /// Replies are {"errno":int,"errmsg":string,"data":...}; errno comes from the httperrorcode
     /// table (the game's own file when found, else DefaultCodes).
     /// </summary>
-    public class Server : IDisposable
+    public partial class Server : IDisposable
     {
         /// <summary>The app secret of the build the game runs (Config.GetAppSecret, RELEASE branch).</summary>
         public const string DefaultAppSecret = "YOUR_APP_SECRET";
@@ -26,7 +26,7 @@ namespace GameServer
         /// <summary>The httperrorcode table as the game ships it, relative to the repository root.</summary>
         public const string GameCodesPath = "002_JALDATIX/Assets/StreamingAssets/data_common.ab/httperrorcode.json";
 
-        private class Player
+        private partial class Player
         {
             public int Id;
             public string DeviceId;
@@ -42,14 +42,15 @@ namespace GameServer
             public string FacebookId;
         }
 
-        private delegate JsonObject Handler(Player player, string body);
+        private delegate JsonObject Handler(Player player, string body, NameValueCollection query);
 
         private static readonly DateTime s_NtpEpoch = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
         private readonly object m_Lock = new object();
         private readonly Dictionary<string, Player> m_ByDevice = new Dictionary<string, Player>();
         private readonly Dictionary<string, Player> m_ByToken = new Dictionary<string, Player>();
-        private readonly Dictionary<string, KeyValuePair<string, Handler>> m_Routes = new Dictionary<string, KeyValuePair<string, Handler>>();
+        /// <summary>Keyed by method and path, e.g. "POST /profile/create".</summary>
+        private readonly Dictionary<string, Handler> m_Routes = new Dictionary<string, Handler>();
         private Dictionary<string, int> m_Codes;
         private int m_NextPlayerId = 1;
         private HttpListener m_Http;
@@ -71,6 +72,21 @@ namespace GameServer
         public TimeSpan ClockOffset { get; set; }
         /// <summary>The login reply's data.config; defaults to every section the client reads, empty.</summary>
         public JsonObject ClientConfig { get; set; }
+        // Views of sections of ClientConfig (a section missing from it is made when set).
+        /// <summary>config.versionLimit.minVersion: a client below it must update.</summary>
+        public int MinVersion { get { return ConfigInt("versionLimit", "minVersion"); } set { SetConfig("versionLimit", "minVersion", value); } }
+        /// <summary>config.versionLimit.targetVersion: the version the client is offered.</summary>
+        public int TargetVersion { get { return ConfigInt("versionLimit", "targetVersion"); } set { SetConfig("versionLimit", "targetVersion", value); } }
+        /// <summary>config.switchFlag.vipCustomer.</summary>
+        public int VipCustomer { get { return ConfigInt("switchFlag", "vipCustomer"); } set { SetConfig("switchFlag", "vipCustomer", value); } }
+        /// <summary>config.crossPromo.promotions (the live array; a set value is copied).</summary>
+        public JsonArray CrossPromotions { get { return ConfigValue("crossPromo", "promotions") as JsonArray; } set { SetConfig("crossPromo", "promotions", value); } }
+        /// <summary>config.activities: ActivityRemoteCfg objects (the live array; a set value is copied).</summary>
+        public JsonArray Activities { get { return ConfigValue(null, "activities") as JsonArray; } set { SetConfig(null, "activities", value); } }
+        /// <summary>config.festivalOffers: OfferRemoteCfg objects (the live array; a set value is copied).</summary>
+        public JsonArray FestivalOffers { get { return ConfigValue(null, "festivalOffers") as JsonArray; } set { SetConfig(null, "festivalOffers", value); } }
+        /// <summary>config.piggybank: PiggyBankCfg objects (the live array; a set value is copied).</summary>
+        public JsonArray PiggyBank { get { return ConfigValue(null, "piggybank") as JsonArray; } set { SetConfig(null, "piggybank", value); } }
         /// <summary>The login reply's switchPaymentLevelId; defaults to the client's own default level.</summary>
         public int PaymentLevelId { get; set; }
         /// <summary>Called with one line per request answered (method, path, errno).</summary>
@@ -102,11 +118,12 @@ namespace GameServer
                 ["festivalOffers"] = new JsonArray(),
                 ["piggybank"] = new JsonArray(),
             };
-            m_Routes["/profile/create"] = new KeyValuePair<string, Handler>("POST", CreateProfile);
-            m_Routes["/profile/update"] = new KeyValuePair<string, Handler>("POST", UpdateProfile);
-            m_Routes["/profile/update_delta"] = new KeyValuePair<string, Handler>("POST", UpdateProfileDelta);
-            m_Routes["/profile/get"] = new KeyValuePair<string, Handler>("GET", GetProfile);
-            m_Routes["/session/heartBeat"] = new KeyValuePair<string, Handler>("GET", HeartBeat);
+            m_Routes["POST /profile/create"] = CreateProfile;
+            m_Routes["POST /profile/update"] = UpdateProfile;
+            m_Routes["POST /profile/update_delta"] = UpdateProfileDelta;
+            m_Routes["GET /profile/get"] = GetProfile;
+            m_Routes["GET /session/heartBeat"] = HeartBeat;
+            AddSocialRoutes();
         }
 
         private void Open(int httpPort, int ntpPort, string codesPath)
@@ -285,15 +302,10 @@ namespace GameServer
                 }
                 return Login(body, from);
             }
-            KeyValuePair<string, Handler> route;
-            if (!m_Routes.TryGetValue(path, out route))
+            Handler route;
+            if (!m_Routes.TryGetValue(method + " " + path, out route))
             {
-                status = 404;
-                return Reply("FAILURE", null);
-            }
-            if (method != route.Key)
-            {
-                status = 405;
+                status = m_Routes.ContainsKey("GET " + path) || m_Routes.ContainsKey("POST " + path) ? 405 : 404;
                 return Reply("FAILURE", null);
             }
             Player player;
@@ -302,7 +314,7 @@ namespace GameServer
             {
                 return Reply(failure, null);
             }
-            return route.Value(player, body);
+            return route(player, body, query);
         }
 
         /// <summary>
@@ -337,7 +349,8 @@ namespace GameServer
 
         /// <summary>
         /// Body: C2SLogin's fields. checksum = SHA1hex(deviceId + app secret). The device's player
-        /// (new or known) gets a new session token and secret.
+        /// (new or known; or the player a known facebookToken's social id is bound to, which the
+        /// device then stands for) gets a new session token and secret.
         /// </summary>
         private JsonObject Login(string body, IPEndPoint from)
         {
@@ -351,7 +364,15 @@ namespace GameServer
             {
                 return Reply("CHECKSUM_ERROR", null);
             }
-            Player p = FindOrAddPlayer(deviceId);
+            Player p = FindBySocial(SocialIdOfToken(Str(req, "facebookToken")));
+            if (p != null)
+            {
+                m_ByDevice[deviceId] = p;
+            }
+            else
+            {
+                p = FindOrAddPlayer(deviceId);
+            }
             p.Token = NewHex();
             p.Secret = NewHex();
             p.LastSeenMs = NowMs();
@@ -373,7 +394,7 @@ namespace GameServer
                 ["secret"] = p.Secret,
                 ["playerId"] = p.Id,
                 ["timestamp"] = p.LastSeenMs,
-                ["has_unread_messages"] = false,     // no letters are kept yet
+                ["has_unread_messages"] = p.UnreadReplies > 0,
                 ["config"] = ClientConfig != null ? ClientConfig.DeepClone() : new JsonObject(),
                 ["region"] = new JsonObject
                 {
@@ -394,7 +415,7 @@ namespace GameServer
         }
 
         /// <summary>Body {"storage":{...}}; a player holds one profile, so a second create is PROFILE_EXISTS.</summary>
-        private JsonObject CreateProfile(Player p, string body)
+        private JsonObject CreateProfile(Player p, string body, NameValueCollection query)
         {
             JsonObject storage = BodyStorage(body);
             if (storage == null)
@@ -411,7 +432,7 @@ namespace GameServer
         }
 
         /// <summary>Body {"storage":{...}} replaces the whole stored profile.</summary>
-        private JsonObject UpdateProfile(Player p, string body)
+        private JsonObject UpdateProfile(Player p, string body, NameValueCollection query)
         {
             JsonObject storage = BodyStorage(body);
             if (storage == null)
@@ -428,7 +449,7 @@ namespace GameServer
         /// each set at its path: a number segment indexes an array (growing it with nulls), missing
         /// objects are made on the way. All keys apply, or none (PARAMS_ERROR).
         /// </summary>
-        private JsonObject UpdateProfileDelta(Player p, string body)
+        private JsonObject UpdateProfileDelta(Player p, string body, NameValueCollection query)
         {
             JsonObject delta = ParseObject(body);
             if (delta == null)
@@ -458,7 +479,7 @@ namespace GameServer
             return Reply("SUCCESS", new JsonObject { ["updatedAt"] = p.UpdatedAt });
         }
 
-        private JsonObject GetProfile(Player p, string body)
+        private JsonObject GetProfile(Player p, string body, NameValueCollection query)
         {
             if (p.Storage == null)
             {
@@ -467,7 +488,7 @@ namespace GameServer
             return Reply("SUCCESS", new JsonObject { ["storage"] = p.Storage.DeepClone(), ["updatedAt"] = p.UpdatedAt });
         }
 
-        private JsonObject HeartBeat(Player p, string body)
+        private JsonObject HeartBeat(Player p, string body, NameValueCollection query)
         {
             return Reply("SUCCESS", new JsonObject { ["timestamp"] = NowMs() });
         }
@@ -588,6 +609,41 @@ namespace GameServer
                 m_ByDevice[deviceId] = p;
             }
             return p;
+        }
+
+        private JsonNode ConfigValue(string section, string key)
+        {
+            lock (m_Lock)
+            {
+                var parent = (section == null ? ClientConfig : ClientConfig != null ? ClientConfig[section] : null) as JsonObject;
+                return parent != null ? parent[key] : null;
+            }
+        }
+
+        private int ConfigInt(string section, string key)
+        {
+            int v;
+            JsonNode n = ConfigValue(section, key);
+            return n is JsonValue && int.TryParse(n.ToJsonString().Trim('"'), out v) ? v : 0;
+        }
+
+        private void SetConfig(string section, string key, JsonNode value)
+        {
+            lock (m_Lock)
+            {
+                ClientConfig = ClientConfig ?? new JsonObject();
+                JsonObject parent = ClientConfig;
+                if (section != null)
+                {
+                    parent = ClientConfig[section] as JsonObject;
+                    if (parent == null)
+                    {
+                        parent = new JsonObject();
+                        ClientConfig[section] = parent;
+                    }
+                }
+                parent[key] = value == null ? null : value.DeepClone();
+            }
         }
 
         private JsonObject Reply(string code, JsonNode data)
