@@ -63,27 +63,31 @@ public static class Program
     static string Arg(string[] parts, int i) { return parts.Length > i ? parts[i] : ""; }
 
     /// <summary>The active object at a path of names from a scene root, e.g. "LoginLoader/login_copy(Clone)/login/guest".
-    /// A name may itself hold '/' (a window named after its prefab path).</summary>
+    /// A name may itself hold '/' (a window named after its prefab path); "name[2]" is the third active
+    /// object of that name among its siblings.</summary>
     public static GameObject Find(string path)
     {
-        foreach (GameObject root in Engine.Roots())
-        {
-            GameObject found = Match(root.transform, path);
-            if (found != null) return found;
-        }
-        return null;
+        return Match(Engine.Roots(), path);
     }
 
-    static GameObject Match(Transform t, string path)
+    static GameObject Match(System.Collections.Generic.IEnumerable<GameObject> siblings, string path)
     {
-        if (!t.gameObject.activeInHierarchy || !path.StartsWith(t.gameObject.name)) return null;
-        string rest = path.Substring(t.gameObject.name.Length);
-        if (rest.Length == 0) return t.gameObject;
-        if (rest[0] != '/') return null;
-        foreach (Transform child in t)
+        var seen = new System.Collections.Generic.Dictionary<string, int>();
+        foreach (GameObject go in siblings)
         {
-            GameObject found = Match(child, rest.Substring(1));
-            if (found != null) return found;
+            if (!go.activeInHierarchy) continue;
+            string name = go.name;
+            int index = seen.TryGetValue(name, out int n) ? n : 0;
+            seen[name] = index + 1;
+            foreach (string head in new[] { name + "[" + index + "]", index == 0 ? name : null })
+            {
+                if (head == null || !path.StartsWith(head)) continue;
+                string rest = path.Substring(head.Length);
+                if (rest.Length == 0) return go;
+                if (rest[0] != '/') continue;
+                GameObject found = Match(go.transform.Cast<Transform>().Select(t => t.gameObject), rest.Substring(1));
+                if (found != null) return found;
+            }
         }
         return null;
     }
