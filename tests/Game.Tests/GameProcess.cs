@@ -58,6 +58,18 @@ public sealed class GameProcess : IDisposable
     /// <summary>The save as the game keeps it on the phone (the archive file).</summary>
     public JsonNode Save() { return JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "archive", "game_data.sav"))); }
 
+    /// <summary>Changes the save between two runs, where the game keeps it (the archive file and PlayerPrefs).</summary>
+    public static void PatchSave(string dataDir, Action<JsonNode> change)
+    {
+        string archive = Path.Combine(dataDir, "archive", "game_data.sav"), prefsFile = Path.Combine(dataDir, "PlayerPrefs.json");
+        JsonNode save = JsonNode.Parse(File.ReadAllText(archive));
+        change(save);
+        File.WriteAllText(archive, save.ToJsonString());
+        JsonNode prefs = JsonNode.Parse(File.ReadAllText(prefsFile));
+        prefs["game_data"] = save.ToJsonString();
+        File.WriteAllText(prefsFile, prefs.ToJsonString());
+    }
+
     public JsonNode Prefs() { return JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json"))); }
 
     public string GuestId() { return File.ReadAllText(Path.Combine(DataDir, "phone_guest_id.txt")).Trim(); }

@@ -35,6 +35,7 @@ public class LoginTests
         {
             Login(game);
             Assert.True(game.Printed("Login end online"));
+            Assert.Contains("> tree: scene Level", game.Run("tree"));
             JsonNode profile = JsonNode.Parse(server.GetProfile(game.GuestId()));
             Assert.Equal(server.GetPlayerId(game.GuestId()), (int)game.Save()["basic"]["playerId"]);
             Assert.NotNull(profile["currency"]);
