@@ -1,7 +1,9 @@
 // The start: runs the game on the engine stand-in and reads commands that stand for what a person
-// does to the phone. One line of output a command (or the tree):
+// does to the phone. One line of output a command (or the tree). An argument names the first scene
+// instead of the splash (MapEditor: the map editor).
 //   frames N         run N frames
 //   tap PATH         tap the object at PATH (a UI object gets a pointer click, a level object a finger down and up)
+//   drag PATH DX DY  put a finger on the level object at PATH, move it DX, DY screen units and lift it
 //   type PATH TEXT   type TEXT into the input field at PATH and submit it
 //   tree             print the active objects with their texts
 //   quit             quit the game
@@ -16,7 +18,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Scenes.Launch();
+        Scenes.Launch(args.Length > 0 ? args[0] : "Splash");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -43,6 +45,12 @@ public static class Program
                 GameObject target = parts.Length > 1 ? Find(parts[1]) : null;
                 Console.WriteLine(target == null ? "> tap: no active object " + Arg(parts, 1) : "> tap " + parts[1] + ": " + (Tap(target) ? "handled" : "nothing took it"));
                 return true;
+            case "drag":
+                string[] move = Arg(parts, 2).Split(' ');
+                GameObject dragged = parts.Length > 1 ? Find(parts[1]) : null;
+                if (move.Length != 2) Console.WriteLine("> drag: give PATH DX DY");
+                else Console.WriteLine(dragged == null ? "> drag: no active object " + Arg(parts, 1) : "> drag " + parts[1] + ": " + Drag(dragged, new Vector2(float.Parse(move[0]), float.Parse(move[1]))));
+                return true;
             case "type":
                 GameObject field = parts.Length > 1 ? Find(parts[1]) : null;
                 Console.WriteLine(field == null ? "> type: no active object " + Arg(parts, 1) : "> type " + parts[1] + ": " + (EventSystem.TypeText(field, Arg(parts, 2)) ? "typed" : "no input field"));
@@ -55,7 +63,7 @@ public static class Program
                 Console.WriteLine("> quit");
                 return false;
             default:
-                Console.WriteLine("> unknown command: " + parts[0] + " (frames N, tap PATH, type PATH TEXT, tree, quit)");
+                Console.WriteLine("> unknown command: " + parts[0] + " (frames N, tap PATH, drag PATH DX DY, type PATH TEXT, tree, quit)");
                 return true;
         }
     }
@@ -103,6 +111,24 @@ public static class Program
         Input.SetTouch(0, screen, TouchPhase.Ended);
         Engine.Frame();
         return true;
+    }
+
+    /// <summary>A finger put down on a level object at its screen position, moved by the given screen
+    /// distance over ten frames and lifted; answers where it was lifted.</summary>
+    public static string Drag(GameObject target, Vector2 by)
+    {
+        Camera cam = Camera.main;
+        Vector2 start = cam != null ? (Vector2)cam.WorldToScreenPoint(target.transform.position) : (Vector2)target.transform.position;
+        Input.SetTouch(0, start, TouchPhase.Began);
+        Engine.Frame();
+        for (int i = 1; i <= 10; i++)
+        {
+            Input.SetTouch(0, start + by * (i / 10f), TouchPhase.Moved);
+            Engine.Frame();
+        }
+        Input.SetTouch(0, start + by, TouchPhase.Ended);
+        Engine.Frame();
+        return "lifted at " + (start + by);
     }
 
     /// <summary>The active objects, indented by depth, with the text each shows.</summary>

@@ -128,19 +128,26 @@ public class EditorMap : Map, IEventHandler<ScreenResizeEvent>
     #region Help Functions
 
     /// <summary>
-    /// Always returns null here.
+    /// A copy of the marker prefab under the cook panel; null when the prefab is missing.
     /// </summary>
     public Transform LoadPrototype(string protoName)
     {
-        return null;
+        GameObject prefab = Resources.Load<GameObject>(System.IO.Path.ChangeExtension(m_PrototypePath + protoName, null).Substring("Assets/".Length));
+        return prefab != null ? Instantiate(prefab, m_CookPanel).transform : null;
     }
 
     /// <summary>
-    /// Always returns null here.
+    /// A copy of the label prefab on the map's UI canvas; null when the prefab is missing.
     /// </summary>
     public PrototypeText LoadPrototypeText(string protoName)
     {
-        return null;
+        Transform text = LoadPrototype(protoName);
+        if (text == null)
+        {
+            return null;
+        }
+        text.SetParent(m_CanvasUI.transform, false);
+        return text.GetComponent<PrototypeText>();
     }
 
     #endregion

@@ -89,10 +89,28 @@ namespace UnityEngine
             }
             if (typeof(Transform).IsAssignableFrom(type) && transform.GetType() == type) return transform;
             var c = (Component)Activator.CreateInstance(type, true);
+            ApplyDefaultReferences(c);
             Attach(c);
             c.OnAttached();
             if (IsLive) Engine.ActivateComponent(c);
             return c;
+        }
+
+        static readonly Dictionary<Type, Dictionary<string, object>> s_DefaultReferences = new Dictionary<Type, Dictionary<string, object>>();
+
+        /// <summary>A script's default reference (set on the script asset in the editor): each
+        /// component of that script made by AddComponent starts with the field holding the value.</summary>
+        public static void SetDefaultReference(Type script, string field, object value)
+        {
+            if (s_DefaultReferences.Count == 0) Engine.AddResetHook(s_DefaultReferences.Clear);
+            if (!s_DefaultReferences.TryGetValue(script, out var fields)) s_DefaultReferences[script] = fields = new Dictionary<string, object>();
+            fields[field] = value;
+        }
+
+        static void ApplyDefaultReferences(Component c)
+        {
+            if (!s_DefaultReferences.TryGetValue(c.GetType(), out var fields)) return;
+            foreach (var kv in fields) c.GetType().GetField(kv.Key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.SetValue(c, kv.Value);
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
