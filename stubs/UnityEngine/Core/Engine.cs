@@ -61,6 +61,16 @@ namespace UnityEngine
         /// <summary>Runs the given action at the start of the next frame (native callbacks, queued work).</summary>
         public static void RunNextFrame(Action a) { lock (s_NextFrame) s_NextFrame.Add(a); }
 
+        /// <summary>Runs the given action at the start of the first frame at which the given seconds of
+        /// game time have passed (the next frame for 0): it waits on the next-frame queue.</summary>
+        public static void RunAfter(float seconds, Action a)
+        {
+            float at = Time.time + seconds;
+            Action check = null;
+            check = () => { if (Time.time >= at - 1e-5f) a(); else RunNextFrame(check); };
+            RunNextFrame(check);
+        }
+
         public static void Frame()
         {
             var frameClock = System.Diagnostics.Stopwatch.StartNew();

@@ -44,8 +44,8 @@ namespace UnityEngine
 
         /// <summary>The end events a view gives this animator (its clips are art and not shipped): when
         /// an event's condition is met, the state it starts ends at once and the event's method is sent
-        /// to the object on the next frame. Conditions: "enable", "trigger:NAME", "int:NAME=V",
-        /// "bool:NAME=V", "state:NAME".</summary>
+        /// to the object on the next frame, or once its "after" seconds (the clip's length) have passed.
+        /// Conditions: "enable", "trigger:NAME", "int:NAME=V", "bool:NAME=V", "state:NAME".</summary>
         public List<AnimatorEndEvent> m_EndEvents = new List<AnimatorEndEvent>();
 
         void Raise(string kind, int hash, string value)
@@ -57,7 +57,7 @@ namespace UnityEngine
                 if (parts.Length > 1 && StringToHash(parts[1]) != hash) continue;
                 if (parts.Length > 2 && parts[2] != value) continue;
                 string method = e.method;
-                Engine.RunNextFrame(() => { if (this && isActiveAndEnabled) gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver); });
+                Engine.RunAfter(e.after, () => { if (this && isActiveAndEnabled) gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver); });
             }
         }
         internal override void OnEngineEnable() { Raise("enable", 0, null); }
@@ -160,6 +160,8 @@ namespace UnityEngine
     {
         public string on;
         public string method;
+        /// <summary>Seconds the animation lasts before the method is sent; 0 for the next frame.</summary>
+        public float after;
     }
 
     /// <summary>The legacy Animation component: a clip played ends at once (it plays during the frame it was started).</summary>

@@ -347,8 +347,6 @@ namespace JALDATIX.Delivery
 
         void OnBeginGetReward()
         {
-            // The reward is granted at claim start, before the reward animation ends.
-            Singleton<CurrencyManager>.Instance.IncProps(card.PropsId, card.PropsNum, "tvshopping_reward", false, _ctrl.GetCurrentItemWaitHour().ToString());
             _data.selectedIdx = -1;
             // Marks the parcel sold, so the entry button shows no delivery for it.
             _data.soldFlag = 1;

@@ -1,0 +1,233 @@
+// Activities from the island: each opens from its icon within its time window and pays by its rules.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using Xunit;
+
+public class ActivityTests
+{
+    const string Guest = "tap LoginLoader/login_copy(Clone)/login/guest";
+    const string Icons = "UIRoot/Level/top_ui(Clone)/activity_icons/";
+
+    /// <summary>A player online with the server who has passed levels 1011 and 1021 (the activities open after 1021); change patches the save before the second start.</summary>
+    static GameProcess OnlinePlayer(Server server, Action<JsonNode> change = null)
+    {
+        string dir = GameProcess.NewDataDir();
+        using (var first = new GameProcess(dir, server.Url))
+        {
+            first.Run("frames 200");
+            first.Run(Guest);
+            first.Run("frames 200");
+            first.Quit();
+        }
+        GameProcess.PatchSave(dir, save =>
+        {
+            JsonNode map = save["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1);
+            map["levs"]["1011"] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
+            map["levs"]["1021"] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
+            if (change != null) change(save);
+        });
+        return Restart(dir, server);
+    }
+
+    static GameProcess Restart(string dir, Server server)
+    {
+        var game = new GameProcess(dir, server.Url);
+        game.Run("frames 200");
+        game.Run(Guest);
+        game.Run("frames 400");
+        return game;
+    }
+
+    static JsonObject Window(int activityType, string begin, string end)
+    {
+        return new JsonObject { ["activityType"] = activityType, ["begin"] = begin, ["end"] = end, ["displayEnd"] = end };
+    }
+
+    [Fact]
+    public void AnIconShowsOnlyWithinItsTimeWindow()
+    {
+        using (Server server = Server.Start(0, -1))
+        {
+            string dir;
+            using (GameProcess game = OnlinePlayer(server))
+            {
+                dir = game.DataDir;
+                Assert.Contains("worldchef_icon(Clone)", game.Run("tree"));
+                game.Quit();
+            }
+            string past = DateTime.UtcNow.AddDays(-3).ToString("yyyy-MM-dd HH:mm:ss"), ended = DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-dd HH:mm:ss");
+            server.Activities = new JsonArray { Window(5, past, ended) };
+            using (GameProcess game = Restart(dir, server))
+            {
+                string tree = game.Run("tree");
+                Assert.Contains("activity_icons", tree);
+                Assert.DoesNotContain("worldchef_icon(Clone)", tree);
+            }
+        }
+    }
+
+    [Fact]
+    public void TheWorldChefScoreGoesToTheLeaderboardAndComesBackRanked()
+    {
+        using (Server server = Server.Start(0, -1))
+        {
+            server.AddLeaderboardScore("other-a", 5, 1, "Ann", 50);
+            server.AddLeaderboardScore("other-b", 5, 1, "Bob", 10);
+            server.AddLeaderboardScore("other-c", 5, 1, "Cat", 40);
+            server.AddLeaderboardScore("other-d", 5, 1, "Dan", 35);
+            using (GameProcess game = OnlinePlayer(server, save =>
+            {
+                JsonNode chef = save["activity"]["worldChef"];
+                chef["id"] = 1; chef["c1"] = 25; chef["c2"] = 5;
+            }))
+            {
+                game.Run("tap " + Icons + "right/worldchef_icon(Clone)");
+                game.Run("frames 100");
+                string tree = game.Run("tree");
+                Assert.Matches("WorldChef/Prefabs/ck7_leaderboard", tree);
+                Assert.Matches("name \"Ann\"\\n +score \"50\"", tree);
+                Assert.Matches("rank \"4\"\\n(.*\\n)*? +name \"Player\\d+\"\\n +score \"30\"", tree);
+                Assert.Matches("name \"Bob\"\\n +score \"10\"", tree);
+            }
+        }
+    }
+
+    static int Energy(GameProcess game)
+    {
+        JsonNode sc = game.Save()["currency"]["sc"];
+        return (int)sc["e1"] + (int)sc["e2"];
+    }
+
+    [Fact]
+    public void TheEnergyActivityGivesItsGiftOnceAndOpensFromItsIcon()
+    {
+        using (Server server = Server.Start(0, -1))
+        {
+            string dir;
+            using (GameProcess game = OnlinePlayer(server, save =>
+            {
+                JsonNode sc = save["currency"]["sc"];
+                sc["e1"] = 5; sc["e2"] = 0;
+            }))
+            {
+                dir = game.DataDir;
+                game.Run("tap " + Icons + "right/energy_activity_icon(Clone)");
+                game.Run("frames 30");
+                Assert.Matches("energy_activity/Prefabs/ck7_energy_activity\\n +time \"\\d+d\\d+h\"", game.Run("tree"));
+                game.Quit();
+                Assert.Equal(10, Energy(game));
+            }
+            using (GameProcess game = Restart(dir, server))
+            {
+                game.Run("frames 30");
+                game.Quit();
+                Assert.Equal(10, Energy(game));
+            }
+        }
+    }
+
+    [Fact]
+    public void AReferralCodeIsRecordedAndAFinishedStageIsReportedOnce()
+    {
+        using (Server server = Server.Start(0, -1))
+        {
+            int reports = 0;
+            server.RequestLogged = line => { if (line.Contains("/referral/finishstage")) System.Threading.Interlocked.Increment(ref reports); };
+            string code, friend;
+            using (var referrer = new GameProcess(GameProcess.NewDataDir(), server.Url))
+            {
+                referrer.Run("frames 200");
+                referrer.Run(Guest);
+                referrer.Run("frames 200");
+                referrer.Quit();
+                code = (string)referrer.Save()["activity"]["referral"]["sCode"];
+            }
+            using (GameProcess b = OnlinePlayer(server, save =>
+            {
+                JsonNode r = save["activity"]["referral"];
+                r["oCode"] = code; r["sendStatus"] = -1;
+            }))
+            {
+                friend = b.DataDir;
+                b.Quit();
+                Assert.Equal(1, (int)b.Save()["activity"]["referral"]["sendStatus"]);
+            }
+            for (int i = 0; i < 2; i++)
+            {
+                using (GameProcess b = Restart(friend, server))
+                {
+                    b.Quit();
+                    Assert.Equal(new[] { 1 }, b.Save()["activity"]["referral"]["stageIds"].AsArray().Select(n => (int)n).ToArray());
+                }
+            }
+            Assert.Equal(1, reports);
+        }
+    }
+
+    /// <summary>Coins held, with those still pending (shown by a reward window before they are merged).</summary>
+    static int Coins(GameProcess game)
+    {
+        JsonNode currency = game.Save()["currency"];
+        return (int)currency["sc"]["c1"] + (int)currency["sc"]["c2"] + (int)currency["pc"];
+    }
+
+    static int Diamonds(GameProcess game)
+    {
+        JsonNode sc = game.Save()["currency"]["sc"];
+        return (int)sc["d1"] + (int)sc["d2"];
+    }
+
+    [Fact]
+    public void ADeliveryBoxWaitsItsHoursThenPaysAndTheSecondRewardCostsDiamonds()
+    {
+        const string Delivery = "tap UIRoot/Level/top_ui(Clone)/delivery", Reward = "tap UIRoot/Pop/delivery/Prefabs/delivery/root/get_reward(Clone)/";
+        using (Server server = Server.Start(0, -1))
+        {
+            string dir;
+            using (GameProcess game = OnlinePlayer(server))
+            {
+                dir = game.DataDir;
+                game.Run(Delivery);
+                game.Run("frames 30");
+                Assert.Matches("box0\\n +item0\\n +icon\\n +num \"x200\"(.*\\n)+? +hours \"1h\"", game.Run("tree"));
+                game.Run("tap UIRoot/Pop/delivery/Prefabs/delivery/root/choose_box(Clone)/box0/get");
+                game.Run("frames 30");
+                Assert.Matches("deliverying_box\\(Clone\\)\\n +left \"00:59:\\d\\d\"", game.Run("tree"));
+                game.Quit();
+            }
+            server.ClockOffset = TimeSpan.FromMinutes(30);
+            int coins, diamonds;
+            using (GameProcess game = Restart(dir, server))
+            {
+                game.Run(Delivery);
+                game.Run("frames 30");
+                Assert.Matches("deliverying_box\\(Clone\\)\\n +left \"00:29:\\d\\d\"", game.Run("tree"));
+                game.Quit();
+                coins = Coins(game);
+                diamonds = Diamonds(game);
+            }
+            server.ClockOffset = TimeSpan.FromMinutes(61);
+            using (GameProcess game = Restart(dir, server))
+            {
+                game.Run(Delivery);
+                game.Run("frames 30");
+                game.Run(Reward + "open");
+                game.Run("frames 30");
+                Assert.Matches("card\\n +item\\n +icon\\n +num \"x200\"", game.Run("tree"));
+                game.Run(Reward + "claim");
+                game.Run("frames 90");
+                Assert.Matches("diamond\\n +cost \"4\"", game.Run("tree"));
+                game.Run(Reward + "diamond");
+                game.Run("frames 30");
+                game.Run(Reward + "claim");
+                game.Run("frames 90");
+                Assert.Matches("box0\\n +sold_out\\n", game.Run("tree"));
+                game.Quit();
+                Assert.Equal(coins + 400, Coins(game));
+                Assert.Equal(diamonds - 4, Diamonds(game));
+            }
+        }
+    }
+}
