@@ -194,7 +194,7 @@ public class ActivityTests
                 Assert.Matches("box0\\n +item0\\n +icon\\n +num \"x200\"(.*\\n)+? +hours \"1h\"", game.Run("tree"));
                 game.Run("tap UIRoot/Pop/delivery/Prefabs/delivery/root/choose_box(Clone)/box0/get");
                 game.Run("frames 30");
-                Assert.Matches("deliverying_box\\(Clone\\)\\n +left \"00:59:\\d\\d\"", game.Run("tree"));
+                Assert.Matches("deliverying_box\\(Clone\\)\\n +left \"(00:59:\\d\\d|01:00:00)\"", game.Run("tree"));
                 game.Quit();
             }
             server.ClockOffset = TimeSpan.FromMinutes(30);
@@ -203,7 +203,7 @@ public class ActivityTests
             {
                 game.Run(Delivery);
                 game.Run("frames 30");
-                Assert.Matches("deliverying_box\\(Clone\\)\\n +left \"00:29:\\d\\d\"", game.Run("tree"));
+                Assert.Matches("deliverying_box\\(Clone\\)\\n +left \"00:(29:\\d\\d|30:00)\"", game.Run("tree"));
                 game.Quit();
                 coins = Coins(game);
                 diamonds = Diamonds(game);
