@@ -7,38 +7,19 @@ using Xunit;
 
 public class ActivityTests
 {
-    const string Guest = "tap LoginLoader/login_copy(Clone)/login/guest";
     const string Icons = "UIRoot/Level/top_ui(Clone)/activity_icons/";
 
     /// <summary>A player online with the server who has passed levels 1011 and 1021 (the activities open after 1021); change patches the save before the second start.</summary>
     static GameProcess OnlinePlayer(Server server, Action<JsonNode> change = null)
     {
-        string dir = GameProcess.NewDataDir();
-        using (var first = new GameProcess(dir, server.Url))
+        return Restart(GameProcess.PlayedOnce(save =>
         {
-            first.Run("frames 200");
-            first.Run(Guest);
-            first.Run("frames 200");
-            first.Quit();
-        }
-        GameProcess.PatchSave(dir, save =>
-        {
-            JsonNode map = save["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1);
-            map["levs"]["1011"] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
-            map["levs"]["1021"] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
+            GameProcess.Pass(save, "1011", "1021");
             if (change != null) change(save);
-        });
-        return Restart(dir, server);
+        }, server.Url), server);
     }
 
-    static GameProcess Restart(string dir, Server server)
-    {
-        var game = new GameProcess(dir, server.Url);
-        game.Run("frames 200");
-        game.Run(Guest);
-        game.Run("frames 400");
-        return game;
-    }
+    static GameProcess Restart(string dir, Server server) { return GameProcess.LoggedIn(dir, server.Url); }
 
     static JsonObject Window(int activityType, string begin, string end)
     {
@@ -139,7 +120,7 @@ public class ActivityTests
             using (var referrer = new GameProcess(GameProcess.NewDataDir(), server.Url))
             {
                 referrer.Run("frames 200");
-                referrer.Run(Guest);
+                referrer.Run(GameProcess.Guest);
                 referrer.Run("frames 200");
                 referrer.Quit();
                 code = (string)referrer.Save()["activity"]["referral"]["sCode"];

@@ -8,31 +8,17 @@ using Xunit;
 
 public class DebugToolsTests
 {
-    const string Guest = "tap LoginLoader/login_copy(Clone)/login/guest";
     const string Console = "UIRoot/Pop/Debugger/Prefabs/DebuggerFrame";
 
     /// <summary>A player who has passed level 1011 with 5 energy, back on the island.</summary>
     static GameProcess ReturningPlayer()
     {
-        string dir = GameProcess.NewDataDir();
-        using (var first = new GameProcess(dir))
+        return GameProcess.LoggedIn(GameProcess.PlayedOnce(save =>
         {
-            first.Run("frames 200");
-            first.Run(Guest);
-            first.Run("frames 200");
-            first.Quit();
-        }
-        GameProcess.PatchSave(dir, save =>
-        {
-            save["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1)["levs"]["1011"] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
+            GameProcess.Pass(save, "1011");
             JsonNode sc = save["currency"]["sc"];
             sc["e1"] = 5; sc["e2"] = 0;
-        });
-        var game = new GameProcess(dir);
-        game.Run("frames 200");
-        game.Run(Guest);
-        game.Run("frames 400");
-        return game;
+        }));
     }
 
     static void Gm(GameProcess game, string code)

@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 public sealed class GameProcess : IDisposable
@@ -34,6 +35,40 @@ public sealed class GameProcess : IDisposable
         m_Process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (Output) Output.Add(e.Data); };
         m_Process.BeginOutputReadLine();
         m_Process.BeginErrorReadLine();
+    }
+
+    public const string Guest = "tap LoginLoader/login_copy(Clone)/login/guest";
+
+    /// <summary>A data folder where a new guest has played once (the first start), with the save then changed.</summary>
+    public static string PlayedOnce(Action<JsonNode> change, string serverUrl = null, string ntpServer = null, string dir = null)
+    {
+        dir = dir ?? NewDataDir();
+        using (var first = new GameProcess(dir, serverUrl, ntpServer))
+        {
+            first.Run("frames 200");
+            first.Run(Guest);
+            first.Run("frames 200");
+            first.Quit();
+        }
+        PatchSave(dir, change);
+        return dir;
+    }
+
+    /// <summary>The program started on a data folder and logged in as its guest.</summary>
+    public static GameProcess LoggedIn(string dir, string serverUrl = null, string ntpServer = null)
+    {
+        var game = new GameProcess(dir, serverUrl, ntpServer);
+        game.Run("frames 200");
+        game.Run(Guest);
+        game.Run("frames 400");
+        return game;
+    }
+
+    /// <summary>Marks levels of map 1 passed in a save.</summary>
+    public static void Pass(JsonNode save, params string[] levels)
+    {
+        JsonNode map = save["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1);
+        foreach (string level in levels) map["levs"][level] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
     }
 
     public static string NewDataDir() { return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")); }

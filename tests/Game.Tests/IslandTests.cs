@@ -4,32 +4,17 @@ using Xunit;
 
 public class IslandTests
 {
-    const string Guest = "tap LoginLoader/login_copy(Clone)/login/guest";
     const string Begin = "UIRoot/Pop/Level/Prefabs/start_group";
 
     /// <summary>A player who has passed level 1011, with the given coins, medals and energy.</summary>
     static GameProcess ReturningPlayer(int coins, int medals, int energy)
     {
-        string dir = GameProcess.NewDataDir();
-        using (var first = new GameProcess(dir))
+        return GameProcess.LoggedIn(GameProcess.PlayedOnce(save =>
         {
-            first.Run("frames 200");
-            first.Run(Guest);
-            first.Run("frames 200");
-            first.Quit();
-        }
-        GameProcess.PatchSave(dir, save =>
-        {
-            JsonNode map = save["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1);
-            map["levs"]["1011"] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
+            GameProcess.Pass(save, "1011");
             JsonNode sc = save["currency"]["sc"];
             sc["c1"] = coins; sc["c2"] = 0; sc["f1"] = medals; sc["f2"] = 0; sc["e1"] = energy; sc["e2"] = 0;
-        });
-        var game = new GameProcess(dir);
-        game.Run("frames 200");
-        game.Run(Guest);
-        game.Run("frames 400");
-        return game;
+        }));
     }
 
     static int Sum(JsonNode sc, string a, string b) { return (int)sc[a] + (int)sc[b]; }

@@ -5,12 +5,11 @@ using Xunit;
 
 public class LoginTests
 {
-    const string Guest = "tap LoginLoader/login_copy(Clone)/login/guest";
 
     static void Login(GameProcess game)
     {
         game.Run("frames 300");
-        Assert.Contains("handled", game.Run(Guest));
+        Assert.Contains("handled", game.Run(GameProcess.Guest));
         game.Run("frames 300");
     }
 

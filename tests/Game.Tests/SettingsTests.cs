@@ -4,38 +4,17 @@ using Xunit;
 
 public class SettingsTests
 {
-    public const string Guest = "tap LoginLoader/login_copy(Clone)/login/guest";
     const string Panel = "UIRoot/Pop/setting/Prefabs/setting/panel";
 
     /// <summary>A player who has passed level 1011 and stands on the island (online when a server is given).</summary>
     public static GameProcess OnTheIsland(string dir, string serverUrl = null, System.Action<string> beforeReturn = null)
     {
-        string guestId;
-        using (var first = new GameProcess(dir, serverUrl))
-        {
-            first.Run("frames 200");
-            first.Run(Guest);
-            first.Run("frames 300");
-            first.Quit();
-            guestId = first.GuestId();
-        }
-        GameProcess.PatchSave(dir, save =>
-        {
-            JsonNode map = save["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1);
-            map["levs"]["1011"] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
-        });
-        if (beforeReturn != null) beforeReturn(guestId);
+        GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011"), serverUrl, null, dir);
+        if (beforeReturn != null) beforeReturn(System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "phone_guest_id.txt")).Trim());
         return Again(dir, serverUrl);
     }
 
-    public static GameProcess Again(string dir, string serverUrl = null)
-    {
-        var game = new GameProcess(dir, serverUrl);
-        game.Run("frames 200");
-        game.Run(Guest);
-        game.Run("frames 400");
-        return game;
-    }
+    public static GameProcess Again(string dir, string serverUrl = null) { return GameProcess.LoggedIn(dir, serverUrl); }
 
     static string OpenSettings(GameProcess game)
     {

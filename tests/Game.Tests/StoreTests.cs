@@ -6,7 +6,6 @@ using Xunit;
 
 public class StoreTests
 {
-    const string Guest = "tap LoginLoader/login_copy(Clone)/login/guest";
     const string Store = "UIRoot/Pop/store/Prefabs/store";
     const string Bonus = "UIRoot/Pop/daily_bonus/Prefabs/daily_bonus";
     const string Life = "UIRoot/Pop/store/Prefabs/Buy_life";
@@ -15,34 +14,17 @@ public class StoreTests
     /// NTP server the game's clock is set by it.</summary>
     static string ReturningPlayer(int coins, int diamonds, int energy, string ntp = null, string url = null)
     {
-        string dir = GameProcess.NewDataDir();
-        using (var first = new GameProcess(dir, url, ntp))
+        return GameProcess.PlayedOnce(save =>
         {
-            first.Run("frames 200");
-            first.Run(Guest);
-            first.Run("frames 200");
-            first.Quit();
-        }
-        GameProcess.PatchSave(dir, save =>
-        {
-            JsonNode map = save["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1);
-            map["levs"]["1011"] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
+            GameProcess.Pass(save, "1011");
             JsonNode sc = save["currency"]["sc"];
             sc["c1"] = coins; sc["c2"] = 0; sc["d1"] = diamonds; sc["d2"] = 0; sc["e1"] = energy; sc["e2"] = 0;
             // The last energy point was spent now.
             save["currency"]["etc"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        });
-        return dir;
+        }, url, ntp);
     }
 
-    static GameProcess Island(string dir, string ntp = null, string url = null)
-    {
-        var game = new GameProcess(dir, url, ntp);
-        game.Run("frames 200");
-        game.Run(Guest);
-        game.Run("frames 400");
-        return game;
-    }
+    static GameProcess Island(string dir, string ntp = null, string url = null) { return GameProcess.LoggedIn(dir, url, ntp); }
 
     static int Sum(JsonNode sc, string a, string b) { return (int)sc[a] + (int)sc[b]; }
 
