@@ -56,6 +56,7 @@ public class IslandTopController : UITopWindow, IEventHandler<OfflineStateChange
         }
 
         ShowLevelBtn();
+        Singleton<PromotionManager>.Instance.CanOpenPromotion();
     }
 
     void OnDestroy()

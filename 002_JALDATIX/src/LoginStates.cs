@@ -117,6 +117,7 @@ public class LoginState : ConnectState
 
             Singleton<BackgroundDataManager>.Instance.MinUpdateVersion = protocol.data.config.versionLimit.minVersion;
             Singleton<BackgroundDataManager>.Instance.TargetUpdateVersion = protocol.data.config.versionLimit.targetVersion;
+            Singleton<PromotionManager>.Instance.Init(protocol.data.config.crossPromo);
             Singleton<NetworkManager>.Instance.SetPlayerId(protocol.data.playerId);
             Singleton<NetworkManager>.Instance.token = protocol.data.token;
             Singleton<NetworkManager>.Instance.secret = protocol.data.secret;

@@ -23,6 +23,8 @@ public sealed class OnlineRun : IDisposable
             if (b != null && b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Singleton<>) && !t.ContainsGenericParameters)
                 b.GetMethod("Release", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
         }
+        // So do the event subscriptions of objects an earlier run left behind (a second login-end handler).
+        typeof(EventManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         if (online)
         {
             Server = Server.Start(0, -1);

@@ -6,8 +6,8 @@ using Xunit;
 
 public class VersionUpdateTests
 {
-    // CheckUpdate in the first commit opens nothing, so the test opens the notice by its UIDef name
-    // after login: it reads the notes of the target version the login reply named.
+    // A login reply naming a target version above this build opens the notice (CheckUpdate at the
+    // end of login); it reads the notes of that version.
     [Fact]
     public void TheTargetVersionFromLoginShowsItsNotesAndUpdateOpensTheStore()
     {
@@ -19,7 +19,7 @@ public class VersionUpdateTests
         {
             using (var game = new OnlineRun(true, server => server.TargetVersion = 7))
             {
-                VersionUpdateController window = game.Open<VersionUpdateController>(UIDef.UIVersionUpdate, 60);
+                VersionUpdateController window = UnityEngine.Object.FindObjectOfType<VersionUpdateController>();
                 Assert.Equal("Version 7", window.titleText.text);
                 Assert.Equal("A new island", window.contentText.text);
                 EventSystem.Tap(window.transform.Find("update").gameObject);

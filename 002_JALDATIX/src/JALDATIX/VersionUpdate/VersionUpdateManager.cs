@@ -7,10 +7,15 @@ namespace JALDATIX.VersionUpdate
     public class VersionUpdateManager : Singleton<VersionUpdateManager>
     {
         /// <summary>
-        /// The callback runs at once, with no check. A null callback is ignored.
+        /// Opens the update notice when the login's target version is above this build; the
+        /// callback then runs at once. A null callback is ignored.
         /// </summary>
         public void CheckUpdate(Action onFinished)
         {
+            if (Singleton<BackgroundDataManager>.Instance.TargetUpdateVersion > Config.AndroidBuildNumber)
+            {
+                Singleton<UIManager>.Instance.OpenPopWindow(UIDef.UIVersionUpdate);
+            }
             if (onFinished!=null)
             {
                 onFinished();
