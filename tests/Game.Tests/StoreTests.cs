@@ -290,6 +290,45 @@ public class StoreTests
     }
 
     [Fact]
+    public void WinningALevelPutsItsBonusDiamondsIntoAnUnlockedPiggyBankUpToItsBase()
+    {
+        using (Server server = Server.Start(0, 0))
+        {
+            string ntp = "127.0.0.1:" + server.NtpPort;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            server.PiggyBank = new JsonArray(new JsonObject
+            {
+                ["id"] = 1, ["unlockLevel"] = 1011, ["unlockStartTime"] = now - 3600, ["unlockEndTime"] = now + 7 * 86400, ["duration"] = 7 * 86400,
+                ["open"] = 1, ["buyBase"] = 50, ["limit"] = 200, ["baseFactor"] = 1, ["limitFactor"] = 1, ["maxBuyCount"] = -1, ["shopItemId"] = 4005,
+            });
+            string dir = ReturningPlayer(300, 10, 5, ntp, server.Url);
+            GameProcess.PatchSave(dir, save => save["piggybank"]["piggyBankData"]["piggy-bank-1"] = new JsonObject
+            {
+                ["instanceId"] = "piggy-bank-1", ["storedGems"] = 45, ["buyTimes"] = 0, ["unlockTimstamp"] = now - 600,
+            });
+            using (GameProcess game = Island(dir, ntp, server.Url))
+            {
+                game.Run("tap UIRoot/Level/top_ui(Clone)/debugger");
+                game.Run("frames 30");
+                game.Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/robot");
+                game.Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/close");
+                game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+                game.Run("frames 60");
+                game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
+                game.Run("frames 300");
+                game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
+                game.Run("frames 3600");
+                Assert.Contains("Level/Prefabs/level_successful", game.Run("tree"));
+                game.Quit();
+                // Level 1021 pays 10 bonus diamonds (level.json); below the bank's base of 50 only the 5 that reach it are stored.
+                JsonNode save = game.Save();
+                Assert.Equal(20, Sum(save["currency"]["sc"], "d1", "d2"));
+                Assert.Equal(50, (int)save["piggybank"]["piggyBankData"]["piggy-bank-1"]["storedGems"]);
+            }
+        }
+    }
+
+    [Fact]
     public void APaidPackIsGrantedOnceAndItsUnlimitedEnergyRunsOut()
     {
         // In this process, so that the test itself can make the phone pay.
