@@ -25,17 +25,7 @@ public class ChallengeTests
                 Assert.Matches("goal \"Pass 3 levels\"\\n +self\\n +progress\\n +fg\\n +count \"0/3\"", game.Run("tree"));
                 game.Run("tap " + Window + "/close");
                 game.Run("frames 30");
-                game.Run("tap UIRoot/Level/top_ui(Clone)/debugger");
-                game.Run("frames 30");
-                game.Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/robot");
-                game.Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/close");
-                game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
-                game.Run("frames 60");
-                game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
-                game.Run("frames 300");
-                game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
-                game.Run("frames 3600");
-                Assert.Matches("cooking_challenge_in_level\\(Clone\\)(\\n .*)*?\\n +progress \"1/3\"(\\n .*)*?\\n +Level/Prefabs/level_successful", game.Run("tree"));
+                Assert.Matches("cooking_challenge_in_level\\(Clone\\)(\\n .*)*?\\n +progress \"1/3\"(\\n .*)*?\\n +Level/Prefabs/level_successful", game.RobotPlaysTheNextLevel());
                 game.Run("tap UIRoot/Pop/Level/Prefabs/level_successful/continue");
                 game.Run("frames 400");
                 game.Run(Icon);

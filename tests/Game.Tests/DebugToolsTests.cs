@@ -69,18 +69,9 @@ public class DebugToolsTests
     {
         using (GameProcess game = ReturningPlayer())
         {
-            game.Run("tap UIRoot/Level/top_ui(Clone)/debugger");
-            game.Run("frames 30");
-            game.Run("tap " + Console + "/robot");
-            Assert.Contains("label \"Robot On\"", game.Run("tree"));
-            game.Run("tap " + Console + "/close");
-            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
-            game.Run("frames 60");
-            game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
-            game.Run("frames 300");
-            game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
-            game.Run("frames 3600");
-            Assert.Contains("Level/Prefabs/level_successful", game.Run("tree"));
+            string tree = game.RobotPlaysTheNextLevel();
+            Assert.True(game.Printed("label \"Robot On\""));
+            Assert.Contains("Level/Prefabs/level_successful", tree);
             game.Quit();
             JsonNode levels = game.Save()["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1)["levs"];
             Assert.Equal(1, (int)levels["1021"]["p"]);

@@ -64,6 +64,25 @@ public sealed class GameProcess : IDisposable
         return game;
     }
 
+    /// <summary>From the island: the robot switched on in the debug console plays the next level
+    /// (level 1021 with its story skipped) to its end; returns the tree then (the console's tree is
+    /// printed on the way).</summary>
+    public string RobotPlaysTheNextLevel()
+    {
+        Run("tap UIRoot/Level/top_ui(Clone)/debugger");
+        Run("frames 30");
+        Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/robot");
+        Run("tree");
+        Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/close");
+        Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+        Run("frames 60");
+        Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
+        Run("frames 300");
+        Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
+        Run("frames 3600");
+        return Run("tree");
+    }
+
     /// <summary>Marks levels of map 1 passed in a save.</summary>
     public static void Pass(JsonNode save, params string[] levels)
     {

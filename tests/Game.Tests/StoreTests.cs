@@ -26,6 +26,25 @@ public class StoreTests
 
     static GameProcess Island(string dir, string ntp = null, string url = null) { return GameProcess.LoggedIn(dir, url, ntp); }
 
+    /// <summary>A returning player (10 diamonds) on the island with an unlocked piggy bank holding the given
+    /// diamonds; the server's config sets the bank's base to 50 and its limit to 200, and its NTP the clock.</summary>
+    static GameProcess PiggyBankPlayer(Server server, int storedGems)
+    {
+        string ntp = "127.0.0.1:" + server.NtpPort;
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        server.PiggyBank = new JsonArray(new JsonObject
+        {
+            ["id"] = 1, ["unlockLevel"] = 1011, ["unlockStartTime"] = now - 3600, ["unlockEndTime"] = now + 7 * 86400, ["duration"] = 7 * 86400,
+            ["open"] = 1, ["buyBase"] = 50, ["limit"] = 200, ["baseFactor"] = 1, ["limitFactor"] = 1, ["maxBuyCount"] = -1, ["shopItemId"] = 4005,
+        });
+        string dir = ReturningPlayer(300, 10, 5, ntp, server.Url);
+        GameProcess.PatchSave(dir, save => save["piggybank"]["piggyBankData"]["piggy-bank-1"] = new JsonObject
+        {
+            ["instanceId"] = "piggy-bank-1", ["storedGems"] = storedGems, ["buyTimes"] = 0, ["unlockTimstamp"] = now - 600,
+        });
+        return Island(dir, ntp, server.Url);
+    }
+
     static int Sum(JsonNode sc, string a, string b) { return (int)sc[a] + (int)sc[b]; }
 
     static int Props(JsonNode save, int id)
@@ -261,19 +280,7 @@ public class StoreTests
     {
         using (Server server = Server.Start(0, 0))
         {
-            string ntp = "127.0.0.1:" + server.NtpPort;
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            server.PiggyBank = new JsonArray(new JsonObject
-            {
-                ["id"] = 1, ["unlockLevel"] = 1011, ["unlockStartTime"] = now - 3600, ["unlockEndTime"] = now + 7 * 86400, ["duration"] = 7 * 86400,
-                ["open"] = 1, ["buyBase"] = 50, ["limit"] = 200, ["baseFactor"] = 1, ["limitFactor"] = 1, ["maxBuyCount"] = -1, ["shopItemId"] = 4005,
-            });
-            string dir = ReturningPlayer(300, 10, 5, ntp, server.Url);
-            GameProcess.PatchSave(dir, save => save["piggybank"]["piggyBankData"]["piggy-bank-1"] = new JsonObject
-            {
-                ["instanceId"] = "piggy-bank-1", ["storedGems"] = 60, ["buyTimes"] = 0, ["unlockTimstamp"] = now - 600,
-            });
-            using (GameProcess game = Island(dir, ntp, server.Url))
+            using (GameProcess game = PiggyBankPlayer(server, 60))
             {
                 string bank = game.Run("tree");
                 Assert.Matches("piggy_bank\\n(.*\\n)*? +stored \"60\"", bank);
@@ -294,31 +301,9 @@ public class StoreTests
     {
         using (Server server = Server.Start(0, 0))
         {
-            string ntp = "127.0.0.1:" + server.NtpPort;
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            server.PiggyBank = new JsonArray(new JsonObject
+            using (GameProcess game = PiggyBankPlayer(server, 45))
             {
-                ["id"] = 1, ["unlockLevel"] = 1011, ["unlockStartTime"] = now - 3600, ["unlockEndTime"] = now + 7 * 86400, ["duration"] = 7 * 86400,
-                ["open"] = 1, ["buyBase"] = 50, ["limit"] = 200, ["baseFactor"] = 1, ["limitFactor"] = 1, ["maxBuyCount"] = -1, ["shopItemId"] = 4005,
-            });
-            string dir = ReturningPlayer(300, 10, 5, ntp, server.Url);
-            GameProcess.PatchSave(dir, save => save["piggybank"]["piggyBankData"]["piggy-bank-1"] = new JsonObject
-            {
-                ["instanceId"] = "piggy-bank-1", ["storedGems"] = 45, ["buyTimes"] = 0, ["unlockTimstamp"] = now - 600,
-            });
-            using (GameProcess game = Island(dir, ntp, server.Url))
-            {
-                game.Run("tap UIRoot/Level/top_ui(Clone)/debugger");
-                game.Run("frames 30");
-                game.Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/robot");
-                game.Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/close");
-                game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
-                game.Run("frames 60");
-                game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
-                game.Run("frames 300");
-                game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
-                game.Run("frames 3600");
-                Assert.Contains("Level/Prefabs/level_successful", game.Run("tree"));
+                Assert.Contains("Level/Prefabs/level_successful", game.RobotPlaysTheNextLevel());
                 game.Quit();
                 // Level 1021 pays 10 bonus diamonds (level.json); below the bank's base of 50 only the 5 that reach it are stored.
                 JsonNode save = game.Save();
