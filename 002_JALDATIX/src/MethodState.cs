@@ -116,13 +116,11 @@ public class MethodCookingState : MethodState
         if (mt.ElapsedTime >= mt.CookTime)
         {
             mt.content.ProgressActive = false;
-            // With a burn time, the station stays in Cooking and CookingDone is called again every
-            // frame; only with no burn time does it move to the next state here.
+            // Done follows; with a burn time it counts down to Burn.
             mt.CookingDone();
+            mt.ChangeToNextState();
             if (mt.BurnTime <= 0)
             {
-                mt.ChangeToNextState();
-
                 if (mt.content != null)
                 {
                     mt.content.OnBurnEnd();
@@ -143,16 +141,33 @@ public class MethodDoneState : MethodState
         mt.content.ProgressActive = false;
 
         currentStateType = MethodStateType.Done;
+
+        if (mt.BurnTime > 0)
+        {
+            // The dish waits its burn time under a red bar.
+            mt.ElapsedTime = 0;
+            mt.content.IsProgressRed = true;
+            mt.content.ProgressActive = true;
+        }
     }
 
     public override void OnExit(MethodsProto mt)
     {
-        
+        mt.content.OnBurnEnd();
     }
 
     public override void OnExecute(MethodsProto mt, float dt)
     {
-        
+        if (mt.BurnTime > 0)
+        {
+            mt.content.UpdateRadio((mt.ElapsedTime / mt.BurnTime) * 100f);
+            mt.ElapsedTime += dt;
+            mt.OnBurning(dt);
+            if (mt.ElapsedTime >= mt.BurnTime)
+            {
+                mt.ChangeToNextState();
+            }
+        }
     }
 }
 

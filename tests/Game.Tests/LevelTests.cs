@@ -9,6 +9,7 @@ public class LevelTests
 {
     const string Bread = "tap LevelManager/CookPanel/bread_basket(Clone)";
     const string Coffee = "tap LevelManager/CookPanel/coffee_machine(Clone)";
+    const string Grill = "tap LevelManager/CookPanel/grill(Clone)";
     const string Goal = "UIRoot/Level/main_left(Clone)(Clone)/goal/progress/value";
     const string Left = "UIRoot/Level/main_left(Clone)(Clone)/mode/customers/left";
     const string Pop = "UIRoot/Pop/Level/Prefabs/";
@@ -219,6 +220,34 @@ public class LevelTests
             tree = Until(game, t => Text(t, Goal) != "0/40");
             // globals.json: a first loss with 0 coins gives the whole loseRetryCoinBuffRatioLimit, 1.5, rounded up
             Assert.Equal((int)Math.Ceiling(1.5 * Paid(5, CheckoutPatience(game).Single())) + "/40", Text(tree, Goal));
+        }
+    }
+
+    [Fact]
+    public void AFoodLeftTooLongBurnsIsRefusedAndGoesToTheBin()
+    {
+        string dir = GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011", "1012", "1013", "1021", "1022", "1023"));
+        using (GameProcess game = GameProcess.LoggedIn(dir))
+        {
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            game.Run("tap " + Pop + "start_group/level_group/level_begin/start");
+            // timeline 1031: the first customer orders a grilled sausage (food 4)
+            Until(game, t => Orders(t).Count == 1);
+            game.Run("tap LevelManager/CookPanel/sausage_fridge(Clone)");
+            game.Run("frames 30");
+            game.Run(Grill);
+            // methods.json: the grill cooks 3 s, then the sausage burns in 4 s under a red bar
+            Until(game, t => t.Contains("overheat ["));
+            Until(game, t => !t.Contains("overheat [") && !t.Contains("scorch ["));
+            game.Run(Grill);
+            string tree = Until(game, t => Hands(t).Contains(4));
+            game.Run("tap " + Orders(tree)[0].Button);
+            Assert.Equal(new[] { 4 }, Hands(game.Run("frames 60") + game.Run("tree")));
+            game.Run("tap LevelManager/CookPanel/trash_bin(Clone)");
+            Until(game, t => Hands(t).Length == 0);
+            // globals.json: the bin fines half the price, 8 at upgrade level 1
+            Assert.True(game.Printed("drop food total price 4"));
         }
     }
 
