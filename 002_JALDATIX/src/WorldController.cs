@@ -260,7 +260,7 @@ public class WorldController : SingletonOnce<WorldController>,  IEventHandler<Ma
 
     /// <summary>
     /// Builds the popup chain back to front: each Check wraps the step passed in, so the last
-    /// wrapper is the first to run. Effective order is MainTable activity, piggy bank, packs, Icon
+    /// wrapper is the first to run. Effective order is referral reward, MainTable activity, piggy bank, packs, Icon
     /// activity, rewards, fanpage, FB bind, daily bonus, avatar validity, and finally OnLastStep.
     /// Each popup must invoke its continuation, or the chain stops there.
     /// </summary>
@@ -280,6 +280,7 @@ public class WorldController : SingletonOnce<WorldController>,  IEventHandler<Ma
         last = CheckPacks(last);
         last = CheckPiggyBank(last);
         last = CheckActivity(ActivityManager.ActivityType.MainTable, last);
+        last = CheckReferralReward(last);
         last?.Invoke();
     }
 

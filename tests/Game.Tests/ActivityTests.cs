@@ -110,20 +110,21 @@ public class ActivityTests
     }
 
     [Fact]
-    public void AReferralCodeIsRecordedAndAFinishedStageIsReportedOnce()
+    public void AReferralCodeIsRecordedAndAFinishedStagePaysTheReferrerOnce()
     {
         using (Server server = Server.Start(0, -1))
         {
             int reports = 0;
             server.RequestLogged = line => { if (line.Contains("/referral/finishstage")) System.Threading.Interlocked.Increment(ref reports); };
-            string code, friend;
-            using (var referrer = new GameProcess(GameProcess.NewDataDir(), server.Url))
+            string code, friend, inviter;
+            int diamonds;
+            using (GameProcess referrer = OnlinePlayer(server))
             {
-                referrer.Run("frames 200");
-                referrer.Run(GameProcess.Guest);
-                referrer.Run("frames 200");
+                Assert.DoesNotContain("invite_claim_reward", referrer.Run("tree"));
                 referrer.Quit();
+                inviter = referrer.DataDir;
                 code = (string)referrer.Save()["activity"]["referral"]["sCode"];
+                diamonds = Diamonds(referrer);
             }
             using (GameProcess b = OnlinePlayer(server, save =>
             {
@@ -144,6 +145,20 @@ public class ActivityTests
                 }
             }
             Assert.Equal(1, reports);
+            // activity.json: stage 1 (level 1011) pays reward 5004, 10 diamonds for each friend
+            using (GameProcess referrer = Restart(inviter, server))
+            {
+                string claim = "UIRoot/Pop/referral/Prefabs/invite_claim_reward/";
+                Assert.Contains("1 invited friends passed level 1", referrer.Run("tree"));
+                referrer.Run("tap " + claim + "claim");
+                referrer.Run("frames 60");
+                referrer.Run("tap UIRoot/MsgBox/Get_common(Clone)/ok");
+                referrer.Run("frames 60");
+                referrer.Quit();
+                Assert.Equal(diamonds + 10, Diamonds(referrer));
+            }
+            using (GameProcess referrer = Restart(inviter, server))
+                Assert.DoesNotContain("invite_claim_reward", referrer.Run("tree"));
         }
     }
 
