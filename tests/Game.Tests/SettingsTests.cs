@@ -24,6 +24,26 @@ public class SettingsTests
     }
 
     [Fact]
+    public void SharingFromTheSettingsShowsTheLevelAndCapturesThePictureToShare()
+    {
+        using (GameProcess game = OnTheIsland(GameProcess.NewDataDir()))
+        {
+            OpenSettings(game);
+            game.Run("tap " + Panel + "/share");
+            game.Run("frames 60");
+            const string Share = "UIRoot/Pop/share/Prefabs/share/";
+            // globals.json: ratingNum 98, sharecoinsNum 5 (shown while today's share is not yet made)
+            string tree = game.Run("tree");
+            Assert.Matches("rating \"98% of players like it\"\n +reward\n +num \"5\"", tree);
+            string picture = System.IO.Path.Combine(game.DataDir, "cknetcache", "share.png");
+            game.Run("tap " + Share + "display/share");
+            game.Run("frames 60");
+            Assert.DoesNotContain("share/Prefabs/share", game.Run("tree"));
+            Assert.True(System.IO.File.Exists(picture));
+        }
+    }
+
+    [Fact]
     public void SoundAndMusicSwitchesStickAcrossARestartAndALanguageChangeReloadsTheTexts()
     {
         string dir = GameProcess.NewDataDir();
