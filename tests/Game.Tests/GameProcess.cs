@@ -74,13 +74,19 @@ public sealed class GameProcess : IDisposable
         Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/robot");
         Run("tree");
         Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/close");
-        Run("tap World1(Clone)/island/restaurants/map1/restaurant");
-        Run("frames 60");
-        Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
+        StartTheNextLevel();
         Run("frames 300");
         Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
         Run("frames 3600");
         return Run("tree");
+    }
+
+    /// <summary>From the island: opens the restaurant's level begin and taps start.</summary>
+    public void StartTheNextLevel()
+    {
+        Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+        Run("frames 60");
+        Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
     }
 
     /// <summary>Marks levels of map 1 passed in a save.</summary>

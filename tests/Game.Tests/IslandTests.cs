@@ -47,9 +47,7 @@ public class IslandTests
     {
         using (GameProcess game = ReturningPlayer(300, 3, 0))
         {
-            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
-            game.Run("frames 60");
-            game.Run("tap " + Begin + "/level_group/level_begin/start");
+            game.StartTheNextLevel();
             game.Run("frames 60");
             string tree = game.Run("tree");
             Assert.Contains("store/Prefabs/Buy_life", tree);

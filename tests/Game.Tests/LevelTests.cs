@@ -229,9 +229,7 @@ public class LevelTests
         string dir = GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011", "1012", "1013", "1021", "1022", "1023"));
         using (GameProcess game = GameProcess.LoggedIn(dir))
         {
-            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
-            game.Run("frames 60");
-            game.Run("tap " + Pop + "start_group/level_group/level_begin/start");
+            game.StartTheNextLevel();
             // timeline 1031: the first customer orders a grilled sausage (food 4)
             Until(game, t => Orders(t).Count == 1);
             game.Run("tap LevelManager/CookPanel/sausage_fridge(Clone)");
