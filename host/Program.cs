@@ -42,8 +42,9 @@ public static class Program
                 Console.WriteLine("> frames " + n + ": frame " + Time.frameCount + ", " + Time.time.ToString("0.00") + " s");
                 return true;
             case "tap":
-                GameObject target = parts.Length > 1 ? Find(parts[1]) : null;
-                Console.WriteLine(target == null ? "> tap: no active object " + Arg(parts, 1) : "> tap " + parts[1] + ": " + (Tap(target) ? "handled" : "nothing took it"));
+                string path = line.Substring(parts[0].Length).Trim();
+                GameObject target = path.Length > 0 ? Find(path) : null;
+                Console.WriteLine(target == null ? "> tap: no active object " + path : "> tap " + path + ": " + (Tap(target) ? "handled" : "nothing took it"));
                 return true;
             case "drag":
                 string[] move = Arg(parts, 2).Split(' ');
