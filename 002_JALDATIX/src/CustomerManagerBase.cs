@@ -59,6 +59,7 @@ public class CustomerManagerBase
             // the timeline; it stays -1 when VIP is inactive, and no arrival matches -1.
             m_VipIndex = UnityEngine.Random.Range(0, timeLine.leveltimelineitems.Count);
             Debug.LogFormat("QA-DEBUG: VIP index[start from 0] = {0}", m_VipIndex);
+            Singleton<VipCustomerManager>.Instance.MarkUsed();
         }
     }
 

@@ -182,6 +182,7 @@ public class LoginState : ConnectState
                 Singleton<BackgroundDataManager>.Instance.SetServerSwitchFlag(protocol.data.config.switchFlag);
 
                 Singleton<VipCustomerManager>.Instance.IsOpen = protocol.data.config.switchFlag.vipCustomer == 1;
+                Singleton<VipCustomerManager>.Instance.RandomMapLevel();
             }
 
             if (protocol.data.region != null)

@@ -99,9 +99,9 @@ public class VipCustomerManager : Singleton<VipCustomerManager>
                     // Random.Range on ints excludes the maximum: with current 30, vipMinLevel 5
                     // and range 10 the pick is 20..29.
                     int levelId = UnityEngine.Random.Range(Mathf.Max(Globals.Instance.V.vipMinLevel,currentLevelId -Globals.Instance.V.vipcLevelRange), currentLevelId);
-                    // The stored level packs the map in: map 3, level 25 gives 325. IsActive
-                    // compares levelId against this packed value.
-                    int configure = map.id * 100 + levelId;
+                    // The stored level is the picked stage id itself, which IsActive compares
+                    // with the stage the level runs.
+                    int configure = levelId;
                     vipcConfigures.Add(map.id, configure);
                     activeVipcMaps.Add(map.id);
                 }

@@ -72,6 +72,16 @@ public class DebugToolsTests
             string tree = game.RobotPlaysTheNextLevel();
             Assert.True(game.Printed("label \"Robot On\""));
             Assert.Contains("Level/Prefabs/level_successful", tree);
+            // back on the island, level 2 begins its next stage, 2-2
+            game.Run("tap UIRoot/Pop/Level/Prefabs/level_successful/continue");
+            game.Run("frames 300");
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/levels/content/level_item(Clone)[1]");
+            Assert.Contains("title \"Level 2-2\"", game.Run("tree"));
+            game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
+            game.Run("frames 300");
+            Assert.Contains("> tree: scene Level", game.Run("tree"));
             game.Quit();
             JsonNode levels = game.Save()["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1)["levs"];
             Assert.Equal(1, (int)levels["1021"]["p"]);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using GameServer;
 using Xunit;
 
 public class LevelTests
@@ -276,6 +277,54 @@ public class LevelTests
             Assert.Equal("", Dialog(tree));
             game.Quit();
             Assert.Equal(FirstLevelGuide, (int)game.Save()["guide"]["steps"][0]);
+        }
+    }
+
+    /// <summary>A player online who has passed 1011, 1021 and 1031, in level 2's next stage, 1022,
+    /// begun from the island after the debug console's "vip-customer" clean has picked the VIP level
+    /// anew until it is 1022 (globals.json: past vipMinLevel the pick is a stage in 1021..1030), with
+    /// the console's robot serving.</summary>
+    static GameProcess InStage1022(Server server)
+    {
+        const string Console = "UIRoot/Pop/Debugger/Prefabs/DebuggerFrame";
+        GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011", "1021", "1031"), server.Url), server.Url);
+        // the login picks a VIP level when the server's switch is on
+        Assert.Equal(server.VipCustomer == 1, game.Printed("VIP mapId = 1"));
+        game.Run("tap UIRoot/Level/top_ui(Clone)/debugger");
+        game.Run("frames 30");
+        game.Run("tap " + Console + "/robot");
+        game.Run("tap " + Console + "/clean/list");
+        game.Run("tap " + Console + "/clean/list/Dropdown List/Item 1: 1: vip-customer");
+        for (int i = 0; i < 10 && !game.Printed("VIP mapId = 1, levelId = 1022"); i++) game.Run("tap " + Console + "/clean/run");
+        game.Run("tap " + Console + "/close");
+        game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+        game.Run("frames 60");
+        game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/levels/content/level_item(Clone)[1]");
+        game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
+        return game;
+    }
+
+    [Fact]
+    public void TheServersVipSwitchBringsOneVipCustomerOnThePickedLevelAndCountsTheDay()
+    {
+        using (Server server = Server.Start(0, -1))
+        {
+            server.VipCustomer = 1;
+            using (GameProcess game = InStage1022(server))
+            {
+                // customer.json: the VIP takes the customer row of type 1, whose look is customer_vip
+                Until(game, t => t.Contains("customer_vip(Clone)"));
+                game.Quit();
+                Assert.Equal(1, (int)game.Save()["vipc"]["num"]);
+            }
+            server.VipCustomer = 0;
+            using (GameProcess game = InStage1022(server))
+            {
+                Until(game, t => Orders(t).Count > 0);
+                game.Quit();
+                Assert.False(game.Printed("VIP index"));
+                Assert.Equal(0, (int)game.Save()["vipc"]["num"]);
+            }
         }
     }
 }
