@@ -130,6 +130,8 @@ namespace Device
                     return null;
                 case "getContentResolver":
                     return "android.content.ContentResolver";
+                case "getPackageManager":
+                    return "android.content.pm.PackageManager";
             }
             return null;
         }

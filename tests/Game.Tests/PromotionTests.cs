@@ -18,7 +18,7 @@ public class PromotionTests
                 server.CrossPromotions = new JsonArray { new JsonObject
                 {
                     ["id"] = 1, ["appName"] = "Other Town", ["appId"] = "com.example.other", ["scheme"] = "othertown://",
-                    ["platform"] = new JsonArray { 1 }, ["picture"] = new Uri(pic).AbsoluteUri,
+                    ["platform"] = new JsonArray { 3 }, ["picture"] = new Uri(pic).AbsoluteUri,
                     ["url"] = "https://play.example.com/store/apps/other", ["autoOpen"] = -1
                 } };
                 using (GameProcess game = SettingsTests.OnTheIsland(GameProcess.NewDataDir(), server.Url))

@@ -1,11 +1,11 @@
-// Stand-in for Unity's Application and Screen. The platform is this machine's, not a phone.
+// Stand-in for Unity's Application and Screen. The platform answers as the Android phone the game is built for.
 // persistentDataPath is moved by the GAME_PERSISTENT_DATA_PATH environment variable (or by a test).
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum SystemLanguage
     {
@@ -48,9 +48,8 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string identifier { get; set; } = "com.jaldatix.restaurant";
         public static string version { get; set; } = "1.0.0";
