@@ -1,8 +1,11 @@
-// The survey activity: a tab of the main activity table that shows the running survey (SurveyManager) and marks
-// itself with a red point until the player has opened it for that survey.
 using System;
 using UnityEngine;
 
+/// <summary>
+/// The survey activity: a tab of the main activity table that shows the running survey
+/// (SurveyManager) and marks itself with a red point until the player has opened it for that
+/// survey.
+/// </summary>
 public class ActivitySurvey : MainTableActivity
 {
     public ActivitySurvey(EnumActivityType type, TableActivity activityData)

@@ -1,4 +1,6 @@
-// Where a customer is walking to: nowhere, its seat at the bar, or the exit.
+/// <summary>
+/// Where a customer is walking to: nowhere, its seat at the bar, or the exit.
+/// </summary>
 public enum AimType
 {
     None,

@@ -1,4 +1,3 @@
-// A work area of the level map at run time: its layout data and the cooker (Content) loaded on it.
 using System.Collections.Generic;
 using UnityEngine;
 

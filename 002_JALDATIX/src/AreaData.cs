@@ -1,4 +1,3 @@
-// One work area of the map layout (read by JsonUtility from the map JSON, written by the map editor).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,3 @@
-// The dress-up (avatar) kinds, price kinds and operations, as the avatar table numbers them.
-
 /// <summary>
 /// The avatarType column of the avatar table: the tab an item shows on. Clothes are type 0 (the outfits whose
 /// textures are preloaded); None is no tab.

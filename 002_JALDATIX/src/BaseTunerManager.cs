@@ -1,4 +1,3 @@
-// Tuning switches for testing the level play (read by the cooking states); all off by default.
 /// <summary>
 /// TunerConfig.FoodCookingQuickly starts each cook at a random point of its cook time, so tests of
 /// the level flow get dishes sooner.

@@ -1,4 +1,3 @@
-// Base of the waiter's tasks: go to some tiles, then do something there. Waiter queues and runs them in order.
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,4 +1,6 @@
-// Build flavour that Config picks the server addresses and the app secret by.
+/// <summary>
+/// Build flavour that Config picks the server addresses and the app secret by.
+/// </summary>
 public enum BuildStatus
 {
     DEBUG,

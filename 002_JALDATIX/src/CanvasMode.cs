@@ -1,4 +1,7 @@
-// How a label that follows a world object reaches its canvas; numbered as the engine's canvas render modes.
+/// <summary>
+/// How a label that follows a world object reaches its canvas; numbered as the engine's canvas
+/// render modes.
+/// </summary>
 public enum CanvasMode
 {
     Overlay = 0,    // screen-space overlay canvas

@@ -1,6 +1,9 @@
-// The waiter's task at the end of a level: celebrate (or sulk) where it stands, reporting begin and end.
 using System;
 
+/// <summary>
+/// The waiter's task at the end of a level: celebrate (or sulk) where it stands, reporting begin
+/// and end.
+/// </summary>
 public class CelebrateTask : BasicTask
 {
     public Action onCelebrateBegan;

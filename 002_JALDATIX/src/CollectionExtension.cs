@@ -1,7 +1,10 @@
-// Lists used as stacks and queues (Push/Pop/StackPeek at the end, Dequeue/QueuePeek at the front), dictionary and array helpers.
 using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// Lists used as stacks and queues (Push/Pop/StackPeek at the end, Dequeue/QueuePeek at the front),
+/// dictionary and array helpers.
+/// </summary>
 public static class CollectionExtension
 {
     public static void Push<T>(this List<T> list, T item)

@@ -1,4 +1,3 @@
-// Constants of the level's look, imported with `using static Constants;`.
 /// <summary>
 /// CustomerSortOrder: offsets added to a customer's row order (rows are Map.TILE_ORDERS = 10
 /// apart, so offsets stay within ±9). A walking customer draws above its row (Hand); a seated one

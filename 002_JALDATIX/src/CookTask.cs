@@ -1,6 +1,9 @@
-// The waiter's task from a tap on a cooker: walk to the cooker's area and work it (give, start, or collect food).
 using System.Collections.Generic;
 
+/// <summary>
+/// The waiter's task from a tap on a cooker: walk to the cooker's area and work it (give, start, or
+/// collect food).
+/// </summary>
 public class CookTask : BasicTask
 {
     private readonly AreaBase m_Area;

@@ -1,4 +1,6 @@
-// A hidden persistent behaviour that runs coroutines for code that is not a behaviour itself.
+/// <summary>
+/// A hidden persistent behaviour that runs coroutines for code that is not a behaviour itself.
+/// </summary>
 public class CoroutineProvider : SingletonPersistent<CoroutineProvider>
 {
 }

@@ -1,7 +1,9 @@
-// Crash reporting: while exceptionLogging is on, every exception the game logs is recorded as an error in the
-// game's log (LogMan), tagged with the player's id.
 using UnityEngine;
 
+/// <summary>
+/// Crash reporting: while exceptionLogging is on, every exception the game logs is recorded as an
+/// error in the game's log (LogMan), tagged with the player's id.
+/// </summary>
 public class CrashManager
 {
     /// <summary>

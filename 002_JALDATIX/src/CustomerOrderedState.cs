@@ -1,4 +1,3 @@
-// A customer's state while its order is up: a tap sends the waiter over, and the waiter's dishes are served.
 using System.Collections.Generic;
 
 /// <summary>

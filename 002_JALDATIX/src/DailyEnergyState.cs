@@ -1,4 +1,6 @@
-// State of one daily energy window, as ActivityDailyEnergy.GetState gives it.
+/// <summary>
+/// State of one daily energy window, as ActivityDailyEnergy.GetState gives it.
+/// </summary>
 public enum DailyEnergyState
 {
     DoNotClaim, // the window has not begun

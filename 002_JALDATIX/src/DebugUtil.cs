@@ -1,6 +1,8 @@
-// The game's log helpers: format-style messages passed on to UnityEngine.Debug.
 using UnityEngine;
 
+/// <summary>
+/// The game's log helpers: format-style messages passed on to UnityEngine.Debug.
+/// </summary>
 public static class DebugUtil
 {
     public static void Log(string format, params object[] args)

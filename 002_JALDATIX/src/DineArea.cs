@@ -1,5 +1,3 @@
-// A dining seat of the level map at run time: its layout data and whether a customer holds it.
-
 /// <summary>
 /// Empty seats are handed to arriving customers (Map.GetEmptyDinaArea). Order reserves the seat as
 /// soon as a customer is assigned to it, Sit marks the customer seated, and Leave or Clear free it

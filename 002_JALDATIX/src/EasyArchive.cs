@@ -1,8 +1,10 @@
-// Keeps named save texts as files under the persistent data path.
 using System;
 using System.IO;
 using UnityEngine;
 
+/// <summary>
+/// Keeps named save texts as files under the persistent data path.
+/// </summary>
 public static class EasyArchive
 {
     static string PathOf(string key)

@@ -1,4 +1,7 @@
-// Sound keys of the game: SoundManager plays a key by its name (ToString), which must match audioKey in the audio table.
+/// <summary>
+/// Sound keys of the game: SoundManager plays a key by its name (ToString), which must match
+/// audioKey in the audio table.
+/// </summary>
 public enum EnumAudioKey
 {
     // buttons and panels

@@ -1,4 +1,6 @@
-// Which end of a customer in/out pair the map editor is setting: the entrance or the exit tile.
+/// <summary>
+/// Which end of a customer in/out pair the map editor is setting: the entrance or the exit tile.
+/// </summary>
 public enum EnumInOut
 {
     IN,

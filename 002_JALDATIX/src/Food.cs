@@ -1,4 +1,3 @@
-// A food in play: an order line of a customer, a dish carried by the waiter, or a food shown on a cooker.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-// The root object of a food's look: holds the food's parts (icon prefabs) and places and animates them together.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// A slot of a cooker where a food is shown: on a level look of a Content (ContentLevel.foodMounts).
 using UnityEngine;
 
 /// <summary>

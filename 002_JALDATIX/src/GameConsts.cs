@@ -1,4 +1,3 @@
-// Constant sets the game's tables use.
 public static class GameConsts
 {
     /// <summary>

@@ -1,7 +1,10 @@
-// The loading step in front of a level or a map's upgrade screen: fetches missing map bundles, then goes on.
 using System;
 using JALDATIX.Framework;
 
+/// <summary>
+/// The loading step in front of a level or a map's upgrade screen: fetches missing map bundles,
+/// then goes on.
+/// </summary>
 public class GameLoadingScene
 {
     public static GameLoadingScene Create()

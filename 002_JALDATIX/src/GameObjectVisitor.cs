@@ -1,7 +1,9 @@
-// Walks and clears a GameObject's children: find by name through all descendants, remove all.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Walks and clears a GameObject's children: find by name through all descendants, remove all.
+/// </summary>
 public static class GameObjectVisitor
 {
     //! 递归遍历所有子孙元素，返回第一个名字为name的子元素

@@ -1,7 +1,10 @@
-// A short floating message shown at a point on the effect layer; it rises, fades out and removes itself.
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// A short floating message shown at a point on the effect layer; it rises, fades out and removes
+/// itself.
+/// </summary>
 public class HintText : MonoBehaviour
 {
     public const float Duration = 1.5f;

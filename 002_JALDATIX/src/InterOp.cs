@@ -1,6 +1,9 @@
-// Messages from the game to the native platform layer, through the Android bridge to the SDK class JAVA_CLASS.
 using UnityEngine;
 
+/// <summary>
+/// Messages from the game to the native platform layer, through the Android bridge to the SDK class
+/// JAVA_CLASS.
+/// </summary>
 public static class InterOp
 {
     public const string JAVA_CLASS = "com.mg.sdk.InterOp";

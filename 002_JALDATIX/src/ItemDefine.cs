@@ -1,5 +1,8 @@
-// Item ids of reward letters whose count is a time, not an amount (each id is the number at the end of its name):
-// 18, 20, 21 and 22 hold a duration in seconds, 19 an end time in server seconds.
+/// <summary>
+/// Item ids of reward letters whose count is a time, not an amount (each id is the number at the
+/// end of its name): 18, 20, 21 and 22 hold a duration in seconds, 19 an end time in server
+/// seconds.
+/// </summary>
 public static class ItemDefine
 {
     public const int INFO_XSPIN_ALL_TIME_18 = 18;

@@ -1,4 +1,3 @@
-// Reads and writes lists as bare JSON arrays of rows, the form of every table file, through JsonUtility.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

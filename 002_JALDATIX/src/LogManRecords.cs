@@ -1,5 +1,3 @@
-// The analytics records LogMan fills (one class per action type it sends); each is a GameLog.EventLog whose public
-// fields make the action's JSON value. LogMan reuses them through ObjectPool, so every field is set on each use.
 using System;
 using System.Collections.Generic;
 using GameLog;

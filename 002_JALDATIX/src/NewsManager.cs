@@ -1,6 +1,9 @@
-// The news the settings screen shows: which news items the player has seen (their ids are in the save).
 using System.Collections.Generic;
 
+/// <summary>
+/// The news the settings screen shows: which news items the player has seen (their ids are in the
+/// save).
+/// </summary>
 public class NewsManager
 {
     /// <summary>

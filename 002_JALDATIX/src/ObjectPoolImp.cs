@@ -1,7 +1,10 @@
-// One pool of reusable objects of type T, the kind ObjectPool.Get<T>() hands out: AllocTyped takes a free object
-// (or makes one), Free puts it back. Objects come back as they were left, so the user sets every field it sends.
 using System.Collections.Generic;
 
+/// <summary>
+/// One pool of reusable objects of type T, the kind ObjectPool.Get<T>() hands out: AllocTyped takes
+/// a free object (or makes one), Free puts it back. Objects come back as they were left, so the
+/// user sets every field it sends.
+/// </summary>
 public class ObjectPoolImp<T> : IObjectPool where T : class, new()
 {
     /// <summary>

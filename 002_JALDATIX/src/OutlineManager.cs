@@ -1,4 +1,3 @@
-// Scene-wide outline drawn around the foods shown in order bubbles: holds its draw order and redraw flag.
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,8 @@
-// The waiter's task after a level restart: walk back to the map's start tile (MapData.prepare).
 using System.Collections.Generic;
 
+/// <summary>
+/// The waiter's task after a level restart: walk back to the map's start tile (MapData.prepare).
+/// </summary>
 public class ResetTask : BasicTask
 {
     public ResetTask(Waiter waiter) : base(waiter)

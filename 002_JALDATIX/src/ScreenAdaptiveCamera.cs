@@ -1,4 +1,3 @@
-// Sizes the level's orthographic camera so the whole design area fits the screen, whatever its aspect.
 using UnityEngine;
 
 /// <summary>

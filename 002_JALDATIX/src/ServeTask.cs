@@ -1,6 +1,9 @@
-// The waiter's task from a tap on a customer: walk to the customer's table and serve what it ordered.
 using System.Collections.Generic;
 
+/// <summary>
+/// The waiter's task from a tap on a customer: walk to the customer's table and serve what it
+/// ordered.
+/// </summary>
 public class ServeTask : BasicTask
 {
     private readonly Customer m_Customer;

@@ -1,4 +1,3 @@
-// String helpers, also usable as extension methods.
 public static class StringExtension
 {
     /// <summary>

@@ -1,8 +1,11 @@
-// The player survey: which survey of the survey table runs now (by server time), its questions, the time left,
-// and whether this player has finished it (the finished survey's id is in the save).
 using System;
 using System.Collections.Generic;
 
+/// <summary>
+/// The player survey: which survey of the survey table runs now (by server time), its questions,
+/// the time left, and whether this player has finished it (the finished survey's id is in the
+/// save).
+/// </summary>
 public class SurveyManager
 {
     /// <summary>

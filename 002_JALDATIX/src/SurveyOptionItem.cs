@@ -1,9 +1,11 @@
-// One of the two picture answers of a survey question: shows its picture, reports a tap to the survey window,
-// and shows whether it was the answer chosen.
 using JALDATIX.Survey;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// One of the two picture answers of a survey question: shows its picture, reports a tap to the
+/// survey window, and shows whether it was the answer chosen.
+/// </summary>
 public class SurveyOptionItem : MonoBehaviour
 {
     public Image m_Image;

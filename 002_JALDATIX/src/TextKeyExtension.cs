@@ -1,4 +1,6 @@
-// L(): the localised text of a text key, through LanguageManager.
+/// <summary>
+/// L(): the localised text of a text key, through LanguageManager.
+/// </summary>
 public static class TextKeyExtension
 {
     public static string L(this EnumTextKey key)

@@ -1,4 +1,3 @@
-// A cell of the level map's tile grid: column x, row y; serialized by JsonUtility in the map layout.
 using System;
 
 /// <summary>

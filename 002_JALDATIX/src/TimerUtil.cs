@@ -1,6 +1,8 @@
-// The game's timers reached through a TimerUtil prefix (TimerUtil.Timer.StartNextFrame).
 using JALDATIX.Framework.TimerUtil;
 
+/// <summary>
+/// The game's timers reached through a TimerUtil prefix (TimerUtil.Timer.StartNextFrame).
+/// </summary>
 public static class TimerUtil
 {
     public static class Timer

@@ -1,4 +1,3 @@
-// The persistent UI canvas with one layer per kind of window, the pop-window mask and the touch blocker.
 using UnityEngine;
 using UnityEngine.UI;
 

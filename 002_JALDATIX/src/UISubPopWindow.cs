@@ -1,4 +1,7 @@
-// A pop window shown inside the current pop window; it hides and shows with its parent and is destroyed when it closes.
+/// <summary>
+/// A pop window shown inside the current pop window; it hides and shows with its parent and is
+/// destroyed when it closes.
+/// </summary>
 public class UISubPopWindow : UIPopWindow
 {
     private UIPopWindow m_ParentWindow;

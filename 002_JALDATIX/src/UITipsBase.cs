@@ -1,4 +1,6 @@
-// A floating tip on the tip layer, opened by UIManager.OpenTipWindow.
+/// <summary>
+/// A floating tip on the tip layer, opened by UIManager.OpenTipWindow.
+/// </summary>
 public class UITipsBase : UIBase
 {
     private bool m_IsClosed;

@@ -1,4 +1,6 @@
-// A window on the level or top layer (HUD bars, coin pop-ups, the story panel).
+/// <summary>
+/// A window on the level or top layer (HUD bars, coin pop-ups, the story panel).
+/// </summary>
 public class UITopWindow : UIBase
 {
     private object m_OpenArg;

@@ -1,7 +1,10 @@
-// Small helpers for UI controls: alpha, labels, positions, width, gray look, active state, scrolling to an item.
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// Small helpers for UI controls: alpha, labels, positions, width, gray look, active state,
+/// scrolling to an item.
+/// </summary>
 public static class UIUtils
 {
     static Material s_GrayMaterial;

@@ -1,8 +1,10 @@
-// The upgrade button of the level-fail window: shows how many upgrades the player's coins pay for on the level's
-// map, marks a recommended one, and opens the upgrade window for that map.
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The upgrade button of the level-fail window: shows how many upgrades the player's coins pay for
+/// on the level's map, marks a recommended one, and opens the upgrade window for that map.
+/// </summary>
 public class UpgradeBtn : MonoBehaviour
 {
     public GameObject m_RecommendObj;

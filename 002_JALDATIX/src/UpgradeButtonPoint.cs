@@ -1,6 +1,8 @@
-// One level dot of an upgrade row: shows the item's level as reached, not reached, or locked.
 using UnityEngine;
 
+/// <summary>
+/// One level dot of an upgrade row: shows the item's level as reached, not reached, or locked.
+/// </summary>
 public class UpgradeButtonPoint : MonoBehaviour
 {
     public GameObject m_Upgraded;

@@ -1,9 +1,12 @@
-// The "not enough coins" dialog of the upgrade window: shows the coins and medals an upgrade lacks and their
-// price in diamonds (from the props table); Buy pays the diamonds, grants the shortfall and runs the upgrade.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The "not enough coins" dialog of the upgrade window: shows the coins and medals an upgrade lacks
+/// and their price in diamonds (from the props table); Buy pays the diamonds, grants the shortfall
+/// and runs the upgrade.
+/// </summary>
 public class UpgradeBuyCurrencyDlgCtr : UISubPopWindow
 {
     public GameObject m_CoinNode;

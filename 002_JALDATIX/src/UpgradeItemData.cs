@@ -1,4 +1,6 @@
-// One row of the upgrade window: the upgrade item and whether it has reached its top level.
+/// <summary>
+/// One row of the upgrade window: the upgrade item and whether it has reached its top level.
+/// </summary>
 public class UpgradeItemData
 {
     public UpgradeData Data { get; private set; }

@@ -1,4 +1,3 @@
-// The game's general helpers: clock and days, time texts, weighted picks, search, labels, animator jumps, scroll measures, delays.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,6 +6,10 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The game's general helpers: clock and days, time texts, weighted picks, search, labels, animator
+/// jumps, scroll measures, delays.
+/// </summary>
 public static class Utils
 {
     static readonly DateTime s_Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);

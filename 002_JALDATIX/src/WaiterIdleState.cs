@@ -1,4 +1,3 @@
-// The waiter stands still and starts the next queued task; a finished task may follow up once first.
 /// <summary>
 /// Built with the task just finished (by the walking state), the first idle tick with nothing
 /// queued lets that task follow up where the waiter stands (a cooker that was emptied starts its

@@ -1,4 +1,6 @@
-// Base of the waiter's states: the Waiter runs one at a time (OnEnter, Update every tick, OnExit).
+/// <summary>
+/// Base of the waiter's states: the Waiter runs one at a time (OnEnter, Update every tick, OnExit).
+/// </summary>
 public class WaiterState
 {
     public virtual void OnEnter(Waiter waiter)

@@ -1,4 +1,3 @@
-// The waiter walks to the nearest of some tiles, then idles and lets the task it walks for act there.
 using System.Collections.Generic;
 
 /// <summary>

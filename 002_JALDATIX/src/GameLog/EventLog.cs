@@ -1,9 +1,12 @@
-// Base of every analytics record LogMan sends: the record's public fields become its JSON value.
 using System;
 using UnityEngine;
 
 namespace GameLog
 {
+    /// <summary>
+    /// Base of every analytics record LogMan sends: the record's public fields become its JSON
+    /// value.
+    /// </summary>
     [Serializable]
     public class EventLog
     {

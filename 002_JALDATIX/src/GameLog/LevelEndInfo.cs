@@ -1,9 +1,11 @@
-// The end-of-level record: what happened in one play of a level, filled while it runs and sent as "EndLevel";
-// activities read their task progress (customers, foods) from it.
 using System;
 
 namespace GameLog
 {
+    /// <summary>
+    /// The end-of-level record: what happened in one play of a level, filled while it runs and sent
+    /// as "EndLevel"; activities read their task progress (customers, foods) from it.
+    /// </summary>
     [Serializable]
     public class LevelEndInfo : EventLog
     {

@@ -1,4 +1,3 @@
-// A* path search over the level map's tile grid (4-way moves, blocked tiles excluded).
 using System.Collections.Generic;
 
 namespace NewAStar

@@ -1,4 +1,3 @@
-// Base of the cooking method states (MethodIdleState, MethodCookingState, ... in MethodState.cs).
 namespace QUARINIX
 {
     /// <summary>

@@ -1,6 +1,3 @@
-// The game's social sign-in (Facebook, Apple): the platforms, the binding under way, the tokens and the saved
-// account. The sign-in itself is the phone's service, asked through the Android bridge (class NativeSocialPlatform.
-// JAVA_CLASS); with no such service a platform reports itself unsupported and nothing is logged in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +6,12 @@ using UnityEngine;
 
 namespace Social
 {
+    /// <summary>
+    /// The game's social sign-in (Facebook, Apple): the platforms, the binding under way, the
+    /// tokens and the saved account. The sign-in itself is the phone's service, asked through the
+    /// Android bridge (class NativeSocialPlatform.JAVA_CLASS); with no such service a platform
+    /// reports itself unsupported and nothing is logged in.
+    /// </summary>
     public class SocialManager : SingletonPersistent<SocialManager>
     {
         /// <summary>

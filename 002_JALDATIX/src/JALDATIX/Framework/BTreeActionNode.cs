@@ -1,8 +1,10 @@
-// Behaviour tree leaf that calls an action every tick it runs and returns the action's result.
 using System;
 
 namespace JALDATIX.Framework
 {
+    /// <summary>
+    /// Behaviour tree leaf that calls an action every tick it runs and returns the action's result.
+    /// </summary>
     public class BTreeActionNode : BTreeBaseNode
     {
         private readonly Func<BTreeInput, float, BTreeResult> m_Action;

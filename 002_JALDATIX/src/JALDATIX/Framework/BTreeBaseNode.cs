@@ -1,4 +1,3 @@
-// Base of the behaviour tree nodes: run once per tick for an input, reset, and deep-copied for reuse.
 namespace JALDATIX.Framework
 {
     /// <summary>

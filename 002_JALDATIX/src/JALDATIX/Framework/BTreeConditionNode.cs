@@ -1,4 +1,3 @@
-// Behaviour tree branch: runs a condition, then the node for its success or for its failure.
 namespace JALDATIX.Framework
 {
     /// <summary>

@@ -1,6 +1,9 @@
-// Behaviour tree leaf that waits: RUNNING until the given seconds of ticks have passed, then SUCCESS.
 namespace JALDATIX.Framework
 {
+    /// <summary>
+    /// Behaviour tree leaf that waits: RUNNING until the given seconds of ticks have passed, then
+    /// SUCCESS.
+    /// </summary>
     public class BTreeDelayNode : BTreeBaseNode
     {
         private readonly float m_Seconds;

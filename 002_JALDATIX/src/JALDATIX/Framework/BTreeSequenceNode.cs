@@ -1,4 +1,3 @@
-// Behaviour tree composite that runs its children in order, going on to the next in the same tick when one succeeds.
 using System.Collections.Generic;
 
 namespace JALDATIX.Framework

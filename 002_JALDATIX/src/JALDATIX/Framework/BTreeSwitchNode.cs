@@ -1,4 +1,3 @@
-// Behaviour tree switch: each tick a selector picks a key and only the branch for that key runs.
 using System;
 using System.Collections.Generic;
 

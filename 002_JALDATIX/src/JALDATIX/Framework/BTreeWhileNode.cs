@@ -1,4 +1,3 @@
-// Behaviour tree loop: while the condition does not give the exit result, runs the body once per tick.
 namespace JALDATIX.Framework
 {
     /// <summary>

@@ -1,4 +1,3 @@
-// Tells whether each asset bundle is shipped (InLocal) or still to be fetched; there is no bundle server.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-// Loads the game's asset bundles (<StreamingAssets>/<name>.ab) and their assets, keeping each opened bundle.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,10 @@
-// Fixed places of the game's files (the StreamingAssets folder as a URL).
 using UnityEngine;
 
 namespace JALDATIX.Framework
 {
+    /// <summary>
+    /// Fixed places of the game's files (the StreamingAssets folder as a URL).
+    /// </summary>
     public static class Const
     {
         /// <summary>

@@ -1,9 +1,11 @@
-// A named set of sprites kept as one asset in a bundle; GetSprite picks one by name.
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace JALDATIX.Framework
 {
+    /// <summary>
+    /// A named set of sprites kept as one asset in a bundle; GetSprite picks one by name.
+    /// </summary>
     public class SpriteAssets : ScriptableObject
     {
         public List<Sprite> sprites = new List<Sprite>();

@@ -1,4 +1,3 @@
-// Auto-play for testing (debug menu): plays a level by tapping cookers, customers and the bin as a player would.
 using System.Collections.Generic;
 using UnityEngine;
 

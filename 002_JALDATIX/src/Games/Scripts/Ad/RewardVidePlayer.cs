@@ -1,11 +1,14 @@
-// The reward-video player AdManager drives: per-place limits, daily counts and cool-downs from the adconfig table
-// (type 4 the reward-video main switch, type 5 one row per place) and the save; the video itself comes from the
-// phone's ad SDK through AdHelper, and pays its place's bonus when it closes rewarded.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Games.Scripts.Ad {
+	/// <summary>
+	/// The reward-video player AdManager drives: per-place limits, daily counts and cool-downs from
+	/// the adconfig table (type 4 the reward-video main switch, type 5 one row per place) and the
+	/// save; the video itself comes from the phone's ad SDK through AdHelper, and pays its place's
+	/// bonus when it closes rewarded.
+	/// </summary>
 	public class RewardVidePlayer
 		: AdPlayerBase
 	{

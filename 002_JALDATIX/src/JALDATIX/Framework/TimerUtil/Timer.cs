@@ -1,6 +1,9 @@
-// A handle to one of the game's timers (TimerScheduler): Start, StartNextFrame, Stop, IsActive.
 namespace JALDATIX.Framework.TimerUtil
 {
+    /// <summary>
+    /// A handle to one of the game's timers (TimerScheduler): Start, StartNextFrame, Stop,
+    /// IsActive.
+    /// </summary>
     public struct Timer
     {
         readonly int m_Id;

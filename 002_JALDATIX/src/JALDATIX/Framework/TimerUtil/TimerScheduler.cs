@@ -1,4 +1,3 @@
-// Runs the game's timers on the engine's frames, by real (unscaled) time, from a hidden persistent behaviour.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
