@@ -1,5 +1,5 @@
 // Stands in for the phone's native side of the Android bridge: the native SDK's activity (init, login, pay,
-// fulfilment), the device utilities (region, up-time, android id), notifications, share, InterOp and social.
+// fulfilment), the device utilities (region, up-time, android id), notifications, share and social.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,7 +36,6 @@ namespace Device
         static readonly object s_Lock = new object();
         static readonly List<Notification> s_Notifications = new List<Notification>();
         static readonly List<string> s_SharedTexts = new List<string>();
-        static readonly List<(int Id, string Message)> s_InterOp = new List<(int, string)>();
         static readonly List<string> s_Fulfilments = new List<string>();
         static bool s_Pay;
         static float s_LastRealtime;
@@ -46,8 +45,6 @@ namespace Device
         public static IReadOnlyList<Notification> Notifications { get { lock (s_Lock) return s_Notifications.ToArray(); } }
         /// <summary>Texts handed to the share sheet.</summary>
         public static IReadOnlyList<string> SharedTexts { get { lock (s_Lock) return s_SharedTexts.ToArray(); } }
-        /// <summary>Messages the game sent through InterOp.sendMessageToNative.</summary>
-        public static IReadOnlyList<(int Id, string Message)> InterOpMessages { get { lock (s_Lock) return s_InterOp.ToArray(); } }
         /// <summary>Order ids the game reported fulfilled (ReportAssestFulfillment).</summary>
         public static IReadOnlyList<string> Fulfilments { get { lock (s_Lock) return s_Fulfilments.ToArray(); } }
 
@@ -70,7 +67,6 @@ namespace Device
             {
                 s_Notifications.Clear();
                 s_SharedTexts.Clear();
-                s_InterOp.Clear();
                 s_Fulfilments.Clear();
                 s_Pay = false;
             }
@@ -91,9 +87,6 @@ namespace Device
                 case "com.notifications.NotificationCenter": NotificationCenter(method, args); return null;
                 case "com.nativeshare.NativeShare":
                     if (method == "share") lock (s_Lock) s_SharedTexts.Add(Str(args, 0));
-                    return null;
-                case "com.mg.sdk.InterOp":
-                    if (method == "sendMessageToNative") lock (s_Lock) s_InterOp.Add((Int(args, 0), Str(args, 1)));
                     return null;
                 case "com.mg.sdk.Social": return Social(method, args);
             }

@@ -73,8 +73,6 @@ namespace GameServer
         /// <summary>The login reply's data.config; defaults to every section the client reads, empty.</summary>
         public JsonObject ClientConfig { get; set; }
         // Views of sections of ClientConfig (a section missing from it is made when set).
-        /// <summary>config.versionLimit.minVersion: a client below it must update.</summary>
-        public int MinVersion { get { return ConfigInt("versionLimit", "minVersion"); } set { SetConfig("versionLimit", "minVersion", value); } }
         /// <summary>config.versionLimit.targetVersion: the version the client is offered.</summary>
         public int TargetVersion { get { return ConfigInt("versionLimit", "targetVersion"); } set { SetConfig("versionLimit", "targetVersion", value); } }
         /// <summary>config.switchFlag.vipCustomer.</summary>

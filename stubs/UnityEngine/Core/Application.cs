@@ -89,8 +89,6 @@ namespace UnityEngine
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 }

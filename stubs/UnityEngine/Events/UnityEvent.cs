@@ -32,9 +32,6 @@ namespace UnityEngine.Events
         {
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
-        public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
 
         protected void InvokePersistent(object[] eventArgs)
         {

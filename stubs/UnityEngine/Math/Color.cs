@@ -62,7 +62,6 @@ namespace UnityEngine
     public static class ColorUtility
     {
         static string Hex(float f) { return ((byte)Math.Round(Mathf.Clamp01(f) * 255f)).ToString("X2"); }
-        public static string ToHtmlStringRGB(Color c) { return Hex(c.r) + Hex(c.g) + Hex(c.b); }
         public static string ToHtmlStringRGBA(Color c) { return Hex(c.r) + Hex(c.g) + Hex(c.b) + Hex(c.a); }
         public static bool TryParseHtmlString(string s, out Color color)
         {

@@ -121,7 +121,6 @@ namespace UnityEngine.Networking
         public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
 
         readonly List<KeyValuePair<string, string>> m_Headers = new List<KeyValuePair<string, string>>();
@@ -148,25 +147,11 @@ namespace UnityEngine.Networking
         {
             return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
         }
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var up = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), up);
-        }
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var up = new UploadHandlerRaw(formData.data) { contentType = formData.headers["Content-Type"] };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), up);
-        }
 
         public void SetRequestHeader(string name, string value)
         {
             m_Headers.RemoveAll(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase));
             m_Headers.Add(new KeyValuePair<string, string>(name, value));
-        }
-        public string GetResponseHeader(string name)
-        {
-            return isDone && m_Call.responseHeaders.TryGetValue(name, out string v) ? v : null;
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()

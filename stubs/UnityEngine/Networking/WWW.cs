@@ -61,7 +61,6 @@ namespace UnityEngine
 
         public void Dispose() { m_Call.Abort(); }
 
-        public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
         public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
     }
 

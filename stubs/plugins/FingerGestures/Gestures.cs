@@ -2,7 +2,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Phase of a gesture that lasts over several frames (drag, pinch, twist).
+/// Phase of a gesture that lasts over several frames (drag).
 /// </summary>
 public enum ContinuousGesturePhase
 {
@@ -47,21 +47,12 @@ public class DragGesture : ContinuousGesture
 
 public class SwipeGesture : Gesture
 {
-    public Vector2 Move { get; internal set; }
-    /// <summary>Screen units per second.</summary>
-    public float Velocity { get; internal set; }
 }
 
 public class PinchGesture : ContinuousGesture
 {
-    /// <summary>Change of the gap between the two fingers since the previous report.</summary>
-    public float Delta { get; internal set; }
-    public float Gap { get; internal set; }
 }
 
 public class TwistGesture : ContinuousGesture
 {
-    /// <summary>Degrees turned since the previous report (counter-clockwise positive).</summary>
-    public float DeltaRotation { get; internal set; }
-    public float TotalRotation { get; internal set; }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the finger-gesture library's recognizers: tap, drag, long press, swipe, pinch and twist over the tracked fingers.
+// Stand-in for the finger-gesture library's recognizers: tap and drag over the tracked fingers; long press, swipe,
+// pinch and twist by name only.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -144,163 +145,29 @@ public class DragRecognizer : GestureRecognizer<DragGesture>
 }
 
 /// <summary>
-/// A finger held within MoveTolerance screen units for Duration seconds.
+/// The game looks the long-press, swipe, pinch and twist recognizers up on its input object and
+/// listens to them, but nothing adds them, so they recognise nothing.
 /// </summary>
 public class LongPressRecognizer : GestureRecognizer<LongPressGesture>
 {
-    public float Duration = 1f;
-    public float MoveTolerance = 10f;
-
-    readonly HashSet<Finger> m_Candidates = new HashSet<Finger>();
-
     protected override string DefaultEventMessageName { get { return "OnLongPress"; } }
-
-    internal override void ProcessFrame()
-    {
-        foreach (Finger f in FingerGestures.AllFingers)
-        {
-            if (f.WentDown) m_Candidates.Add(f);
-            if (!m_Candidates.Contains(f)) continue;
-            if (f.WentUp || Vector2.Distance(f.Position, f.StartPosition) > MoveTolerance)
-            {
-                m_Candidates.Remove(f);
-                continue;
-            }
-            if (Time.time - f.StartTime < Duration - 1e-4f) continue;
-            m_Candidates.Remove(f);
-            Raise(Begin(new LongPressGesture(), f));
-        }
-    }
+    internal override void ProcessFrame() { }
 }
 
-/// <summary>
-/// A finger that went down and up within MaxDuration seconds, MinDistance screen units apart, at
-/// MinVelocity screen units per second or faster.
-/// </summary>
 public class SwipeRecognizer : GestureRecognizer<SwipeGesture>
 {
-    public float MinDistance = 40f;
-    public float MaxDuration = 0.5f;
-    public float MinVelocity = 100f;
-
     protected override string DefaultEventMessageName { get { return "OnSwipe"; } }
-
-    internal override void ProcessFrame()
-    {
-        foreach (Finger f in FingerGestures.AllFingers)
-        {
-            if (!f.WentUp) continue;
-            Vector2 move = f.Position - f.StartPosition;
-            float duration = Mathf.Max(Time.time - f.StartTime, 1e-3f);
-            float velocity = move.magnitude / duration;
-            if (move.magnitude < MinDistance || duration > MaxDuration || velocity < MinVelocity) continue;
-            SwipeGesture g = Begin(new SwipeGesture(), f);
-            g.Move = move;
-            g.Velocity = velocity;
-            Raise(g);
-        }
-    }
+    internal override void ProcessFrame() { }
 }
 
-/// <summary>
-/// Follows the first two fingers down; the gesture starts once their measure (gap or angle) has
-/// changed by the threshold, reports each change, and ends when either lifts.
-/// </summary>
-public abstract class TwoFingerRecognizer<T> : GestureRecognizer<T> where T : ContinuousGesture, new()
+public class PinchRecognizer : GestureRecognizer<PinchGesture>
 {
-    Finger m_A, m_B;
-    float m_LastValue, m_Total;
-    T m_Gesture;
-
-    protected abstract float Measure(Vector2 a, Vector2 b);
-    protected abstract float Difference(float now, float before);
-    protected abstract float Threshold { get; }
-    protected abstract void Fill(T gesture, float value, float delta, float total);
-
-    internal override void ProcessFrame()
-    {
-        if (m_A != null && (!m_A.IsDown || !m_B.IsDown))
-        {
-            if (m_Gesture != null) Report(ContinuousGesturePhase.Ended, 0f);
-            m_A = null; m_B = null; m_Gesture = null;
-        }
-        FingerGestures.FingerList touches = FingerGestures.Touches;
-        if (m_A == null)
-        {
-            if (touches.Count < 2) return;
-            m_A = touches[0]; m_B = touches[1];
-            m_LastValue = Measure(m_A.Position, m_B.Position);
-            m_Total = 0f;
-            return;
-        }
-        float value = Measure(m_A.Position, m_B.Position);
-        float delta = Difference(value, m_LastValue);
-        m_LastValue = value;
-        m_Total += delta;
-        if (m_Gesture == null)
-        {
-            if (Mathf.Abs(m_Total) < Threshold) return;
-            m_Gesture = new T();
-            m_Gesture.StartPosition = (m_A.StartPosition + m_B.StartPosition) * 0.5f;
-            m_Gesture.StartTime = Mathf.Max(m_A.StartTime, m_B.StartTime);
-            Report(ContinuousGesturePhase.Started, m_Total);
-        }
-        else if (delta != 0f)
-        {
-            Report(ContinuousGesturePhase.Updated, delta);
-        }
-    }
-
-    void Report(ContinuousGesturePhase phase, float delta)
-    {
-        m_Gesture.Position = (m_A.Position + m_B.Position) * 0.5f;
-        m_Gesture.Phase = phase;
-        Fill(m_Gesture, m_LastValue, delta, m_Total);
-        Raise(m_Gesture);
-    }
-
-    protected override void OnDisable()
-    {
-        base.OnDisable();
-        m_A = null; m_B = null; m_Gesture = null;
-    }
-}
-
-/// <summary>
-/// Two fingers moving apart or together by MinDistance screen units.
-/// </summary>
-public class PinchRecognizer : TwoFingerRecognizer<PinchGesture>
-{
-    public float MinDistance = 5f;
-
     protected override string DefaultEventMessageName { get { return "OnPinch"; } }
-    protected override float Threshold { get { return MinDistance; } }
-    protected override float Measure(Vector2 a, Vector2 b) { return Vector2.Distance(a, b); }
-    protected override float Difference(float now, float before) { return now - before; }
-    protected override void Fill(PinchGesture g, float value, float delta, float total)
-    {
-        g.Gap = value;
-        g.Delta = delta;
-    }
+    internal override void ProcessFrame() { }
 }
 
-/// <summary>
-/// Two fingers turning around each other by MinRotation degrees.
-/// </summary>
-public class TwistRecognizer : TwoFingerRecognizer<TwistGesture>
+public class TwistRecognizer : GestureRecognizer<TwistGesture>
 {
-    public float MinRotation = 5f;
-
     protected override string DefaultEventMessageName { get { return "OnTwist"; } }
-    protected override float Threshold { get { return MinRotation; } }
-    protected override float Measure(Vector2 a, Vector2 b) { return Mathf.Atan2(b.y - a.y, b.x - a.x) * Mathf.Rad2Deg; }
-    protected override float Difference(float now, float before)
-    {
-        return Mathf.Repeat(now - before + 180f, 360f) - 180f;
-    }
-    protected override void Fill(TwistGesture g, float value, float delta, float total)
-    {
-        g.DeltaRotation = delta;
-        g.TotalRotation = total;
-    }
+    internal override void ProcessFrame() { }
 }
