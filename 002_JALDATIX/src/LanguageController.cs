@@ -47,6 +47,8 @@ public class LanguageController : UIPopWindow
                 OnLanguageChanged(item);
             });
             item.Selected = Singleton<LanguageManager>.Instance.IsSelecting(kv.Key);
+            if (Singleton<LanguageManager>.Instance.IsSelecting(kv.Key))
+                _currentItem = item;
         }
         // The template is only a cloning source and is hidden after all items are made.
         languageTemplate.gameObject.SetActive(false);

@@ -58,6 +58,10 @@ public class SettingsTests
             Assert.True(game.Printed("OpenURL: https://play.example.com/store/apps/jaldatix"));
             game.Run("tap " + Panel + "/language");
             game.Run("frames 60");
+            // the language in use (the first) changes nothing
+            game.Run("tap UIRoot/Pop/setting/Prefabs/choose_language/list/content/item(Clone)");
+            game.Run("frames 60");
+            Assert.Contains("> tree: scene Island", game.Run("tree"));
             game.Run("tap UIRoot/Pop/setting/Prefabs/choose_language/list/content/item(Clone)[1]");
             game.Run("frames 300");
             string login = game.Run("tree");
