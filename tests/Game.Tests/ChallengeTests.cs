@@ -1,4 +1,4 @@
-// Job 13b through the start: the challenge against a bot opens from its island icon and is scored from the player's level results.
+// Through the start: the challenge against a bot opens from its island icon and is scored from the player's level results.
 using System;
 using System.Text.Json.Nodes;
 using GameServer;

@@ -1,4 +1,4 @@
-// Jobs 23 and 24 through the start: the debug console and its GM commands, the auto-play robot and
+// Through the start: the debug console and its GM commands, the auto-play robot and
 // the map editor.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 15, dress-up: buying takes its price, wearing changes the avatar, a timed item expires.
+// Dress-up: buying takes its price, wearing changes the avatar, a timed item expires.
 using System.IO;
 using System.Reflection;
 using System.Text.Json.Nodes;
