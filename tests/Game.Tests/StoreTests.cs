@@ -91,6 +91,32 @@ public class StoreTests
     }
 
     [Fact]
+    public void ABoosterNoneOwnedAtLevelBeginIsBoughtInThePropsStoreForDiamonds()
+    {
+        using (GameProcess game = Island(ReturningPlayer(300, 40, 5)))
+        {
+            const string Begin = "UIRoot/Pop/Level/Prefabs/start_group";
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            // The third boost, instant cooking (props row 8: 3 for 30 diamonds), is not owned.
+            game.Run("tap " + Begin + "/level_group/level_begin/boosts/boost(Clone)[2]");
+            game.Run("frames 30");
+            Assert.Matches("Buy_buff\\n +title \"Instant cooking\"(.*\\n)*? +num \"X3\"\\n +desc \"The first dishes of the level cook at once.\"\\n +buy\\n +diamond\\n +price \"30\"", game.Run("tree"));
+            game.Run("tap " + Begin + "/store/Prefabs/Buy_buff/buy");
+            game.Run("frames 30");
+            game.Run("tap UIRoot/MsgBox/Get_common(Clone)/ok");
+            game.Run("frames 30");
+            string bought = game.Run("tree");
+            Assert.DoesNotContain("Buy_buff", bought);
+            Assert.Matches("diamonds\\n +count \"10\"", bought);
+            game.Quit();
+            JsonNode save = game.Save();
+            Assert.Equal(10, Sum(save["currency"]["sc"], "d1", "d2"));
+            Assert.Equal(3, Props(save, 8));
+        }
+    }
+
+    [Fact]
     public void TheStarterPackPopsOnceLevelTwoIsPassedAndGoesToBillingUnpaid()
     {
         string dir = ReturningPlayer(300, 10, 5);
