@@ -192,6 +192,47 @@ public class StoreTests
     }
 
     [Fact]
+    public void TheDailyStoresFreeBoxOpensAndPaysOnceADay()
+    {
+        const string Free = Store + "/daily_list/content/daily_single(Clone)/buy", Box = "UIRoot/MsgBox/Common/Prefabs/common_open_box";
+        using (Server server = Server.Start(0, 0))
+        {
+            string ntp = "127.0.0.1:" + server.NtpPort;
+            string dir = ReturningPlayer(300, 0, 5, ntp);
+            using (GameProcess game = Island(dir, ntp))
+            {
+                game.Run("tap UIRoot/Level/top_ui(Clone)/daily_store");
+                game.Run("frames 60");
+                game.Run("tap " + Free);
+                game.Run("frames 60");
+                // The first tap opens the box (reward pack 6001: 100 coins), the second claims it.
+                game.Run("tap " + Box + "/claim");
+                game.Run("frames 30");
+                Assert.Matches("count \"x100\"\\n(.*\\n)*? +claim\\n +label \"Claim\"", game.Run("tree"));
+                game.Run("tap " + Box + "/claim");
+                game.Run("frames 120");
+                // Once claimed, the row is the ad box, and no video is ready.
+                game.Run("tap " + Free);
+                game.Run("frames 30");
+                string claimed = game.Run("tree");
+                Assert.DoesNotContain("common_open_box", claimed);
+                Assert.Matches("coins\\n +count \"400\"", claimed);
+                Assert.Contains("No video is ready", claimed);
+                game.Quit();
+                Assert.Equal(400, Sum(game.Save()["currency"]["sc"], "c1", "c2"));
+            }
+            server.ClockOffset = TimeSpan.FromDays(1);
+            using (GameProcess game = Island(dir, ntp))
+            {
+                game.Run("tap UIRoot/Level/top_ui(Clone)/daily_store");
+                game.Run("frames 60");
+                Assert.Matches("daily_single\\(Clone\\)\\n(.*\\n)*? +buy\\n +free\\n", game.Run("tree"));
+                game.Quit();
+            }
+        }
+    }
+
+    [Fact]
     public void TheDailyBonusIsClaimedOnceADayAndTheNextDayBringsTheNextReward()
     {
         using (Server server = Server.Start(0, 0))
