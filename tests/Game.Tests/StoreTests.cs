@@ -166,7 +166,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void TheDailyStoreSellsBoostersForCoinsAndBuysTheCoinsShortWithDiamonds()
+    public void TheDailyStoreSellsBoostersForCoinsBuysTheCoinsShortWithDiamondsAndSellsADealOnce()
     {
         string dir = ReturningPlayer(300, 40, 5);
         using (GameProcess game = Island(dir))
@@ -184,8 +184,15 @@ public class StoreTests
             string bought = game.Run("tree");
             Assert.Matches("coins\\n +count \"0\"\\n +diamonds\\n +count \"37\"", bought);
             Assert.Matches("Get_common\\(Clone\\)\\n +rewards\\n +item\\(Clone\\)\\n +buff\\n +num \"x1\"\\n +item", bought);
+            // Sold out, the deal has no buy button: a second tap buys nothing.
+            game.Run("tap UIRoot/MsgBox/Get_common(Clone)/ok");
+            game.Run("frames 30");
+            game.Run("tap " + Store + "/daily_list/content/daily_combination(Clone)/buy");
+            game.Run("frames 30");
+            Assert.DoesNotContain("diamond_exchange", game.Run("tree"));
             game.Quit();
             JsonNode save = game.Save();
+            Assert.Equal(37, Sum(save["currency"]["sc"], "d1", "d2"));
             Assert.Equal(1, (int)save["dailyStore"]["cp"]);
             foreach (JsonNode id in save["dailyStore"]["cpBox"].AsArray()) Assert.True(Props(save, (int)id) >= 1);
         }
