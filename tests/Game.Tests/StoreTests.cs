@@ -91,6 +91,32 @@ public class StoreTests
     }
 
     [Fact]
+    public void ABoosterNoneOwnedAtLevelBeginIsBoughtInThePropsStoreForDiamonds()
+    {
+        using (GameProcess game = Island(ReturningPlayer(300, 40, 5)))
+        {
+            const string Begin = "UIRoot/Pop/Level/Prefabs/start_group";
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            // The third boost, instant cooking (props row 8: 3 for 30 diamonds), is not owned.
+            game.Run("tap " + Begin + "/level_group/level_begin/boosts/boost(Clone)[2]");
+            game.Run("frames 30");
+            Assert.Matches("Buy_buff\\n +title \"Instant cooking\"(.*\\n)*? +num \"X3\"\\n +desc \"The first dishes of the level cook at once.\"\\n +buy\\n +diamond\\n +price \"30\"", game.Run("tree"));
+            game.Run("tap " + Begin + "/store/Prefabs/Buy_buff/buy");
+            game.Run("frames 30");
+            game.Run("tap UIRoot/MsgBox/Get_common(Clone)/ok");
+            game.Run("frames 30");
+            string bought = game.Run("tree");
+            Assert.DoesNotContain("Buy_buff", bought);
+            Assert.Matches("diamonds\\n +count \"10\"", bought);
+            game.Quit();
+            JsonNode save = game.Save();
+            Assert.Equal(10, Sum(save["currency"]["sc"], "d1", "d2"));
+            Assert.Equal(3, Props(save, 8));
+        }
+    }
+
+    [Fact]
     public void TheStarterPackPopsOnceLevelTwoIsPassedAndGoesToBillingUnpaid()
     {
         string dir = ReturningPlayer(300, 10, 5);
@@ -140,7 +166,7 @@ public class StoreTests
     }
 
     [Fact]
-    public void TheDailyStoreSellsBoostersForCoinsAndBuysTheCoinsShortWithDiamonds()
+    public void TheDailyStoreSellsBoostersForCoinsBuysTheCoinsShortWithDiamondsAndSellsADealOnce()
     {
         string dir = ReturningPlayer(300, 40, 5);
         using (GameProcess game = Island(dir))
@@ -158,10 +184,58 @@ public class StoreTests
             string bought = game.Run("tree");
             Assert.Matches("coins\\n +count \"0\"\\n +diamonds\\n +count \"37\"", bought);
             Assert.Matches("Get_common\\(Clone\\)\\n +rewards\\n +item\\(Clone\\)\\n +buff\\n +num \"x1\"\\n +item", bought);
+            // Sold out, the deal has no buy button: a second tap buys nothing.
+            game.Run("tap UIRoot/MsgBox/Get_common(Clone)/ok");
+            game.Run("frames 30");
+            game.Run("tap " + Store + "/daily_list/content/daily_combination(Clone)/buy");
+            game.Run("frames 30");
+            Assert.DoesNotContain("diamond_exchange", game.Run("tree"));
             game.Quit();
             JsonNode save = game.Save();
+            Assert.Equal(37, Sum(save["currency"]["sc"], "d1", "d2"));
             Assert.Equal(1, (int)save["dailyStore"]["cp"]);
             foreach (JsonNode id in save["dailyStore"]["cpBox"].AsArray()) Assert.True(Props(save, (int)id) >= 1);
+        }
+    }
+
+    [Fact]
+    public void TheDailyStoresFreeBoxOpensAndPaysOnceADay()
+    {
+        const string Free = Store + "/daily_list/content/daily_single(Clone)/buy", Box = "UIRoot/MsgBox/Common/Prefabs/common_open_box";
+        using (Server server = Server.Start(0, 0))
+        {
+            string ntp = "127.0.0.1:" + server.NtpPort;
+            string dir = ReturningPlayer(300, 0, 5, ntp);
+            using (GameProcess game = Island(dir, ntp))
+            {
+                game.Run("tap UIRoot/Level/top_ui(Clone)/daily_store");
+                game.Run("frames 60");
+                game.Run("tap " + Free);
+                game.Run("frames 60");
+                // The first tap opens the box (reward pack 6001: 100 coins), the second claims it.
+                game.Run("tap " + Box + "/claim");
+                game.Run("frames 30");
+                Assert.Matches("count \"x100\"\\n(.*\\n)*? +claim\\n +label \"Claim\"", game.Run("tree"));
+                game.Run("tap " + Box + "/claim");
+                game.Run("frames 120");
+                // Once claimed, the row is the ad box, and no video is ready.
+                game.Run("tap " + Free);
+                game.Run("frames 30");
+                string claimed = game.Run("tree");
+                Assert.DoesNotContain("common_open_box", claimed);
+                Assert.Matches("coins\\n +count \"400\"", claimed);
+                Assert.Contains("No video is ready", claimed);
+                game.Quit();
+                Assert.Equal(400, Sum(game.Save()["currency"]["sc"], "c1", "c2"));
+            }
+            server.ClockOffset = TimeSpan.FromDays(1);
+            using (GameProcess game = Island(dir, ntp))
+            {
+                game.Run("tap UIRoot/Level/top_ui(Clone)/daily_store");
+                game.Run("frames 60");
+                Assert.Matches("daily_single\\(Clone\\)\\n(.*\\n)*? +buy\\n +free\\n", game.Run("tree"));
+                game.Quit();
+            }
         }
     }
 
