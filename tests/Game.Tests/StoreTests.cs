@@ -201,7 +201,7 @@ public class StoreTests
     [Fact]
     public void TheDailyStoresFreeBoxOpensAndPaysOnceADay()
     {
-        const string Free = Store + "/daily_list/content/daily_single(Clone)/buy", Box = "UIRoot/MsgBox/Common/Prefabs/common_open_box";
+        const string Free = Store + "/daily_list/content/daily_single(Clone)/buy/free", Box = "UIRoot/MsgBox/Common/Prefabs/common_open_box";
         using (Server server = Server.Start(0, 0))
         {
             string ntp = "127.0.0.1:" + server.NtpPort;
@@ -219,7 +219,7 @@ public class StoreTests
                 game.Run("tap " + Box + "/claim");
                 game.Run("frames 120");
                 // Once claimed, the row is the ad box, and no video is ready.
-                game.Run("tap " + Free);
+                game.Run("tap " + Free + "_ad");
                 game.Run("frames 30");
                 string claimed = game.Run("tree");
                 Assert.DoesNotContain("common_open_box", claimed);
