@@ -6,6 +6,7 @@
 //   drag PATH DX DY  put a finger on the level object at PATH, move it DX, DY screen units and lift it
 //   type PATH TEXT   type TEXT into the input field at PATH and submit it
 //   tree             print the active objects with their texts
+//   pause / resume   leave the app for the home screen and come back (OnApplicationPause)
 //   quit             quit the game
 using System;
 using System.Linq;
@@ -60,11 +61,16 @@ public static class Program
                 Console.Write(Tree());
                 Console.WriteLine("> tree: scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
                 return true;
+            case "pause":
+            case "resume":
+                Engine.Broadcast("OnApplicationPause", parts[0] == "pause");
+                Console.WriteLine("> " + parts[0]);
+                return true;
             case "quit":
                 Console.WriteLine("> quit");
                 return false;
             default:
-                Console.WriteLine("> unknown command: " + parts[0] + " (frames N, tap PATH, drag PATH DX DY, type PATH TEXT, tree, quit)");
+                Console.WriteLine("> unknown command: " + parts[0] + " (frames N, tap PATH, drag PATH DX DY, type PATH TEXT, tree, pause, resume, quit)");
                 return true;
         }
     }
