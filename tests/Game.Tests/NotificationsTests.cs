@@ -1,5 +1,4 @@
-using System.Linq;
-using UnityEngine;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class NotificationsTests
@@ -7,15 +6,13 @@ public class NotificationsTests
     [Fact]
     public void PausingSchedulesRemindersOnThePhoneAndResumingClearsThem()
     {
-        using (var game = new OnlineRun(false))
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.NewDataDir()))
         {
-            Engine.Broadcast("OnApplicationPause", true);
-            var scheduled = Device.Phone.Notifications;
+            string paused = game.Run("pause");
             // The daily come-back reminders (days 4 to 10 at 19:55) always fall in the allowed hours.
-            Assert.True(scheduled.Count(n => n.Text == "Your diner misses you!" || n.Text == "Customers are waiting at your diner!" || n.Text == "Come back and cook again!") >= 7);
-            Assert.All(scheduled, n => Assert.False(string.IsNullOrEmpty(n.Text)));
-            Engine.Broadcast("OnApplicationPause", false);
-            Assert.Empty(Device.Phone.Notifications);
+            Assert.True(Regex.Matches(paused, "phone: notification \\d+ at \\S+ 19:55: (Your diner misses you!|Customers are waiting at your diner!|Come back and cook again!)\n").Count >= 7);
+            Assert.DoesNotMatch("phone: notification .*: \n", paused);
+            Assert.Contains("phone: notifications cleared", game.Run("resume"));
         }
     }
 }
