@@ -30,8 +30,8 @@ namespace Device
         public const string SdkReceiver = "MiracleGames";
         /// <summary>The guest id file, under Application.persistentDataPath.</summary>
         public const string GuestIdFile = "phone_guest_id.txt";
-        /// <summary>The phone had been up this long when the game started.</summary>
-        public const long BootOffsetMillis = 5L * 3600L * 1000L;
+        /// <summary>The phone had been up this long when the game started: this machine's own up-time, so it goes on across starts.</summary>
+        public static readonly long BootOffsetMillis = Environment.TickCount64;
 
         static readonly object s_Lock = new object();
         static readonly List<Notification> s_Notifications = new List<Notification>();

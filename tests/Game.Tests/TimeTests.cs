@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Text.Json.Nodes;
 using GameServer;
 using Xunit;
 
@@ -16,6 +18,29 @@ public class TimeTests
             game.Quit();
             int offset = game.Prefs()["ck_server_local_offset"].GetValue<int>();
             Assert.InRange(offset, -2 * 86400 - 60, -2 * 86400 + 60);
+        }
+    }
+
+    [Fact]
+    public void ADeviceClockMovedADayAheadBetweenTwoStartsRefillsNoEnergy()
+    {
+        // The phone's clock set a day ahead after the first start: what the game kept by its clock (the
+        // energy last spent, the save's time, the stable time's offset) is then a day behind it.
+        string dir = GameProcess.PlayedOnce(save =>
+        {
+            GameProcess.Pass(save, "1011");
+            save["currency"]["sc"]["e1"] = 2; save["currency"]["sc"]["e2"] = 0;
+            save["currency"]["etc"] = (long)save["currency"]["etc"] - 86400;
+            save["upload"]["localTime"] = (long)save["upload"]["localTime"] - 86400;
+        });
+        string prefsFile = Path.Combine(dir, "PlayerPrefs.json");
+        JsonNode prefs = JsonNode.Parse(File.ReadAllText(prefsFile));
+        prefs["ck_local_time_offest"] = (int)prefs["ck_local_time_offest"] - 86400;
+        File.WriteAllText(prefsFile, prefs.ToJsonString());
+        using (GameProcess game = GameProcess.LoggedIn(dir))
+        {
+            // The phone was not restarted, so its up-time went on and the game keeps its stable time.
+            Assert.Matches("energy\\n +icon\\n +count \"2/5\"", game.Run("tree"));
         }
     }
 }
