@@ -187,7 +187,7 @@ public class NewDebuggerController : MonoBehaviour, IEventHandler<DebuggerEvents
         var t1 = NewTimeUtils.TimeStampToUtcDateTime((int) storage.global.createTime);
         EventManager.Instance.Trigger<DebuggerEvents.DebugSetValue>().Data("account Create Time", t1.ToString()).Trigger();
 
-        var t2 = NewTimeUtils.TimeStampToUtcDateTime((int)storage.upload.uploadTime);
+        var t2 = NewTimeUtils.TimeStampToUtcDateTime((int)(storage.upload.uploadTime / 1000));
         EventManager.Instance.Trigger<DebuggerEvents.DebugSetValue>().Data("last upload Time", t2.ToString()).Trigger();
 
         EventManager.Instance.Trigger<DebuggerEvents.DebugSetValue>().Data("facebook", SingletonPersistent<Social.SocialManager>.Instance.IsSocialLoggedIn(Social.SocialPlatformType.Facebook).ToString()).Trigger();

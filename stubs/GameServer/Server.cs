@@ -207,7 +207,7 @@ namespace GameServer
             }
         }
 
-        /// <summary>The updatedAt (unix seconds) of a device's stored profile, or 0.</summary>
+        /// <summary>The updatedAt (unix milliseconds) of a device's stored profile, or 0.</summary>
         public long GetProfileUpdatedAt(string deviceId)
         {
             lock (m_Lock)
@@ -232,7 +232,7 @@ namespace GameServer
             {
                 Player p = FindOrAddPlayer(deviceId);
                 p.Storage = storage;
-                p.UpdatedAt = NowSeconds();
+                p.UpdatedAt = NowMs();
                 return p.Id;
             }
         }
@@ -427,7 +427,7 @@ namespace GameServer
                 return Reply("PROFILE_EXISTS", null);
             }
             p.Storage = storage;
-            p.UpdatedAt = NowSeconds();
+            p.UpdatedAt = NowMs();
             return Reply("SUCCESS", new JsonObject { ["updatedAt"] = p.UpdatedAt });
         }
 
@@ -440,7 +440,7 @@ namespace GameServer
                 return Reply("PARAMS_ERROR", null);
             }
             p.Storage = storage;
-            p.UpdatedAt = NowSeconds();
+            p.UpdatedAt = NowMs();
             return Reply("SUCCESS", new JsonObject { ["updatedAt"] = p.UpdatedAt });
         }
 
@@ -475,7 +475,7 @@ namespace GameServer
             }
             root.Remove("storage");
             p.Storage = storage;
-            p.UpdatedAt = NowSeconds();
+            p.UpdatedAt = NowMs();
             return Reply("SUCCESS", new JsonObject { ["updatedAt"] = p.UpdatedAt });
         }
 
