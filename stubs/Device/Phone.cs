@@ -149,7 +149,7 @@ namespace Device
                     s_Notifications.RemoveAll(n => n.Id == id);
                     long fire = args.Length > 4 ? Convert.ToInt64(args[4], CultureInfo.InvariantCulture) : 0L;
                     s_Notifications.Add(new Notification(id, Str(args, 1), Str(args, 2), Str(args, 3), fire));
-                    Console.WriteLine("phone: notification " + id + " at " + DateTimeOffset.FromUnixTimeMilliseconds(fire).LocalDateTime.ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture) + ": " + Str(args, 3));
+                    Console.WriteLine("phone: notification " + id + " at " + DateTimeOffset.FromUnixTimeMilliseconds(fire).LocalDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ": " + Str(args, 3));
                 }
             }
         }
