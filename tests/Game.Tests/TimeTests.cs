@@ -37,6 +37,8 @@ public class TimeTests
         JsonNode prefs = JsonNode.Parse(File.ReadAllText(prefsFile));
         prefs["ck_local_time_offest"] = (int)prefs["ck_local_time_offest"] - 86400;
         File.WriteAllText(prefsFile, prefs.ToJsonString());
+        // The game reads the phone's up-time in whole seconds: the next start comes a second later.
+        System.Threading.Thread.Sleep(1000);
         using (GameProcess game = GameProcess.LoggedIn(dir))
         {
             // The phone was not restarted, so its up-time went on and the game keeps its stable time.
