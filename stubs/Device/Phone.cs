@@ -30,8 +30,8 @@ namespace Device
         public const string SdkReceiver = "MiracleGames";
         /// <summary>The guest id file, under Application.persistentDataPath.</summary>
         public const string GuestIdFile = "phone_guest_id.txt";
-        /// <summary>The phone had been up this long when the game started.</summary>
-        public const long BootOffsetMillis = 5L * 3600L * 1000L;
+        /// <summary>The phone had been up this long when the game started: this machine's own up-time, so it goes on across starts.</summary>
+        public static readonly long BootOffsetMillis = Environment.TickCount64;
 
         static readonly object s_Lock = new object();
         static readonly List<Notification> s_Notifications = new List<Notification>();
@@ -136,6 +136,7 @@ namespace Device
                 if (method == "cancelAll")
                 {
                     s_Notifications.Clear();
+                    Console.WriteLine("phone: notifications cleared");
                 }
                 else if (method == "schedule")
                 {
@@ -143,6 +144,7 @@ namespace Device
                     s_Notifications.RemoveAll(n => n.Id == id);
                     long fire = args.Length > 4 ? Convert.ToInt64(args[4], CultureInfo.InvariantCulture) : 0L;
                     s_Notifications.Add(new Notification(id, Str(args, 1), Str(args, 2), Str(args, 3), fire));
+                    Console.WriteLine("phone: notification " + id + " at " + DateTimeOffset.FromUnixTimeMilliseconds(fire).LocalDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + ": " + Str(args, 3));
                 }
             }
         }

@@ -205,7 +205,7 @@ namespace GameServer
             }
         }
 
-        /// <summary>The updatedAt (unix seconds) of a device's stored profile, or 0.</summary>
+        /// <summary>The updatedAt (unix milliseconds) of a device's stored profile, or 0.</summary>
         public long GetProfileUpdatedAt(string deviceId)
         {
             lock (m_Lock)
@@ -230,7 +230,7 @@ namespace GameServer
             {
                 Player p = FindOrAddPlayer(deviceId);
                 p.Storage = storage;
-                p.UpdatedAt = NowSeconds();
+                p.UpdatedAt = NowMs();
                 return p.Id;
             }
         }
@@ -425,7 +425,7 @@ namespace GameServer
                 return Reply("PROFILE_EXISTS", null);
             }
             p.Storage = storage;
-            p.UpdatedAt = NowSeconds();
+            p.UpdatedAt = NowMs();
             return Reply("SUCCESS", new JsonObject { ["updatedAt"] = p.UpdatedAt });
         }
 
@@ -438,7 +438,7 @@ namespace GameServer
                 return Reply("PARAMS_ERROR", null);
             }
             p.Storage = storage;
-            p.UpdatedAt = NowSeconds();
+            p.UpdatedAt = NowMs();
             return Reply("SUCCESS", new JsonObject { ["updatedAt"] = p.UpdatedAt });
         }
 
@@ -473,7 +473,7 @@ namespace GameServer
             }
             root.Remove("storage");
             p.Storage = storage;
-            p.UpdatedAt = NowSeconds();
+            p.UpdatedAt = NowMs();
             return Reply("SUCCESS", new JsonObject { ["updatedAt"] = p.UpdatedAt });
         }
 
