@@ -26,6 +26,7 @@ public sealed class GameProcess : IDisposable
             UseShellExecute = false,
         };
         info.Environment["GAME_PERSISTENT_DATA_PATH"] = dataDir;
+        info.Environment["GAME_RANDOM_SEED"] = "12345";
         info.Environment.Remove("GAME_LOGIN_SERVER_URL");
         info.Environment.Remove("GAME_NTP_SERVER");
         if (serverUrl != null) info.Environment["GAME_LOGIN_SERVER_URL"] = serverUrl;

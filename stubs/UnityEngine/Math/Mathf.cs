@@ -69,7 +69,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random s_Random = new System.Random(12345);
+        /// <summary>Seeded anew each run, as the engine does; the setting GAME_RANDOM_SEED fixes the seed.</summary>
+        static System.Random s_Random = int.TryParse(Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out int seed) ? new System.Random(seed) : new System.Random();
         public static void InitState(int seed) { s_Random = new System.Random(seed); }
         /// <summary>Integer range: max exclusive.</summary>
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
