@@ -281,6 +281,27 @@ public class StoreTests
     }
 
     [Fact]
+    public void TheDailyBonusOpensInGermanWithItsDayTitles()
+    {
+        using (Server server = Server.Start(0, 0))
+        {
+            string ntp = "127.0.0.1:" + server.NtpPort;
+            string dir = ReturningPlayer(300, 0, 5, ntp);
+            string prefsFile = System.IO.Path.Combine(dir, "PlayerPrefs.json");
+            JsonNode prefs = JsonNode.Parse(System.IO.File.ReadAllText(prefsFile));
+            prefs["key_language"] = 15; // SystemLanguage.German
+            System.IO.File.WriteAllText(prefsFile, prefs.ToJsonString());
+            using (GameProcess game = Island(dir, ntp))
+            {
+                string tree = game.Run("tree");
+                Assert.Contains("\"Tag 1\"", tree);
+                Assert.Contains("\"Tag 7\"", tree);
+                Assert.Matches("claim\\n +label \"Abholen\"", tree);
+            }
+        }
+    }
+
+    [Fact]
     public void EnergyRefillsWithTimeUpToItsMax()
     {
         using (Server server = Server.Start(0, 0))
