@@ -21,9 +21,9 @@ public class ActivityTests
 
     static GameProcess Restart(string dir, Server server) { return GameProcess.LoggedIn(dir, server.Url); }
 
-    static JsonObject Window(int activityType, string begin, string end)
+    static JsonObject Window(int activityType, string begin, string end, string displayEnd = null)
     {
-        return new JsonObject { ["activityType"] = activityType, ["begin"] = begin, ["end"] = end, ["displayEnd"] = end };
+        return new JsonObject { ["activityType"] = activityType, ["begin"] = begin, ["end"] = end, ["displayEnd"] = displayEnd ?? end };
     }
 
     [Fact]
@@ -71,6 +71,42 @@ public class ActivityTests
                 Assert.Matches("name \"Ann\"\\n +score \"50\"", tree);
                 Assert.Matches("rank \"4\"\\n(.*\\n)*? +name \"Player\\d+\"\\n +score \"30\"", tree);
                 Assert.Matches("name \"Bob\"\\n +score \"10\"", tree);
+            }
+        }
+    }
+
+    [Fact]
+    public void TheTournamentsEndPaysTheRankRewardThenShowsTheNewLeague()
+    {
+        using (Server server = Server.Start(0, -1))
+        {
+            Func<double, string> hours = h => DateTime.UtcNow.AddHours(h).ToString("yyyy-MM-dd HH:mm:ss");
+            // The energy activity is over, so its gift window does not come between.
+            server.Activities = new JsonArray { Window(5, hours(-72), hours(1), hours(24)), Window(4, hours(-72), hours(-48)) };
+            string dir;
+            // The score (past the warm-up of 20) goes to the leaderboard at the login within the tournament.
+            using (GameProcess game = OnlinePlayer(server, save =>
+            {
+                JsonNode chef = save["activity"]["worldChef"];
+                chef["id"] = 1; chef["c1"] = 25; chef["c2"] = 5;
+            }))
+            {
+                dir = game.DataDir;
+                game.Quit();
+            }
+            server.ClockOffset = TimeSpan.FromHours(2);
+            using (GameProcess game = Restart(dir, server))
+            {
+                // First in league 1 (worldchef row 1: the first goes up): reward 5001, 50 diamonds.
+                Assert.Matches("content \"You got\"\n +rewards\n +item\\(Clone\\)\n +buff\n +num \"x50\"", game.Run("tree"));
+                game.Run("tap UIRoot/MsgBox/Get_common(Clone)/ok");
+                game.Run("frames 60");
+                Assert.Matches("ck7_league_upgrade\n +old\n +icon\n +name \"Wood League\"\n +new\n +light\n +light_effect\n +icon\n +name \"Bronze League\"", game.Run("tree"));
+                game.Run("tap UIRoot/Pop/WorldChef/Prefabs/ck7_leaderboard/WorldChef/Prefabs/ck7_league_upgrade/close");
+                game.Run("frames 60");
+                Assert.DoesNotContain("ck7_league_upgrade", game.Run("tree"));
+                game.Quit();
+                Assert.Equal(2, (int)game.Save()["activity"]["worldChef"]["stage"]);
             }
         }
     }
