@@ -198,6 +198,24 @@ public class ActivityTests
         }
     }
 
+    [Fact]
+    public void TheDeliveryHelpOpensOnItsFirstPageAndTurnsToTheNext()
+    {
+        using (Server server = Server.Start(0, -1))
+        using (GameProcess game = OnlinePlayer(server))
+        {
+            game.Run("tap UIRoot/Level/top_ui(Clone)/delivery");
+            game.Run("frames 30");
+            game.Run("tap UIRoot/Pop/delivery/Prefabs/delivery/help");
+            game.Run("frames 30");
+            // help.json: two pages for help_delivery, a dot each.
+            Assert.Matches("common_help\n +title \"Delivery\"\n +image\n +content \"Pick a box: it arrives after the hours shown on it.\"\n +right\n +points\n +point\\(Clone\\)\n +light\n +dark\n +point\\(Clone\\)", game.Run("tree"));
+            game.Run("tap UIRoot/Pop/delivery/Prefabs/delivery/Common/Prefabs/common_help/right");
+            game.Run("frames 5");
+            Assert.Matches("title \"Delivery\"\n +image\n +content \"When it arrives, open it and claim its reward. A second reward costs diamonds.\"\n +left\n +points", game.Run("tree"));
+        }
+    }
+
     /// <summary>Coins held, with those still pending (shown by a reward window before they are merged).</summary>
     static int Coins(GameProcess game)
     {
