@@ -240,6 +240,25 @@ public class StoreTests
     }
 
     [Fact]
+    public void ADailyStoreBoxsInfoShowsItsTipUntilTheNextTap()
+    {
+        using (GameProcess game = Island(ReturningPlayer(300, 0, 5)))
+        {
+            game.Run("tap UIRoot/Level/top_ui(Clone)/daily_store");
+            game.Run("frames 60");
+            game.Run("tap " + Store + "/daily_list/content/daily_single(Clone)/info");
+            game.Run("frames 30");
+            // The free box's tip, in a bubble pointing up, over a layer that takes the next tap.
+            Assert.Matches("Effect\\n +ModalLayer\\(Clone\\)\\n +buff_tips\\(Clone\\)\\n +up\\n +arrow\\n +text \"A free box each day\"", game.Run("tree"));
+            game.Run("tap UIRoot/Effect/ModalLayer(Clone)");
+            game.Run("frames 30");
+            string tree = game.Run("tree");
+            Assert.DoesNotContain("buff_tips", tree);
+            Assert.DoesNotContain("ModalLayer", tree);
+        }
+    }
+
+    [Fact]
     public void TheDailyBonusIsClaimedOnceADayAndTheNextDayBringsTheNextReward()
     {
         using (Server server = Server.Start(0, 0))
