@@ -213,6 +213,12 @@ public class ActivityTests
             game.Run("tap UIRoot/Pop/delivery/Prefabs/delivery/Common/Prefabs/common_help/right");
             game.Run("frames 5");
             Assert.Matches("title \"Delivery\"\n +image\n +content \"When it arrives, open it and claim its reward. A second reward costs diamonds.\"\n +left\n +points", game.Run("tree"));
+            // Closed, the help goes and then its window, which plays the island's delivery button's animation.
+            game.Run("tap UIRoot/Pop/delivery/Prefabs/delivery/Common/Prefabs/common_help/close");
+            game.Run("frames 30");
+            game.Run("tap UIRoot/Pop/delivery/Prefabs/delivery/close");
+            game.Run("frames 30");
+            Assert.DoesNotContain("delivery/Prefabs/delivery", game.Run("tree"));
         }
     }
 
