@@ -307,7 +307,7 @@ public class LevelBeginController : MonoBehaviour, IEventHandler<GuideSkipEvent>
         int lastPopTime = LocalStorage.GetInt("popUpgrade", 0);
         // The upgrade prompt is considered only when no guide is running, more than 30 time units
         // have passed since it was last shown, and the level id is strictly between 1053 and 2091.
-        if (!SingletonOnce<UIGuider>.Instance.IsRunning && localNowTime - lastPopTime > 30 && _tableLevel.id > 1053 && _tableLevel.id < 2091)
+        if ((SingletonOnce<UIGuider>.Instance == null || !SingletonOnce<UIGuider>.Instance.IsRunning) && localNowTime - lastPopTime > 30 && _tableLevel.id > 1053 && _tableLevel.id < 2091)
         {
             UpgradeType upgradeType = UpgradeType.None;
             foreach (LevelBeginAndUpgradeTabController controller in _rootController.tabControllers)

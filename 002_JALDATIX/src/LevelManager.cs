@@ -268,8 +268,8 @@ public class LevelManager : GestureSingleton
 
     public void ResumeGame() {
         m_GamePause = false;
-        m_GameBehaviour.OnGameTimeLineResume();
-        m_GameBehaviour.OnGameCustomerResume(true);//客人恢复
+        m_GameBehaviour?.OnGameTimeLineResume();
+        m_GameBehaviour?.OnGameCustomerResume(true);//客人恢复
         if (m_Waiter != null)
             m_Waiter.Resume();
     }

@@ -65,20 +65,26 @@ public sealed class GameProcess : IDisposable
     }
 
     /// <summary>From the island: the robot switched on in the debug console plays the next level
-    /// (level 1021 with its story skipped) to its end; returns the tree then (the console's tree is
-    /// printed on the way).</summary>
+    /// (level 1021 with its story skipped) to its end; returns the tree then.</summary>
     public string RobotPlaysTheNextLevel()
+    {
+        RobotOn();
+        StartTheNextLevel();
+        Run("frames 300");
+        Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
+        Run("frames 3600");
+        return Run("tree");
+    }
+
+    /// <summary>From the island: switches the robot on in the debug console for the next level (the
+    /// console's tree is printed on the way).</summary>
+    public void RobotOn()
     {
         Run("tap UIRoot/Level/top_ui(Clone)/debugger");
         Run("frames 30");
         Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/robot");
         Run("tree");
         Run("tap UIRoot/Pop/Debugger/Prefabs/DebuggerFrame/close");
-        StartTheNextLevel();
-        Run("frames 300");
-        Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
-        Run("frames 3600");
-        return Run("tree");
     }
 
     /// <summary>From the island: opens the restaurant's level begin and taps start.</summary>

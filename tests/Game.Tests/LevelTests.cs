@@ -280,6 +280,39 @@ public class LevelTests
         }
     }
 
+    [Fact]
+    public void RestartFromThePauseMenuBeginsTheLevelAgainAndCostsItsEnergy()
+    {
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011"))))
+        {
+            game.RobotOn();
+            game.StartTheNextLevel();
+            game.Run("frames 300");
+            game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
+            Until(game, t => Shown(t, Goal) && Text(t, Goal) != "0/30");
+            game.Run("tap UIRoot/Level/main_right(Clone)(Clone)/pause");
+            game.Run("frames 30");
+            game.Run("tap " + Pop + "PausedFrame_stop/restart");
+            game.Run("frames 30");
+            Assert.Equal("Level 2-1", Text(game.Run("tree"), Pop + "start/level_begin/title"));
+            game.Run("tap " + Pop + "start/level_begin/start");
+            game.Run("frames 30");
+            // level 1021 begins again with its story, its goal and its 60 seconds
+            game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
+            string tree = game.Run("frames 15") + game.Run("tree");
+            Assert.Equal("0/30", Text(tree, Goal));
+            Assert.Equal("60", Text(tree, "UIRoot/Level/main_left(Clone)(Clone)/mode/time/seconds"));
+            Assert.DoesNotContain("PausedFrame_stop", tree);
+            // and plays on: the robot serves again
+            Until(game, t => Text(t, Goal) != "0/30");
+            Assert.False(game.Printed("Exception"));
+            game.Quit();
+            // globals.json: a start and a restart each cost one of the new player's 5 energy
+            JsonNode sc = game.Save()["currency"]["sc"];
+            Assert.Equal(3, (int)sc["e1"] + (int)sc["e2"]);
+        }
+    }
+
     /// <summary>A player online who has passed 1011, 1021 and 1031, in level 2's next stage, 1022,
     /// begun from the island after the debug console's "vip-customer" clean has picked the VIP level
     /// anew until it is 1022 (globals.json: past vipMinLevel the pick is a stage in 1021..1030), with
