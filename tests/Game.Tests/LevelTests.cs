@@ -313,6 +313,39 @@ public class LevelTests
         }
     }
 
+    [Fact]
+    public void BoostsChosenAtLevelBeginPlayTheirEffectsAndHoldThroughTheLevel()
+    {
+        const string Begin = "tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/";
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011", "1012", "1013", "1021", "1022", "1023"))))
+        {
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            // a new player's super cooker and double coins (props.json initial 2 and 1)
+            game.Run(Begin + "boosts/boost(Clone)");
+            game.Run(Begin + "boosts/boost(Clone)[1]");
+            game.Run(Begin + "start");
+            string tree = Until(game, t => t.Contains("buff_root(Clone)"));
+            Assert.Matches("buff_notburn_effect\\(Clone\\)\\n +slot2\\n +buff_tip_effect", tree);
+            tree = Until(game, t => Orders(t).Count == 1);
+            Assert.True(Shown(tree, Orders(tree)[0].Button.Replace("/button", "/double")));
+            // timeline 1031: a grilled sausage (the grill cooks 3 s), served for double coins
+            game.Run("tap LevelManager/CookPanel/sausage_fridge(Clone)");
+            game.Run("frames 30");
+            game.Run(Grill);
+            game.Run("frames 120");
+            game.Run(Grill);
+            tree = Until(game, t => Hands(t).Contains(4));
+            game.Run("tap " + Orders(tree)[0].Button);
+            tree = Until(game, t => Text(t, Goal) != "0/70");
+            int total;
+            lock (game.Output) total = int.Parse(Regex.Match(string.Join("\n", game.Output), @"per_ordercoin:\[total:(\d+)").Groups[1].Value);
+            Assert.Equal(2 * total + "/70", Text(tree, Goal));
+            game.Quit();
+            Assert.Equal(new[] { 1, 0 }, game.Save()["currency"]["prop"].AsArray().Select(p => (int)p["n"]).ToArray());
+        }
+    }
+
     /// <summary>A player online who has passed 1011, 1021 and 1031, in level 2's next stage, 1022,
     /// begun from the island after the debug console's "vip-customer" clean has picked the VIP level
     /// anew until it is 1022 (globals.json: past vipMinLevel the pick is a stage in 1021..1030), with
