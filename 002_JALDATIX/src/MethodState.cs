@@ -96,6 +96,12 @@ public class MethodCookingState : MethodState
         {
             mt.ElapsedTime = 0;
         }
+        // The instant-cook boost cooks this cooker's first dishes at once.
+        if (mt.content.InstanceCook > 0)
+        {
+            mt.content.InstanceCook--;
+            mt.ElapsedTime = mt.CookTime;
+        }
     }
 
     public override void OnExit(MethodsProto mt)
@@ -142,7 +148,7 @@ public class MethodDoneState : MethodState
 
         currentStateType = MethodStateType.Done;
 
-        if (mt.BurnTime > 0)
+        if (mt.BurnTime > 0 && !mt.content.IsSuperState)
         {
             // The dish waits its burn time under a red bar.
             mt.ElapsedTime = 0;
@@ -158,7 +164,7 @@ public class MethodDoneState : MethodState
 
     public override void OnExecute(MethodsProto mt, float dt)
     {
-        if (mt.BurnTime > 0)
+        if (mt.BurnTime > 0 && !mt.content.IsSuperState)
         {
             mt.content.UpdateRadio((mt.ElapsedTime / mt.BurnTime) * 100f);
             mt.ElapsedTime += dt;

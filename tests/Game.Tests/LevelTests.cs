@@ -329,11 +329,12 @@ public class LevelTests
             Assert.Matches("buff_notburn_effect\\(Clone\\)\\n +slot2\\n +buff_tip_effect", tree);
             tree = Until(game, t => Orders(t).Count == 1);
             Assert.True(Shown(tree, Orders(tree)[0].Button.Replace("/button", "/double")));
-            // timeline 1031: a grilled sausage (the grill cooks 3 s), served for double coins
+            // timeline 1031: a grilled sausage left on the grill past its cook and burn time (3 s and
+            // 4 s) does not burn under the super cooker, and is served
             game.Run("tap LevelManager/CookPanel/sausage_fridge(Clone)");
             game.Run("frames 30");
             game.Run(Grill);
-            game.Run("frames 120");
+            game.Run("frames 300");
             game.Run(Grill);
             tree = Until(game, t => Hands(t).Contains(4));
             game.Run("tap " + Orders(tree)[0].Button);
