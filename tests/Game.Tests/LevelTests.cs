@@ -347,6 +347,23 @@ public class LevelTests
         }
     }
 
+    [Fact]
+    public void ALostLevelThatCountedForTheTournamentShowsItsProgressBeforeTheFailure()
+    {
+        using (Server server = Server.Start(0, -1))
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011", "1012", "1013", "1021", "1022", "1023"), server.Url), server.Url))
+        {
+            // activity.json opens the world-chef tournament; the robot loses level 1031 having served some customers
+            game.RobotPlaysTheNextLevel();
+            Until(game, t => t.Contains("more_quest"));
+            game.Run("tap " + Pop + "more_quest/close");
+            string tree = Until(game, t => t.Contains("level_progress_fail"));
+            Assert.Matches("^x[1-9]", Text(tree, Pop + "level_progress_fail/rows/row1/num"));
+            game.Run("tap " + Pop + "level_progress_fail/close");
+            Assert.True(Shown(Until(game, t => t.Contains("level_fail")), Pop + "level_fail/retry"));
+        }
+    }
+
     /// <summary>A player online who has passed 1011, 1021 and 1031, in level 2's next stage, 1022,
     /// begun from the island after the debug console's "vip-customer" clean has picked the VIP level
     /// anew until it is 1022 (globals.json: past vipMinLevel the pick is a stage in 1021..1030), with
