@@ -280,6 +280,90 @@ public class LevelTests
         }
     }
 
+    [Fact]
+    public void RestartFromThePauseMenuBeginsTheLevelAgainAndCostsItsEnergy()
+    {
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011"))))
+        {
+            game.RobotOn();
+            game.StartTheNextLevel();
+            game.Run("frames 300");
+            game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
+            Until(game, t => Shown(t, Goal) && Text(t, Goal) != "0/30");
+            game.Run("tap UIRoot/Level/main_right(Clone)(Clone)/pause");
+            game.Run("frames 30");
+            game.Run("tap " + Pop + "PausedFrame_stop/restart");
+            game.Run("frames 30");
+            Assert.Equal("Level 2-1", Text(game.Run("tree"), Pop + "start/level_begin/title"));
+            game.Run("tap " + Pop + "start/level_begin/start");
+            game.Run("frames 30");
+            // level 1021 begins again with its story, its goal and its 60 seconds
+            game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
+            string tree = game.Run("frames 15") + game.Run("tree");
+            Assert.Equal("0/30", Text(tree, Goal));
+            Assert.Equal("60", Text(tree, "UIRoot/Level/main_left(Clone)(Clone)/mode/time/seconds"));
+            Assert.DoesNotContain("PausedFrame_stop", tree);
+            // and plays on: the robot serves again
+            Until(game, t => Text(t, Goal) != "0/30");
+            Assert.False(game.Printed("Exception"));
+            game.Quit();
+            // globals.json: a start and a restart each cost one of the new player's 5 energy
+            JsonNode sc = game.Save()["currency"]["sc"];
+            Assert.Equal(3, (int)sc["e1"] + (int)sc["e2"]);
+        }
+    }
+
+    [Fact]
+    public void BoostsChosenAtLevelBeginPlayTheirEffectsAndHoldThroughTheLevel()
+    {
+        const string Begin = "tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/";
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011", "1012", "1013", "1021", "1022", "1023"))))
+        {
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            // a new player's super cooker and double coins (props.json initial 2 and 1)
+            game.Run(Begin + "boosts/boost(Clone)");
+            game.Run(Begin + "boosts/boost(Clone)[1]");
+            game.Run(Begin + "start");
+            string tree = Until(game, t => t.Contains("buff_root(Clone)"));
+            Assert.Matches("buff_notburn_effect\\(Clone\\)\\n +slot2\\n +buff_tip_effect", tree);
+            tree = Until(game, t => Orders(t).Count == 1);
+            Assert.True(Shown(tree, Orders(tree)[0].Button.Replace("/button", "/double")));
+            // timeline 1031: a grilled sausage left on the grill past its cook and burn time (3 s and
+            // 4 s) does not burn under the super cooker, and is served
+            game.Run("tap LevelManager/CookPanel/sausage_fridge(Clone)");
+            game.Run("frames 30");
+            game.Run(Grill);
+            game.Run("frames 300");
+            game.Run(Grill);
+            tree = Until(game, t => Hands(t).Contains(4));
+            game.Run("tap " + Orders(tree)[0].Button);
+            tree = Until(game, t => Text(t, Goal) != "0/70");
+            int total;
+            lock (game.Output) total = int.Parse(Regex.Match(string.Join("\n", game.Output), @"per_ordercoin:\[total:(\d+)").Groups[1].Value);
+            Assert.Equal(2 * total + "/70", Text(tree, Goal));
+            game.Quit();
+            Assert.Equal(new[] { 1, 0 }, game.Save()["currency"]["prop"].AsArray().Select(p => (int)p["n"]).ToArray());
+        }
+    }
+
+    [Fact]
+    public void ALostLevelThatCountedForTheTournamentShowsItsProgressBeforeTheFailure()
+    {
+        using (Server server = Server.Start(0, -1))
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011", "1012", "1013", "1021", "1022", "1023"), server.Url), server.Url))
+        {
+            // activity.json opens the world-chef tournament; the robot loses level 1031 having served some customers
+            game.RobotPlaysTheNextLevel();
+            Until(game, t => t.Contains("more_quest"));
+            game.Run("tap " + Pop + "more_quest/close");
+            string tree = Until(game, t => t.Contains("level_progress_fail"));
+            Assert.Matches("^x[1-9]", Text(tree, Pop + "level_progress_fail/rows/row1/num"));
+            game.Run("tap " + Pop + "level_progress_fail/close");
+            Assert.True(Shown(Until(game, t => t.Contains("level_fail")), Pop + "level_fail/retry"));
+        }
+    }
+
     /// <summary>A player online who has passed 1011, 1021 and 1031, in level 2's next stage, 1022,
     /// begun from the island after the debug console's "vip-customer" clean has picked the VIP level
     /// anew until it is 1022 (globals.json: past vipMinLevel the pick is a stage in 1021..1030), with
