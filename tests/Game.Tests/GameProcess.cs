@@ -128,12 +128,19 @@ public sealed class GameProcess : IDisposable
     /// <summary>Changes the save between two runs, where the game keeps it (the archive file and PlayerPrefs).</summary>
     public static void PatchSave(string dataDir, Action<JsonNode> change)
     {
-        string archive = Path.Combine(dataDir, "archive", "game_data.sav"), prefsFile = Path.Combine(dataDir, "PlayerPrefs.json");
+        string archive = Path.Combine(dataDir, "archive", "game_data.sav");
         JsonNode save = JsonNode.Parse(File.ReadAllText(archive));
         change(save);
         File.WriteAllText(archive, save.ToJsonString());
+        PatchPrefs(dataDir, prefs => prefs["game_data"] = save.ToJsonString());
+    }
+
+    /// <summary>Changes the PlayerPrefs between two runs.</summary>
+    public static void PatchPrefs(string dataDir, Action<JsonNode> change)
+    {
+        string prefsFile = Path.Combine(dataDir, "PlayerPrefs.json");
         JsonNode prefs = JsonNode.Parse(File.ReadAllText(prefsFile));
-        prefs["game_data"] = save.ToJsonString();
+        change(prefs);
         File.WriteAllText(prefsFile, prefs.ToJsonString());
     }
 

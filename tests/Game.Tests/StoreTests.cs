@@ -306,10 +306,7 @@ public class StoreTests
         {
             string ntp = "127.0.0.1:" + server.NtpPort;
             string dir = ReturningPlayer(300, 0, 5, ntp);
-            string prefsFile = System.IO.Path.Combine(dir, "PlayerPrefs.json");
-            JsonNode prefs = JsonNode.Parse(System.IO.File.ReadAllText(prefsFile));
-            prefs["key_language"] = 15; // SystemLanguage.German
-            System.IO.File.WriteAllText(prefsFile, prefs.ToJsonString());
+            GameProcess.PatchPrefs(dir, prefs => prefs["key_language"] = 15); // SystemLanguage.German
             using (GameProcess game = Island(dir, ntp))
             {
                 string tree = game.Run("tree");

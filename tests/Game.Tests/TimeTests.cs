@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Text.Json.Nodes;
 using GameServer;
 using Xunit;
 
@@ -33,10 +31,7 @@ public class TimeTests
             save["currency"]["etc"] = (long)save["currency"]["etc"] - 86400;
             save["upload"]["localTime"] = (long)save["upload"]["localTime"] - 86400;
         });
-        string prefsFile = Path.Combine(dir, "PlayerPrefs.json");
-        JsonNode prefs = JsonNode.Parse(File.ReadAllText(prefsFile));
-        prefs["ck_local_time_offest"] = (int)prefs["ck_local_time_offest"] - 86400;
-        File.WriteAllText(prefsFile, prefs.ToJsonString());
+        GameProcess.PatchPrefs(dir, prefs => prefs["ck_local_time_offest"] = (int)prefs["ck_local_time_offest"] - 86400);
         // The game reads the phone's up-time in whole seconds: the next start comes a second later.
         System.Threading.Thread.Sleep(1000);
         using (GameProcess game = GameProcess.LoggedIn(dir))
