@@ -348,6 +348,47 @@ public class LevelTests
     }
 
     [Fact]
+    public void ThePatienceItemWithNoneHeldIsBoughtInThePropsStoreAndUsedAtOnce()
+    {
+        const string Item = "UIRoot/Level/main_left(Clone)(Clone)/diamond_food";
+        const string Seconds = "UIRoot/Level/main_left(Clone)(Clone)/mode/time/seconds";
+        const string Store = "UIRoot/Pop/store/Prefabs/Buy_buff";
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011"))))
+        {
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/levels/content/level_item(Clone)");
+            game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/start");
+            string tree = Until(game, t => Orders(t).Count == 1 && !t.Contains("patience [1]"));
+            Assert.Equal("+", Text(tree, Item + "/count"));
+            game.Run("tap " + Item);
+            tree = game.Run("frames 30") + game.Run("tree");
+            // props.json row 10: one for 9 diamonds; the level waits while the store is open
+            Assert.Equal("9", Text(tree, Store + "/buy/price"));
+            string seconds = Text(tree, Seconds);
+            Assert.Equal(seconds, Text(game.Run("frames 60") + game.Run("tree"), Seconds));
+            game.Run("tap " + Store + "/buy");
+            game.Run("frames 30");
+            game.Run("tap UIRoot/MsgBox/Get_common(Clone)/ok");
+            tree = game.Run("frames 1") + game.Run("tree");
+            Assert.DoesNotContain("Buy_buff", tree);
+            Assert.Contains("patience [1]", tree);
+            Assert.True(Shown(tree, Item + "/gray") && !Shown(tree, Item + "/normal"));
+            // its time is the row's value, 1 s (the level's clock waits for it); then the item can be tapped
+            // again, and the level has gone on
+            tree = game.Run("frames 80") + game.Run("tree");
+            Assert.True(Shown(tree, Item + "/normal") && !Shown(tree, Item + "/gray"));
+            Assert.NotEqual(seconds, Text(tree, Seconds));
+            game.Run("tap " + Item);
+            Assert.Contains("Buy_buff", game.Run("frames 30") + game.Run("tree"));
+            Assert.False(game.Printed("Exception"));
+            game.Quit();
+            // a new player's 10 diamonds, less the price
+            Assert.Equal(1, (int)game.Save()["currency"]["sc"]["d1"] + (int)game.Save()["currency"]["sc"]["d2"]);
+        }
+    }
+
+    [Fact]
     public void ALostLevelThatCountedForTheTournamentShowsItsProgressBeforeTheFailure()
     {
         using (Server server = Server.Start(0, -1))
