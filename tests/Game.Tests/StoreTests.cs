@@ -247,15 +247,37 @@ public class StoreTests
             game.Run("tap UIRoot/Level/top_ui(Clone)/daily_store");
             game.Run("frames 60");
             game.Run("tap " + Store + "/daily_list/content/daily_single(Clone)/info");
-            game.Run("frames 30");
-            // The free box's tip, in a bubble pointing up, over a layer that takes the next tap.
-            Assert.Matches("Effect\\n +ModalLayer\\(Clone\\)\\n +buff_tips\\(Clone\\)\\n +up\\n +arrow\\n +text \"A free box each day\"", game.Run("tree"));
-            game.Run("tap UIRoot/Effect/ModalLayer(Clone)");
-            game.Run("frames 30");
-            string tree = game.Run("tree");
-            Assert.DoesNotContain("buff_tips", tree);
-            Assert.DoesNotContain("ModalLayer", tree);
+            // The free box's tip, in a bubble pointing up.
+            TipUntilTheNextTap(game, "up\\n +arrow\\n +text \"A free box each day\"");
         }
+    }
+
+    [Fact]
+    public void TheCoinsShowTheirTipUntilTheNextTap()
+    {
+        using (GameProcess game = Island(ReturningPlayer(300, 0, 5)))
+        {
+            // TopIconController.OnCoin, on the island's top bar and on level begin's bars (shown on its food tab).
+            game.Run("tap UIRoot/Level/top_ui(Clone)/coins");
+            TipUntilTheNextTap(game, "down\\n +arrow\\n +text \"Coins pay for upgrades.\"");
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/tabs/food");
+            game.Run("tap UIRoot/Pop/Level/Prefabs/start_group/bars/coins");
+            TipUntilTheNextTap(game, "down\\n +arrow\\n +text \"Coins pay for upgrades.\"");
+        }
+    }
+
+    /// <summary>The tip shows in its bubble (the tree's lines from the bubble's side on) over a layer that takes the next tap, which hides both.</summary>
+    static void TipUntilTheNextTap(GameProcess game, string bubble)
+    {
+        game.Run("frames 30");
+        Assert.Matches("Effect\\n +ModalLayer\\(Clone\\)\\n +buff_tips\\(Clone\\)\\n +" + bubble, game.Run("tree"));
+        game.Run("tap UIRoot/Effect/ModalLayer(Clone)");
+        game.Run("frames 30");
+        string tree = game.Run("tree");
+        Assert.DoesNotContain("buff_tips", tree);
+        Assert.DoesNotContain("ModalLayer", tree);
     }
 
     [Fact]
