@@ -5,6 +5,8 @@
 //   tap PATH         tap the object at PATH (a UI object gets a pointer click, a level object a finger down and up)
 //   drag PATH DX DY  put a finger on the level object at PATH, move it DX, DY screen units and lift it
 //   type PATH TEXT   type TEXT into the input field at PATH and submit it
+//   press PATH       put a finger on the UI object at PATH and keep it there (pointer down)
+//   release PATH     lift the finger over the UI object at PATH (pointer up)
 //   tree             print the active objects with their texts
 //   pause / resume   leave the app for the home screen and come back (OnApplicationPause)
 //   quit             quit the game
@@ -57,6 +59,12 @@ public static class Program
                 GameObject field = parts.Length > 1 ? Find(parts[1]) : null;
                 Console.WriteLine(field == null ? "> type: no active object " + Arg(parts, 1) : "> type " + parts[1] + ": " + (EventSystem.TypeText(field, Arg(parts, 2)) ? "typed" : "no input field"));
                 return true;
+            case "press":
+            case "release":
+                string at = line.Substring(parts[0].Length).Trim();
+                GameObject pointed = at.Length > 0 ? Find(at) : null;
+                Console.WriteLine(pointed == null ? "> " + parts[0] + ": no active object " + at : "> " + parts[0] + " " + at + ": " + Pointer(parts[0] == "press", pointed));
+                return true;
             case "tree":
                 Console.Write(Tree());
                 Console.WriteLine("> tree: scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -70,7 +78,7 @@ public static class Program
                 Console.WriteLine("> quit");
                 return false;
             default:
-                Console.WriteLine("> unknown command: " + parts[0] + " (frames N, tap PATH, drag PATH DX DY, type PATH TEXT, tree, pause, resume, quit)");
+                Console.WriteLine("> unknown command: " + parts[0] + " (frames N, tap PATH, drag PATH DX DY, type PATH TEXT, press PATH, release PATH, tree, pause, resume, quit)");
                 return true;
         }
     }
@@ -118,6 +126,20 @@ public static class Program
         Input.SetTouch(0, screen, TouchPhase.Ended);
         Engine.Frame();
         return true;
+    }
+
+    /// <summary>The UI pointer put down (press) or lifted (release) at the object's screen position,
+    /// through the event system's hit test; answers what it hit.</summary>
+    static string Pointer(bool down, GameObject target)
+    {
+        Vector2 screen = EventSystem.ScreenPositionOf(target);
+        if (!down)
+        {
+            EventSystem.PointerUp(0, screen);
+            return "lifted";
+        }
+        GameObject hit = EventSystem.PointerDown(0, screen);
+        return hit == null ? "not on the UI" : "down on " + hit.name;
     }
 
     /// <summary>A finger put down on a level object at its screen position, moved by the given screen

@@ -348,6 +348,31 @@ public class LevelTests
     }
 
     [Fact]
+    public void AShortPressChoosesABoostAndAHoldShowsItsTipUntilTheRelease()
+    {
+        const string Boosts = "UIRoot/Pop/Level/Prefabs/start_group/level_group/level_begin/boosts/";
+        using (GameProcess game = GameProcess.LoggedIn(GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011"))))
+        {
+            game.Run("tap World1(Clone)/island/restaurants/map1/restaurant");
+            game.Run("frames 60");
+            // the super cooker, pressed and lifted at once: chosen (once; a second choice would take it back)
+            game.Run("press " + Boosts + "boost(Clone)");
+            game.Run("release " + Boosts + "boost(Clone)");
+            game.Run("frames 5");
+            Assert.True(Shown(game.Run("tree"), Boosts + "boost(Clone)/common/chosen"));
+            // double coins, held past ButtonLongPressed's half second: its props row's tip until the lift
+            game.Run("press " + Boosts + "boost(Clone)[1]");
+            game.Run("frames 20");
+            Assert.Matches("buff_tips\\(Clone\\)\\n +up\\n +arrow\\n +text \"Every coin counts twice.\"", game.Run("tree"));
+            game.Run("release " + Boosts + "boost(Clone)[1]");
+            game.Run("frames 30");
+            string tree = game.Run("tree");
+            Assert.DoesNotContain("buff_tips", tree);
+            Assert.Equal("1", Text(tree, Boosts + "boost(Clone)[1]/common/have/count"));
+        }
+    }
+
+    [Fact]
     public void ALostLevelThatCountedForTheTournamentShowsItsProgressBeforeTheFailure()
     {
         using (Server server = Server.Start(0, -1))

@@ -318,7 +318,7 @@ namespace UnityEngine.EventSystems
 
         /// <summary>The screen point of an object: its rectangle's centre seen through its canvas, else
         /// its position through the main camera.</summary>
-        internal static Vector2 ScreenPositionOf(GameObject go)
+        public static Vector2 ScreenPositionOf(GameObject go)
         {
             RectTransform rt = go.transform as RectTransform;
             Canvas canvas = Canvas.Nearest(go.transform);
