@@ -26,6 +26,13 @@ public class ActivityTests
         return new JsonObject { ["activityType"] = activityType, ["begin"] = begin, ["end"] = end, ["displayEnd"] = displayEnd ?? end };
     }
 
+    /// <summary>The tournament's score in a save: 30, past its warm-up of 20.</summary>
+    static void Scored(JsonNode save)
+    {
+        JsonNode chef = save["activity"]["worldChef"];
+        chef["id"] = 1; chef["c1"] = 25; chef["c2"] = 5;
+    }
+
     [Fact]
     public void AnIconShowsOnlyWithinItsTimeWindow()
     {
@@ -58,11 +65,7 @@ public class ActivityTests
             server.AddLeaderboardScore("other-b", 5, 1, "Bob", 10);
             server.AddLeaderboardScore("other-c", 5, 1, "Cat", 40);
             server.AddLeaderboardScore("other-d", 5, 1, "Dan", 35);
-            using (GameProcess game = OnlinePlayer(server, save =>
-            {
-                JsonNode chef = save["activity"]["worldChef"];
-                chef["id"] = 1; chef["c1"] = 25; chef["c2"] = 5;
-            }))
+            using (GameProcess game = OnlinePlayer(server, Scored))
             {
                 game.Run("tap " + Icons + "right/worldchef_icon(Clone)");
                 game.Run("frames 100");
@@ -76,6 +79,31 @@ public class ActivityTests
     }
 
     [Fact]
+    public void TheBoardsHelpShowsItsTasksPageAndTheLeagueHelpMarksThePlayersLeague()
+    {
+        const string Board = "UIRoot/Pop/WorldChef/Prefabs/ck7_leaderboard/";
+        using (Server server = Server.Start(0, -1))
+        using (GameProcess game = OnlinePlayer(server, save => { Scored(save); save["activity"]["worldChef"]["stage"] = 2; }))
+        {
+            game.Run("tap " + Icons + "right/worldchef_icon(Clone)");
+            game.Run("frames 100");
+            game.Run("tap " + Board + "help");
+            game.Run("frames 30");
+            // activity.json: the tournament's task is serving customers (type 1), so help_worldchefCustomer.
+            Assert.Matches("common_help\n +title \"How to play\"\n +image\n +content \"Every customer you serve in a level you pass adds a point", game.Run("tree"));
+            game.Run("tap " + Board + "Common/Prefabs/common_help/close");
+            game.Run("frames 30");
+            game.Run("tap " + Board + "stage");
+            game.Run("frames 60");
+            // The player's league, the second, has its light and mark.
+            Assert.Matches("stages\n +1\n +icon\n +name \"Wood League\"\n +2\n +light\n +light_effect\n +icon\n +name \"Bronze League\"\n +yours \"You are here\"\n +3\n +icon\n", game.Run("tree"));
+            game.Run("tap " + Board + "WorldChef/Prefabs/ck7_league_help/close");
+            game.Run("frames 30");
+            Assert.DoesNotContain("ck7_league_help", game.Run("tree"));
+        }
+    }
+
+    [Fact]
     public void TheTournamentsEndPaysTheRankRewardThenShowsTheNewLeague()
     {
         using (Server server = Server.Start(0, -1))
@@ -85,11 +113,7 @@ public class ActivityTests
             server.Activities = new JsonArray { Window(5, hours(-72), hours(1), hours(24)), Window(4, hours(-72), hours(-48)) };
             string dir;
             // The score (past the warm-up of 20) goes to the leaderboard at the login within the tournament.
-            using (GameProcess game = OnlinePlayer(server, save =>
-            {
-                JsonNode chef = save["activity"]["worldChef"];
-                chef["id"] = 1; chef["c1"] = 25; chef["c2"] = 5;
-            }))
+            using (GameProcess game = OnlinePlayer(server, Scored))
             {
                 dir = game.DataDir;
                 game.Quit();
