@@ -255,8 +255,7 @@ public class ActivityTests
 
     static int Diamonds(GameProcess game)
     {
-        JsonNode sc = game.Save()["currency"]["sc"];
-        return (int)sc["d1"] + (int)sc["d2"];
+        return GameProcess.Sum(game.Save()["currency"]["sc"], "d1", "d2");
     }
 
     [Fact]

@@ -103,6 +103,9 @@ public sealed class GameProcess : IDisposable
         foreach (string level in levels) map["levs"][level] = new JsonObject { ["p"] = 1, ["t"] = 1, ["fls"] = 0 };
     }
 
+    /// <summary>A currency's two halves in a save's "sc", added up.</summary>
+    public static int Sum(JsonNode sc, string a, string b) { return (int)sc[a] + (int)sc[b]; }
+
     public static string NewDataDir() { return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")); }
 
     /// <summary>Sends one command and returns what the program printed until its answer line.</summary>

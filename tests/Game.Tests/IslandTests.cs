@@ -17,8 +17,6 @@ public class IslandTests
         }));
     }
 
-    static int Sum(JsonNode sc, string a, string b) { return (int)sc[a] + (int)sc[b]; }
-
     [Fact]
     public void TheIslandListsLevelsFromTheSaveAndStartSpendsEnergyIntoTheLevel()
     {
@@ -38,7 +36,7 @@ public class IslandTests
             game.Run("tap UIRoot/Level/StoryFrame(Clone)/skip");
             game.Run("frames 120");
             game.Quit();
-            Assert.Equal(4, Sum(game.Save()["currency"]["sc"], "e1", "e2"));
+            Assert.Equal(4, GameProcess.Sum(game.Save()["currency"]["sc"], "e1", "e2"));
         }
     }
 
@@ -74,8 +72,8 @@ public class IslandTests
             Assert.Contains("Common/Prefabs/coin_not_enough_and_buy", game.Run("tree"));
             game.Quit();
             JsonNode save = game.Save();
-            Assert.Equal(200, Sum(save["currency"]["sc"], "c1", "c2"));
-            Assert.Equal(3, Sum(save["currency"]["sc"], "f1", "f2"));
+            Assert.Equal(200, GameProcess.Sum(save["currency"]["sc"], "c1", "c2"));
+            Assert.Equal(3, GameProcess.Sum(save["currency"]["sc"], "f1", "f2"));
             JsonNode bread = save["mapProxy"]["maps"].AsArray().First(m => (int)m["mapId"] == 1)["foods"].AsArray().First(f => (int)f["id"] == 1);
             Assert.Equal(3, (int)bread["lv"]);
         }

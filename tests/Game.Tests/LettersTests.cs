@@ -8,8 +8,6 @@ public class LettersTests
 {
     const string Letter = "UIRoot/Pop/popup/Prefabs/thanks_letter";
 
-    static int Sum(JsonNode sc, string a, string b) { return (int)sc[a] + (int)sc[b]; }
-
     [Fact]
     public void ALetterFromTheServerShowsOnTheIslandAndIsClaimedOnce()
     {
@@ -25,18 +23,18 @@ public class LettersTests
                 string tree = game.Run("tree");
                 Assert.Contains("title \"Thank you\"", tree);
                 Assert.Contains("count \"50\"", tree);
-                coins = Sum(game.Save()["currency"]["sc"], "c1", "c2");
+                coins = GameProcess.Sum(game.Save()["currency"]["sc"], "c1", "c2");
                 game.Run("tap " + Letter + "/collect");
                 game.Run("frames 120");
                 Assert.DoesNotContain("thanks_letter", game.Run("tree"));
                 game.Quit();
-                Assert.Equal(coins + 50, Sum(game.Save()["currency"]["sc"], "c1", "c2"));
+                Assert.Equal(coins + 50, GameProcess.Sum(game.Save()["currency"]["sc"], "c1", "c2"));
             }
             using (GameProcess game = SettingsTests.Again(dir, server.Url))
             {
                 Assert.DoesNotContain("thanks_letter", game.Run("tree"));
                 game.Quit();
-                Assert.Equal(coins + 50, Sum(game.Save()["currency"]["sc"], "c1", "c2"));
+                Assert.Equal(coins + 50, GameProcess.Sum(game.Save()["currency"]["sc"], "c1", "c2"));
             }
         }
     }
@@ -48,7 +46,7 @@ public class LettersTests
         using (GameProcess game = SettingsTests.OnTheIsland(GameProcess.NewDataDir(), server.Url))
         {
             server.AddRewardKey("FANS1", new Dictionary<int, int> { { 1, 7 } }, DateTime.UtcNow.AddDays(1));
-            int diamonds = Sum(game.Save()["currency"]["sc"], "d1", "d2");
+            int diamonds = GameProcess.Sum(game.Save()["currency"]["sc"], "d1", "d2");
             for (int i = 0; i < 2; i++)
             {
                 game.Run("tap UIRoot/Level/top_ui(Clone)/debugger");
@@ -69,7 +67,7 @@ public class LettersTests
                 }
             }
             game.Quit();
-            Assert.Equal(diamonds + 7, Sum(game.Save()["currency"]["sc"], "d1", "d2"));
+            Assert.Equal(diamonds + 7, GameProcess.Sum(game.Save()["currency"]["sc"], "d1", "d2"));
         }
     }
 }

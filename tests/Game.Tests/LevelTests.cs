@@ -384,7 +384,7 @@ public class LevelTests
             Assert.False(game.Printed("Exception"));
             game.Quit();
             // a new player's 10 diamonds, less the price
-            Assert.Equal(1, (int)game.Save()["currency"]["sc"]["d1"] + (int)game.Save()["currency"]["sc"]["d2"]);
+            Assert.Equal(1, GameProcess.Sum(game.Save()["currency"]["sc"], "d1", "d2"));
         }
     }
 

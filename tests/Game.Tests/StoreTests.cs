@@ -45,8 +45,6 @@ public class StoreTests
         return Island(dir, ntp, server.Url);
     }
 
-    static int Sum(JsonNode sc, string a, string b) { return (int)sc[a] + (int)sc[b]; }
-
     static int Props(JsonNode save, int id)
     {
         JsonNode p = save["currency"]["prop"].AsArray().FirstOrDefault(x => (int)x["i"] == id);
@@ -84,7 +82,7 @@ public class StoreTests
             Assert.Matches("diamonds\\n +count \"10\"", unpaid);
             game.Quit();
             JsonNode save = game.Save();
-            Assert.Equal(10, Sum(save["currency"]["sc"], "d1", "d2"));
+            Assert.Equal(10, GameProcess.Sum(save["currency"]["sc"], "d1", "d2"));
             Assert.Equal(hats + 3, Props(save, 6));
             Assert.Equal(0, (int)save["currency"]["tc"]);
         }
@@ -111,7 +109,7 @@ public class StoreTests
             Assert.Matches("diamonds\\n +count \"10\"", bought);
             game.Quit();
             JsonNode save = game.Save();
-            Assert.Equal(10, Sum(save["currency"]["sc"], "d1", "d2"));
+            Assert.Equal(10, GameProcess.Sum(save["currency"]["sc"], "d1", "d2"));
             Assert.Equal(3, Props(save, 8));
         }
     }
@@ -131,7 +129,7 @@ public class StoreTests
             Assert.Contains("The purchase was not completed", game.Run("tree"));
             game.Quit();
             JsonNode save = game.Save();
-            Assert.Equal(10, Sum(save["currency"]["sc"], "d1", "d2"));
+            Assert.Equal(10, GameProcess.Sum(save["currency"]["sc"], "d1", "d2"));
             Assert.Equal(0, (int)save["offer"]["starter"]["buy"]);
         }
     }
@@ -157,7 +155,7 @@ public class StoreTests
                 Assert.Contains("The purchase was not completed", game.Run("tree"));
                 game.Quit();
                 JsonNode save = game.Save();
-                Assert.Equal(10, Sum(save["currency"]["sc"], "d1", "d2"));
+                Assert.Equal(10, GameProcess.Sum(save["currency"]["sc"], "d1", "d2"));
                 JsonArray offers = save["offer"]["festivalOffers"].AsArray();
                 Assert.Equal(new[] { "jal.valentine.1", "jal.energybuff.1" }, offers.Select(o => (string)o["pi"][0]["pid"]).ToArray());
                 Assert.All(offers, o => Assert.Equal(0, (int)o["pi"][0]["purchased"]));
@@ -192,7 +190,7 @@ public class StoreTests
             Assert.DoesNotContain("diamond_exchange", game.Run("tree"));
             game.Quit();
             JsonNode save = game.Save();
-            Assert.Equal(37, Sum(save["currency"]["sc"], "d1", "d2"));
+            Assert.Equal(37, GameProcess.Sum(save["currency"]["sc"], "d1", "d2"));
             Assert.Equal(1, (int)save["dailyStore"]["cp"]);
             foreach (JsonNode id in save["dailyStore"]["cpBox"].AsArray()) Assert.True(Props(save, (int)id) >= 1);
         }
@@ -226,7 +224,7 @@ public class StoreTests
                 Assert.Matches("coins\\n +count \"400\"", claimed);
                 Assert.Contains("No video is ready", claimed);
                 game.Quit();
-                Assert.Equal(400, Sum(game.Save()["currency"]["sc"], "c1", "c2"));
+                Assert.Equal(400, GameProcess.Sum(game.Save()["currency"]["sc"], "c1", "c2"));
             }
             server.ClockOffset = TimeSpan.FromDays(1);
             using (GameProcess game = Island(dir, ntp))
@@ -302,7 +300,7 @@ public class StoreTests
                 game.Run("frames 30");
                 Assert.DoesNotContain("daily_bonus/Prefabs/daily_bonus", game.Run("tree"));
                 game.Quit();
-                Assert.Equal(400, Sum(game.Save()["currency"]["sc"], "c1", "c2"));
+                Assert.Equal(400, GameProcess.Sum(game.Save()["currency"]["sc"], "c1", "c2"));
             }
             server.ClockOffset = TimeSpan.FromDays(1);
             using (GameProcess game = Island(dir, ntp))
@@ -315,7 +313,7 @@ public class StoreTests
                 game.Run("frames 60");
                 game.Quit();
                 JsonNode save = game.Save();
-                Assert.Equal(550, Sum(save["currency"]["sc"], "c1", "c2"));
+                Assert.Equal(550, GameProcess.Sum(save["currency"]["sc"], "c1", "c2"));
                 Assert.Equal(3, (int)save["bonus"]["rewardDay"]);
             }
         }
@@ -358,7 +356,7 @@ public class StoreTests
             {
                 Assert.Matches("energy\\n +icon\\n +count \"5/5\"", game.Run("tree"));
                 game.Quit();
-                Assert.Equal(5, Sum(game.Save()["currency"]["sc"], "e1", "e2"));
+                Assert.Equal(5, GameProcess.Sum(game.Save()["currency"]["sc"], "e1", "e2"));
             }
         }
     }
@@ -378,7 +376,7 @@ public class StoreTests
                 game.Run("frames 60");
                 Assert.Contains("No video is ready", game.Run("tree"));
                 game.Quit();
-                Assert.Equal(2, Sum(game.Save()["currency"]["sc"], "e1", "e2"));
+                Assert.Equal(2, GameProcess.Sum(game.Save()["currency"]["sc"], "e1", "e2"));
             }
             // Five energy videos watched today: adconfig row 1015 allows five a day.
             GameProcess.PatchSave(dir, save => save["ad"]["rewardCount"] = new JsonArray(new JsonObject { ["id"] = 4, ["time"] = 5 }));
@@ -423,7 +421,7 @@ public class StoreTests
                 Assert.Contains("The purchase was not completed", game.Run("tree"));
                 game.Quit();
                 JsonNode save = game.Save();
-                Assert.Equal(10, Sum(save["currency"]["sc"], "d1", "d2"));
+                Assert.Equal(10, GameProcess.Sum(save["currency"]["sc"], "d1", "d2"));
                 Assert.Equal(60, (int)save["piggybank"]["piggyBankData"]["piggy-bank-1"]["storedGems"]);
             }
         }
@@ -440,7 +438,7 @@ public class StoreTests
                 game.Quit();
                 // Level 1021 pays 10 bonus diamonds (level.json); below the bank's base of 50 only the 5 that reach it are stored.
                 JsonNode save = game.Save();
-                Assert.Equal(20, Sum(save["currency"]["sc"], "d1", "d2"));
+                Assert.Equal(20, GameProcess.Sum(save["currency"]["sc"], "d1", "d2"));
                 Assert.Equal(50, (int)save["piggybank"]["piggyBankData"]["piggy-bank-1"]["storedGems"]);
             }
         }
