@@ -74,6 +74,7 @@ public class LoginManager : Singleton<LoginManager>
         if (isLoginSuccess)
         {
             m_loginsState = "success";
+            Singleton<HttpManager>.Instance.StartHeartBeat();
 
             NewTimeUtils.CheckLocalStableTimeByStorage(SingletonPersistent<StorageManager>.Instance.GetStorage().upload.localTime);
             // On success LoginProtocol must be set, since the referral code is read from it.

@@ -292,6 +292,7 @@ public class LevelTests
             Until(game, t => Shown(t, Goal) && Text(t, Goal) != "0/30");
             game.Run("tap UIRoot/Level/main_right(Clone)(Clone)/pause");
             game.Run("frames 30");
+            Assert.Equal("Level 2-1", Text(game.Run("tree"), Pop + "PausedFrame_stop/title"));
             game.Run("tap " + Pop + "PausedFrame_stop/restart");
             game.Run("frames 30");
             Assert.Equal("Level 2-1", Text(game.Run("tree"), Pop + "start/level_begin/title"));

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text.Json.Nodes;
+using System.Threading;
 using GameServer;
 using Xunit;
 
@@ -38,6 +39,37 @@ public class LoginTests
             JsonNode profile = JsonNode.Parse(server.GetProfile(game.GuestId()));
             Assert.Equal(server.GetPlayerId(game.GuestId()), (int)game.Save()["basic"]["playerId"]);
             Assert.NotNull(profile["currency"]);
+        }
+    }
+
+    [Fact]
+    public void TheSessionBeatsEvery300SecondsAndIsToldWhenAnotherPhoneLogsInAsItsPlayer()
+    {
+        using (Server server = Server.Start(0, -1))
+        using (var game = new GameProcess(GameProcess.NewDataDir(), server.Url))
+        {
+            int beats = 0;
+            server.RequestLogged = line => { if (line.StartsWith("GET /session/heartBeat")) Interlocked.Increment(ref beats); };
+            Login(game);
+            Assert.Equal(1, beats);
+            game.Run("frames 8300");
+            Assert.Equal(1, beats);
+            game.Run("frames 1000");
+            Assert.Equal(2, beats);
+            string phone = GameProcess.NewDataDir();
+            Directory.CreateDirectory(phone);
+            File.WriteAllText(Path.Combine(phone, "phone_guest_id.txt"), game.GuestId());
+            using (var other = new GameProcess(phone, server.Url))
+            {
+                Login(other);
+                Assert.True(other.Printed("Login end online"));
+            }
+            game.Run("frames 9000");
+            // the other phone's login beat once, then this session's next beat found it replaced
+            Assert.Equal(4, beats);
+            Assert.Contains("content \"Your account has logged in on another device. Please log in again.\"", game.Run("tree"));
+            game.Run("tap UIRoot/MsgBox/common_notice(Clone)/ok");
+            Assert.Contains("Scene loaded: Login", game.Run("frames 60"));
         }
     }
 
