@@ -1,5 +1,6 @@
 // Stands in for the phone's native side of the Android bridge: the native SDK's activity (init, login, pay,
-// fulfilment), the device utilities (region, up-time, android id), notifications, share and social.
+// fulfilment), the device utilities (region, up-time, android id), the package manager (the apps installed, from
+// the setting GAME_INSTALLED_APPS), notifications, share and social.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,6 +41,8 @@ namespace Device
         static bool s_Pay;
         static float s_LastRealtime;
         static long s_CarriedMillis;
+        /// <summary>The Android packages installed on this phone: the setting GAME_INSTALLED_APPS, names separated by commas.</summary>
+        static readonly string[] s_InstalledApps = (Environment.GetEnvironmentVariable("GAME_INSTALLED_APPS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 
         /// <summary>Notifications scheduled and not cancelled, in the order scheduled.</summary>
         public static IReadOnlyList<Notification> Notifications { get { lock (s_Lock) return s_Notifications.ToArray(); } }
@@ -89,6 +92,9 @@ namespace Device
                     if (method == "share") lock (s_Lock) s_SharedTexts.Add(Str(args, 0));
                     return null;
                 case "com.mg.sdk.Social": return Social(method, args);
+                case "android.content.pm.PackageManager":
+                    if (method == "getLaunchIntentForPackage" && Array.IndexOf(s_InstalledApps, Str(args, 0)) >= 0) return "android.content.Intent";
+                    return null;
             }
             return null;
         }
