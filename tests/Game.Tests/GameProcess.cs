@@ -149,7 +149,7 @@ public sealed class GameProcess : IDisposable
 
     public JsonNode Prefs() { return JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json"))); }
 
-    public string GuestId() { return File.ReadAllText(Path.Combine(DataDir, "phone_guest_id.txt")).Trim(); }
+    public string GuestId() { return File.ReadAllText(Path.Combine(DataDir, Device.Phone.GuestIdFile)).Trim(); }
 
     /// <summary>Quits the game as the host's quit command does, and waits for it to end.</summary>
     public void Quit()

@@ -58,7 +58,7 @@ public class LoginTests
             Assert.Equal(2, beats);
             string phone = GameProcess.NewDataDir();
             Directory.CreateDirectory(phone);
-            File.WriteAllText(Path.Combine(phone, "phone_guest_id.txt"), game.GuestId());
+            File.WriteAllText(Path.Combine(phone, Device.Phone.GuestIdFile), game.GuestId());
             using (var other = new GameProcess(phone, server.Url))
             {
                 Login(other);

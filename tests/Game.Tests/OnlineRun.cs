@@ -41,7 +41,7 @@ public sealed class OnlineRun : IDisposable
         }
     }
 
-    public string GuestId() { return File.ReadAllText(Path.Combine(Application.persistentDataPath, "phone_guest_id.txt")).Trim(); }
+    public string GuestId() { return File.ReadAllText(Path.Combine(Application.persistentDataPath, Device.Phone.GuestIdFile)).Trim(); }
 
     /// <summary>Opens a pop window by its prefab name as the game's code does, and returns it once shown.</summary>
     public T Open<T>(string name, int frames = 30) where T : UIPopWindow

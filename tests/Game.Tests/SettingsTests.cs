@@ -10,7 +10,7 @@ public class SettingsTests
     public static GameProcess OnTheIsland(string dir, string serverUrl = null, System.Action<string> beforeReturn = null)
     {
         GameProcess.PlayedOnce(save => GameProcess.Pass(save, "1011"), serverUrl, null, dir);
-        if (beforeReturn != null) beforeReturn(System.IO.File.ReadAllText(System.IO.Path.Combine(dir, "phone_guest_id.txt")).Trim());
+        if (beforeReturn != null) beforeReturn(System.IO.File.ReadAllText(System.IO.Path.Combine(dir, Device.Phone.GuestIdFile)).Trim());
         return Again(dir, serverUrl);
     }
 
