@@ -44,7 +44,7 @@ public class ActivityBonusLevel : IconActivity
         {
             return false;
         }
-        else if (Singleton<MainDataManager>.Instance.IsAllLevelStagePassed())
+        else if (extraInfo != null && Singleton<MainDataManager>.Instance.IsAllLevelStagePassed())
         {
             return true;
         }
