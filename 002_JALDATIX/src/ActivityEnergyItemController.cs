@@ -103,6 +103,9 @@ public class ActivityEnergyItemController : MonoBehaviour {
 
     public void OnClaim()
     {
+        if (m_IsClaiming) {
+            return;
+        }
         if (m_State == DailyEnergyState.PayClaim) {
             var count = m_EnergyActivity.GetTotalRewrdCount ();
             // Claims only if the gem spend succeeds; the count logged is the number of claims made
@@ -154,6 +157,8 @@ public class ActivityEnergyItemController : MonoBehaviour {
     {
         EventManager.Instance.Trigger<ActivityControllerLockEvent>().Data(false).Trigger();
         m_IsClaiming = false;
+        // The claimed window reads Claimed from storage now, so a further tap grants nothing.
+        Refresh();
         if (m_Parent != null && m_Parent.MainController != null)
         {
             m_Parent.MainController.RefreshRedPoint();
