@@ -154,6 +154,11 @@ public class ActivityReferral : MainTableActivity, IEventHandler<LevelSuccessEve
         Singleton<NetworkManager>.Instance.Send(request,
             (obj, response) =>
             {
+                if (obj.errno != Singleton<HttpErrorCode>.Instance.V.SUCCESS)
+                {
+                    Debug.LogWarningFormat("QA-referral: SendFinishTarget: errno = {0}, stageId: {1}", obj.errno, stageId);
+                    return;
+                }
                 var storage = SingletonPersistent<StorageManager>.Instance.GetStorage().activity.referral;
                 storage.stageIds.Add(stageId);
                 // The property is assigned to itself, presumably so its setter runs and the change
