@@ -196,6 +196,10 @@ public class ActivityWorldChef : IconActivity, IEventHandler<LevelSuccessEvent>,
             {
                 Icon.FlyReward(m_ChangeCount, flyOver);
             }
+            else
+            {
+                flyOver?.Invoke();
+            }
 
             m_ChangeCount = 0;
         }
