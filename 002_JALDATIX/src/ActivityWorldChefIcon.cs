@@ -26,7 +26,7 @@ public class ActivityWorldChefIcon : ActivityEntranceIcon
     {
         // The timer can fire after the icon is destroyed; Unity's overloaded null check stops the
         // callback then.
-        if (gameObject == null)
+        if (this == null)
             return;
         
         _onFlyOver?.Invoke();
