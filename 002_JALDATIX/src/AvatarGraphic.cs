@@ -134,8 +134,8 @@ public class AvatarGraphic : SpineGraphic
         {
             for (int i = 0; i < hair.slotSprites.Count; ++i)
             {
-                // Dictionary.Add throws if a hair slot is the same as an adornment slot added
-                // below.
+                // An adornment that uses the same slot as a hair replaces it below; taking that
+                // adornment off leaves the hair's sprite.
                 slotAttachments.Add(hair.slotSprites[i].slot, m_AvatarAtlas.GetSprite(hair.slotSprites[i].sprite));
             }
         }
@@ -146,7 +146,9 @@ public class AvatarGraphic : SpineGraphic
             for (int i = 0; i < adornment.slotSprites.Count; ++i)
             {
                 // Removing an adornment maps its slots to null, which clears those attachments.
-                slotAttachments.Add(adornment.slotSprites[i].slot, isRemove ? null : m_AvatarAtlas.GetSprite(adornment.slotSprites[i].sprite));
+                if (isRemove && slotAttachments.ContainsKey(adornment.slotSprites[i].slot))
+                    continue;
+                slotAttachments.AddOrModify(adornment.slotSprites[i].slot, isRemove ? null : m_AvatarAtlas.GetSprite(adornment.slotSprites[i].sprite));
             }
         }
         
