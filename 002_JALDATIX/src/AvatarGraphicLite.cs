@@ -47,8 +47,8 @@ public class AvatarGraphicLite : SpineGraphic
         Singleton<AvatarPool>.Instance.GetSpineAtlas(assetName, (TextAsset atlasText, Texture2D texture) =>
         {
             // The atlas can arrive after this object is destroyed. Unity's bool check on
-            // gameObject skips the rebuild in that case.
-            if (gameObject)
+            // this component skips the rebuild in that case.
+            if (this)
             {
                 AvatarBatch(assetName, atlasText, texture, slotAttachments, callback);
             }
