@@ -36,11 +36,13 @@ public class AvatarPool : Singleton<AvatarPool>
             {
                 atlasMap.Add(assetName, atlasText);
                 textureMap.Add(assetName, texture);
-                if (onLoaded != null)
-                {
-                    onLoaded.Invoke(atlasText, texture);
-                    onLoaded = null;
-                }
+            }
+            // Only the request still waiting gets the asset, also when an earlier load of the same
+            // asset has already filled the cache.
+            if (onLoaded != null && onLoaded == callback)
+            {
+                onLoaded.Invoke(atlasText, texture);
+                onLoaded = null;
             }
         });
     }
