@@ -93,12 +93,11 @@ public class C2SSendComplain : C2SBaseProtocol
         {
             this.email = N["email"].Value;
         }
-        // double.Parse uses the current culture and throws FormatException on text it cannot read.
-        // A decimal comma or a non-numeric IAP value therefore makes the whole parse fail. For
-        // example, "1.5" parses in an invariant-like culture.
+        // AsDouble reads the value independently of the current culture, like the other accessors.
+        // For example, "1.5" parses the same on every device.
         if (N["IAP"] != null)
         {
-            this.IAP = double.Parse((string)N["IAP"]);
+            this.IAP = N["IAP"].AsDouble;
         }
         if (N["LevelId"] != null)
         {
