@@ -104,7 +104,7 @@ public class ContactUsController : UIPopWindow
     /// </summary>
     public void OnInputEmailDone()
     {
-        const string regexStr = @"^\s*([A-Za-z0-9_-]+(\.\w+)*@(\w+\.)+\w{2,5})\s*$";
+        const string regexStr = @"^\s*([A-Za-z0-9_-]+(\.\w+)*@([\w-]+\.)+\w{2,})\s*$";
         Regex reg = new Regex(regexStr);
         if (reg.IsMatch(m_EmailInput.text) || m_EmailInput.text == "")
         {
