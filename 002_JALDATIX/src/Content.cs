@@ -820,6 +820,7 @@ public class Content : MonoBehaviour
         if (!MethodsId.Contains(methodId))
         {
             useCount = count;
+            return;
         }
 
         bool res = false;
