@@ -251,7 +251,7 @@ public class ContentGroup : Content
 
     /// <summary>
     /// Passes the incoming inputs through each sub-content, taking off what each one used, and
-    /// stops once none are left. useCount ends as the last child's count, not the total.
+    /// stops once none are left. useCount ends as the total used by all children.
     /// </summary>
     public override void StartFromMethod(int methodId, int inputId, int inputCount, List<Content> nextContents, out int useCount)
     {
@@ -260,8 +260,9 @@ public class ContentGroup : Content
         {
             for(int i = 0; i < m_Contents.Count; ++i)
             {
-                m_Contents[i].StartFromMethod(methodId, inputId, inputCount, nextContents, out useCount);
-                if(useCount > 0) inputCount -= useCount;
+                int used;
+                m_Contents[i].StartFromMethod(methodId, inputId, inputCount, nextContents, out used);
+                if(used > 0) { inputCount -= used; useCount += used; }
                 if(inputCount <= 0) break;
             }
         }
