@@ -27,6 +27,9 @@ public class CurrencyManager : Singleton<CurrencyManager>
             case PropsID.ENERGY:
                 count = Singleton<EnergyManager>.Instance.GetEnergy();
                 break;
+            case PropsID.VIP_COUPON:
+                count = GetCoupon();
+                break;
             default:
                 // Generic props are stored as (i = id, n = count). A missing entry counts as 0.
                 StorageProps sp = SingletonPersistent<StorageManager>.Instance.GetStorage().currency.prop.Find(p => p.i == id);
