@@ -185,7 +185,9 @@ public class CustomerBill
         if (!isAbort)
         {
             LevelManager.Instance.GetGameBehaviour().GetLevelResult().AddScore(m_Score);
-            LevelManager.Instance.GetGameBehaviour().GetLevelHeadLeftController().OnProgressChanged();
+            var headLeftController = LevelManager.Instance.GetGameBehaviour().GetLevelHeadLeftController();
+            if (headLeftController != null)
+                headLeftController.OnProgressChanged();
             SoundManager.Instance.PlayEffectMusic(EnumAudioKey.snd_AimArrive);
         }
     }
