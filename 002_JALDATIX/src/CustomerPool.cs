@@ -59,8 +59,12 @@ public class CustomerPool
         if (avatars.Count > 0)
         {
             // Only avatars with no cached instance are loaded; if every one was reused, onLoaded
-            // is not called from this branch.
+            // is called directly from the else branch.
             ResourceManager.LoadCharacters(avatars, Recycle, onLoaded);
+        }
+        else if (onLoaded != null)
+        {
+            onLoaded();
         }
     }
 
