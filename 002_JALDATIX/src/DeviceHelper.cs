@@ -92,7 +92,7 @@ public static class DeviceHelper
             return region;
         region = "Unknown Region";
 
-#if !BUILD_PLATFORM_STEAM && !UNITY_EDITOR
+#if !BUILD_PLATFORM_STEAM && !UNITY_EDITOR && UNITY_ANDROID
         region = new AndroidJavaClass("com.cooking.cookingdom.Utils").CallStatic<string>("getRegion");
 #endif
         return region;
