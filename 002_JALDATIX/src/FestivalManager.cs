@@ -183,7 +183,7 @@ public class FestivalManager : Singleton<FestivalManager>, IEventHandler<StorePa
             for (int i = offerList.Count - 1; i >= 0; i--)
             {
                 StorageFestivalOffer offer = offerList[i];
-                var bFind = offer.pi.Find(obj => obj.pid == product.product_id);
+                var bFind = offer.pi?.Find(obj => obj.pid == product.product_id);
                 if (bFind != null)
                 {
                     bFind.dt = (int)GameUtils.GetServerTimeInSecond();
