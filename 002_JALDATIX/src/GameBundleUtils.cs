@@ -233,8 +233,13 @@ public class GameBundleUtils : SingletonPersistent<GameBundleUtils>
     int waitDownloadCount = 0;
     foreach (var groupPath in mResPath)
     {
-      // A missing resource row throws here, unlike the download methods, which log and skip.
+      // A missing resource row is logged and skipped, as in the download methods.
       var dataResource = TableManager.GetResources(item => groupPath.EndsWith(item.dir, StringComparison.Ordinal));
+      if (dataResource == null)
+      {
+        Debug.LogError(groupPath);
+        continue;
+      }
       var bundleShortPath = dataResource.group + "/" + dataResource.bundleName + ".ab";
       var state = BundleChecker.Instance.GetBundleState(bundleShortPath);
       if (state == BundleChecker.BundleState.Downloading)
