@@ -572,12 +572,16 @@ public static class GameUtils
 			};
 		}
 
-		// When silent, no box is shown and neither the grant actions nor onFinished are run here.
+		// When silent, no box is shown and the grant actions and onFinished run at once.
 		if (!silent)
 		{
 			ResourceManager.LoadCommonAtlas((atlas) => {
 				ShowProps(propsList, desc, onFinished);
 			});
+		}
+		else if (onFinished != null)
+		{
+			onFinished();
 		}
 	}
 
