@@ -122,6 +122,8 @@ namespace Games.Scripts.Ad {
 		{
 			if (CanShowInterstitialAds(place))
 			{
+				AdDefine.AdsStruct shownAd = m_InterstitalAds[(int)place];
+				shownAd.IsReady = false;
 				m_LastInterstitalShowTime = m_InterstitalMainInterval;
 				m_GlobalLastShowAdTime = m_GlobalInterval;
 				int placeInt = (int)place;
@@ -139,6 +141,8 @@ namespace Games.Scripts.Ad {
 		{
 			if (CanShowInterstitialAds(place))
 			{
+				AdDefine.AdsStruct shownAd = m_InterstitalAds[(int)place];
+				shownAd.IsReady = false;
 				m_LastInterstitalShowTime = m_InterstitalMainInterval;
 				m_GlobalLastShowAdTime = m_GlobalInterval;
 				int placeInt = (int)place;
