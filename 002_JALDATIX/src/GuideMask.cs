@@ -112,9 +112,9 @@ public class GuideMask : UIGuideWindow
         TargetRadius = Mathf.Max(rectTransform.rect.width, rectTransform.rect.height) / 2;
         worldCenter = new Vector2(rectTransform.transform.position.x, rectTransform.transform.position.y);
         // Moves the centre from the pivot to the rect middle: pivot (0,0) on width 200 adds 100 to
-        // x.
-        worldCenter.x += (0.5f - rectTransform.pivot.x) * rectTransform.rect.width;
-        worldCenter.y += (0.5f - rectTransform.pivot.y) * rectTransform.rect.height;
+        // x at unit scale.
+        worldCenter.x += (0.5f - rectTransform.pivot.x) * rectTransform.rect.width * rectTransform.lossyScale.x;
+        worldCenter.y += (0.5f - rectTransform.pivot.y) * rectTransform.rect.height * rectTransform.lossyScale.y;
         Show();
         ShowGudider();
     }
@@ -143,7 +143,9 @@ public class GuideMask : UIGuideWindow
         Vector3 screenToWorldPoint = Vector3.zero;
         screenToWorldPoint = m_Canvas.worldCamera.ScreenToWorldPoint(screenPoint);
 
-        if (Vector2.Distance(new Vector2(screenToWorldPoint.x, screenToWorldPoint.y), worldCenter) > TargetRadius)
+        Vector3 localTouch = transform.InverseTransformPoint(screenToWorldPoint);
+        Vector3 localCenter = transform.InverseTransformPoint(worldCenter);
+        if (Vector2.Distance(new Vector2(localTouch.x, localTouch.y), new Vector2(localCenter.x, localCenter.y)) > TargetRadius)
         {
             return false;
         }
