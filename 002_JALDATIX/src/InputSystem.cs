@@ -547,6 +547,11 @@ public class InputSystem : MonoBehaviour
             return customStack;
         }
 
+        public override StateStack OnSwipe(SwipeGesture g)
+        {
+            return customStack;
+        }
+
         public override StateStack OnHold(LongPressGesture g)
         {
             return customStack;
