@@ -292,9 +292,9 @@ public class IslandTopEntranceController : MonoBehaviour
                 {
                     if (packs[i].IsAddToPanel || packs[i].isIconLoading)
                     {
-                        // At most one missing icon is requested per pass; any break also skips the
-                        // remaining packs this second, and they are picked up later.
-                        break;
+                        // At most one missing icon is requested per pass; the break after a request
+                        // skips the remaining packs this second, and they are picked up later.
+                        continue;
                     }
                     // 还未加载这个图标
                     var festivalPackList = new List<FestivalPackBase>();
@@ -332,7 +332,7 @@ public class IslandTopEntranceController : MonoBehaviour
                 {
                     if (activitys[i].IsAddToPanel || activitys[i].isIconLoading)
                     {
-                        break;
+                        continue;
                     }
                     // 还未加载这个图标
                     var activityList = new List<IconActivity>();
