@@ -56,6 +56,7 @@ namespace JALDATIX.Delivery
             SetIsNewDay();
             UpdateUi();
             // Ticks every second to refresh the countdown.
+            _timer.Stop();
             _timer = Timer.Start(1, UpdateUi, true);
         }
 
