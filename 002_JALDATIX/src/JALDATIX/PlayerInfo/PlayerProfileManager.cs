@@ -165,13 +165,13 @@ namespace JALDATIX.PlayerInfo
                     break;
             }
 
-            if (IsDirdyInWords(name, words))
+            if (words != null && IsDirdyInWords(name, words))
                 return true;
 
-            foreach (var item in _allWords)
+            foreach (var item in _allWords ?? new List<string[]>())
             {
-                // Skips the list already checked; compares array references.
-                if (item == words)
+                // Skips an unset list and the list already checked; compares array references.
+                if (item == null || item == words)
                     continue;
 
                 if (IsDirdyInWords(name, item))
@@ -218,7 +218,7 @@ namespace JALDATIX.PlayerInfo
                     _jpWords = InitSensitiveWords("jp");
                     _frWords = InitSensitiveWords("fr");
                     _deWords = InitSensitiveWords("de");
-                    // Lists stay unset when the bundle is null; IsDirty reads them after this.
+                    // Lists stay unset when the bundle is null; IsDirty skips unset lists.
                     _allWords = new List<string[]> { _enWords, _zhWords, _zhtWords, _jpWords, _frWords, _deWords };
                 }
 
