@@ -14,6 +14,8 @@ namespace JALDATIX.Robot
         protected List<RobotTask> m_TaskList = new List<RobotTask>();
         //当前任务下标
         protected int m_TaskIndex;
+        //原料任务 -> 使用该原料的任务
+        protected Dictionary<RobotTask, RobotTask> m_Consumers = new Dictionary<RobotTask, RobotTask>();
 
         /// <summary>
         /// Builds the task list depth-first, so every ingredient's task comes before the task that
@@ -85,6 +87,10 @@ namespace JALDATIX.Robot
             // Inserts right after the current task so the inserted task runs next. With index 2 in
             // a list of 5, the new task lands at 3 and the old third task moves to 4.
             m_TaskList.Insert(m_TaskIndex + 1, task);
+            // The inserted task makes the current task's product, so it feeds the same consumer.
+            RobotTask consumer;
+            if (m_Consumers.TryGetValue(m_TaskList[m_TaskIndex], out consumer))
+                m_Consumers[task] = consumer;
         }
 
         /// <summary>
@@ -96,8 +102,14 @@ namespace JALDATIX.Robot
             // Nothing to reserve when the current task is the last one.
             if (m_TaskIndex >= m_TaskList.Count - 1)
                 return;
-            // Reserves the cooker for the next task so other orders do not pick it while its
-            // output waits to be used.
+            // Reserves the cooker for the task that consumes the current task's output so other
+            // orders do not pick it while its output waits to be used.
+            RobotTask consumer;
+            if (m_Consumers.TryGetValue(m_TaskList[m_TaskIndex], out consumer))
+            {
+                consumer.AddAtomicity(content);
+                return;
+            }
             m_TaskList[m_TaskIndex + 1].AddAtomicity(content);
         }
 
@@ -115,19 +127,25 @@ namespace JALDATIX.Robot
 
             if (method != null)
             {
+                List<RobotTask> inputTasks = new List<RobotTask>();
                 //需要原料
                 if (method.inputs != null)
                 {
                     for (int i = 0; i < method.inputs.Length; i++)
                     {
+                        int countBefore = taskList.Count;
                         // Recursion has no cycle guard, so the method table must not contain a
                         // loop of outputs and inputs.
                         VisitMethod(method.inputs[i], ref taskList);
+                        if (taskList.Count > countBefore)
+                            inputTasks.Add(taskList[taskList.Count - 1]);
                     }
                 }
 
                 RobotTask task = RobotTask.Create(method, this);
                 taskList.Add(task);
+                for (int i = 0; i < inputTasks.Count; i++)
+                    m_Consumers[inputTasks[i]] = task;
             }
         }
     }
