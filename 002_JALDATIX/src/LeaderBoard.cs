@@ -146,7 +146,7 @@ public class LeaderBoard
                 else
                 {
                     // Retries drop notifyOffline and showIndicator back to their defaults; the
-                    // indicator is hidden only on success or when retries run out.
+                    // indicator is hidden on success, when retries run out, or when offline.
                     UpdateScore(score, callback, retryCount - 1);
                 }
             }, (errno, desc) => {
@@ -157,6 +157,7 @@ public class LeaderBoard
         {
             // Offline submits are marked pending, and CheckOnLine has already reported false to
             // the callback.
+            Singleton<UIManager>.Instance.HideIndicator();
             AddUnCommit(1);
         }
     }
