@@ -178,6 +178,7 @@ public class LevelBeginBufferController : MonoBehaviour
                 }
                 else
                 {
+                    m_BuffEndTime = 0;
                     m_Prop = Singleton<CurrencyManager>.Instance.GetProps(m_Id);
                     m_Count = 0;
                     if (m_Prop != null)
