@@ -8,6 +8,7 @@ public class LevelCelebrateState : LevelState
 {
     float time = 0;
     bool celebrating = false;
+    bool finished = false;
     readonly float period = 5.5f;
     public LevelCelebrateState(LevelManager levelMan) : base(levelMan)
     {
@@ -65,6 +66,11 @@ public class LevelCelebrateState : LevelState
 
     void OnFin()
     {
+        if (finished)
+        {
+            return;
+        }
+        finished = true;
         levelMan.ChangeState(new LevelSettlementState(levelMan));
     }
 }
