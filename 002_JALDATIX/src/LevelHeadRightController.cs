@@ -153,9 +153,9 @@ public class LevelHeadRightController : UITopWindow, IEventHandler<GamePauseEven
     private void OnWifiChanged()
     {
         // Rechecks the network status on every offline state change.
-        Singleton<LoginManager>.Instance.CheckNetAndNotifyOffline(LoginStatus.Online, false, null);
-        m_WifiOnObject.SetActive(false);
-        m_WifiOffObject.SetActive(false);
+        bool isOffline = !Singleton<LoginManager>.Instance.CheckNetAndNotifyOffline(LoginStatus.Online, false, null);
+        m_WifiOnObject.SetActive(!isOffline);
+        m_WifiOffObject.SetActive(isOffline);
 
     }
     #endregion

@@ -114,7 +114,10 @@ public class LevelTests
         using (GameProcess game = InFirstLevel())
         {
             // timeline 1011: bread at 1 s, coffee at 4 s, bread and coffee at 8 s
-            Assert.Empty(Orders(game.Run("tree")));
+            string start = game.Run("tree");
+            Assert.Empty(Orders(start));
+            // with no server the header shows the offline sign, not the online one
+            Assert.True(Shown(start, "UIRoot/Level/main_right(Clone)(Clone)/wifi_off") && !Shown(start, "UIRoot/Level/main_right(Clone)(Clone)/wifi_on"));
             string tree = Until(game, t => Orders(t).Count == 1);
             Assert.Equal(new[] { 1 }, Orders(tree)[0].Foods);
             tree = Until(game, t => Orders(t).Count == 2);
