@@ -29,9 +29,8 @@ public class LevelResultController : UIPopWindow
                 //计算奖励信息
                 levelResult.HasKey = leveldata.HasOpenerKey();
 
-                // A normal win always counts as a new level; a next level id of 0 means no next
-                // level on this map.
-                levelResult.IsNewLevel = true;
+                // A normal win counts as a new level only if it was not passed before; a next level
+                // id of 0 means no next level on this map.
                 levelResult.NextLevelId = levelResult.LevelId + 1;
 
                 var nextdata = Singleton<MainDataManager>.Instance.GetMapDataById(levelResult.MapId).tableManager
@@ -46,9 +45,13 @@ public class LevelResultController : UIPopWindow
                     SingletonPersistent<StorageManager>.Instance.GetStorage().mapProxy.GetStorageMap(
                         levelResult.MapId, true);
                 var storageMapLevelData = storageMapData.GetOrCreateLevel(levelResult.LevelId);
+                levelResult.IsNewLevel = storageMapLevelData.p != 1;
                 // Marks the level passed in the saved map, creating the entry if needed.
                 storageMapLevelData.p = 1;
-                Singleton<BackgroundDataManager>.Instance.CurrentCompleteNewLevel.Add(levelResult.LevelId);
+                if (levelResult.IsNewLevel)
+                {
+                    Singleton<BackgroundDataManager>.Instance.CurrentCompleteNewLevel.Add(levelResult.LevelId);
+                }
             }
             else
             {
