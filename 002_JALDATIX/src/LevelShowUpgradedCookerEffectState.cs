@@ -92,6 +92,7 @@ public class LevelShowUpgradedCookerEffectState : LevelState
             var upgradedItem = upgradedItems[u];
             if(!upgradedItem.IsCooker)
                 continue;
+            bool matched = false;
             for (int i = 0; i < areaList.Count; i++)
             {
                 Content content = areaList[i].CookContent;
@@ -99,10 +100,12 @@ public class LevelShowUpgradedCookerEffectState : LevelState
                 if (content.id == upgradedItem.Id && !content.IsLocked)
                 {
                     _upgradedEffectList.Add(content);
-                    // 把已经显示了特效的厨具从列表剔除
-                    upgradedItems.RemoveAt(u);
+                    matched = true;
                 }
             }
+            // 把已经显示了特效的厨具从列表剔除
+            if (matched)
+                upgradedItems.RemoveAt(u);
         }
     }
 
