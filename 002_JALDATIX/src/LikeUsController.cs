@@ -92,9 +92,10 @@ public class LikeUsController : UIPopWindow
 
                     if (allData != null && allData.data != null && allData.data.Count > 0)
                     {
-                        // This list is never filled, so the thanks letter is never opened and
-                        // callBack always runs.
+                        // The received rewards fill this list; the thanks letter opens when it is
+                        // not empty.
                         var list = new System.Collections.Generic.List<LetterRewards>();
+                        list.AddRange(allData.data);
 
                         if (list.Count > 0)
                         {
