@@ -311,6 +311,7 @@ public class StorageSubCurrency : StorageItem
                 if (timestamp > baseTime)
                 {
                     baseTime = timestamp;
+                    SingletonPersistent<StorageManager>.Instance.GetStorage().currency.etc = baseTime;
                 }
             }
 
