@@ -57,7 +57,7 @@ public class LogMan : Singleton<LogMan>
         {
             if (m_Id.Count > 0)
             {
-                m_Id.Dequeue();
+                m_Id.Pop();
             }
         }
 
