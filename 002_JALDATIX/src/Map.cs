@@ -140,7 +140,7 @@ public class Map : MonoBehaviour
         {
             // Locked areas are skipped. If an area yields no unlocked content, the search moves on
             // to the next matching area.
-            if(mapAreaList[i] != null && mapAreaList[i].CookContent.id == cookerId && !mapAreaList[i].CookContent.IsLocked)
+            if(mapAreaList[i] != null && mapAreaList[i].CookContent != null && mapAreaList[i].CookContent.id == cookerId && !mapAreaList[i].CookContent.IsLocked)
             {
                 content = mapAreaList[i].CookContent.GetUnlockedContent();
                 if (content != null)
