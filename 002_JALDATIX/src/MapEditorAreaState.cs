@@ -335,7 +335,7 @@ public class MapEditorAreaState : MapEditorState {
             {
                 AreaData areaData = mem.m_Map.data.areas[i];
                 AreaBase areaBase = mem.m_Map.GetMapArea(areaData.id);
-                if (areaBase != null && areaBase.CookContent.gameObject == content)
+                if (areaBase != null && areaBase.CookContent != null && areaBase.CookContent.gameObject == content)
                 {
                     return editData.areas[i].ptArea;
                 }
