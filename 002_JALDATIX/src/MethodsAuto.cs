@@ -16,7 +16,7 @@ public class MethodsAuto : MethodsProto
         {
             return hasCookDone;
         }
-        if(HaveOutput())
+        if(HaveOutput() && executer != null && executer.HasAvailableFoodPos())
         {
             hasCookDone = true;
             TakeOutput(executer);
