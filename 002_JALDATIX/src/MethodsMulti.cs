@@ -96,8 +96,8 @@ public class MethodsMulti : MethodsProto
     public override bool StartFromMethod(int inputId, int inputCount, out int useCount)
     {
         // A tiled station takes one unit per transfer no matter how many are offered.
-        this.inputCount = inputCount;
-        useCount = inputCount;
+        this.inputCount = Mathf.Min(inputCount, maxMultiNum - OutputCount);
+        useCount = this.inputCount;
         if (isTiled)
         {
             this.inputCount = useCount = 1;
