@@ -405,7 +405,7 @@ public class MethodsProto : Methods
         m_NeedCheckWaiter = false;
         if (HaveOutput())
         {
-            if (executer != null && !executer.HasAvailableFoodPos() && !content.CanWaiterSwapFood(executer,food))
+            if (executer == null || (!executer.HasAvailableFoodPos() && !content.CanWaiterSwapFood(executer,food)))
             {
                 start = false;
             }
@@ -462,7 +462,7 @@ public class MethodsProto : Methods
                 if (startOutputCount < canOutputCount)
                 {
                     int resultCount = 0;
-                    area.CookContent.StartFromMethod(nextId, outputId, canOutputCount, nextContents, out resultCount);
+                    area.CookContent.StartFromMethod(nextId, outputId, canOutputCount - startOutputCount, nextContents, out resultCount);
 
                     // nextContents is shared across areas and never cleared between them, so once
                     // any area accepts, later areas also count as started and add their
