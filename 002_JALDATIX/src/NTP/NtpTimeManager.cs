@@ -419,7 +419,8 @@ namespace NTP
                 byte[] array = new byte[48];
                 array[0] = 27;
 
-                IPEndPoint iPEndPoint = new IPEndPoint(Dns.GetHostEntry(url).AddressList[0], port);
+                IPAddress ipv4Address = Array.Find(Dns.GetHostAddresses(url), a => a.AddressFamily == AddressFamily.InterNetwork);
+                IPEndPoint iPEndPoint = new IPEndPoint(ipv4Address, port);
                 socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 // Caps each server at 5 seconds, so one unresponsive address cannot stall the
                 // whole list.
