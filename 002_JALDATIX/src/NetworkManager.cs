@@ -103,7 +103,11 @@ public class NetworkManager : Singleton<NetworkManager>
                 // The login call goes out without a token, so its URL is left bare.
                 if (this.protocol != "/session/login")
                 {
-                    _form.AddField("token", Singleton<NetworkManager>.Instance.token);
+                    // Tasks built by SendExtral carry no token.
+                    if (!customTask)
+                    {
+                        _form.AddField("token", Singleton<NetworkManager>.Instance.token);
+                    }
                     string _params = System.Text.Encoding.UTF8.GetString(_form.data);
                     // The token comes first after '?', so any urlPara fields are joined with '&'.
                     url = string.Format("{0}?{1}", url, _params);
@@ -347,6 +351,7 @@ public class NetworkManager : Singleton<NetworkManager>
         _task.urlPara = urlPara;
         _task.taskType = msg.GetHttpType();
         _task.customTask = true;
+        _task.timeout = timeout;
         if (!string.IsNullOrEmpty(para))
         {
             _task.content = para;
