@@ -176,6 +176,7 @@ public static class NewTimeUtils
                 PlayerPrefs.SetInt(KEY_SYSTEM_UP_TIME, upTime);
                 PlayerPrefs.SetInt(KEY_LOCAL_TIME_OFFEST, _localTimeOffset);
                 Debug.LogWarningFormat("[TIME] correct local time by server {0} --> {1}", origin, GetLocalStableTime());
+                localOffest = GetLocalStableTime() - time;
             }
         }
         // This is stored on every call, including right after a correction, so the next server
