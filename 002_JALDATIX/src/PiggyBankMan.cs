@@ -242,7 +242,7 @@ public class PiggyBankMan : Singleton<PiggyBankMan>
             if (transform < _buyBase)
                 return winGems * base_factor;
             else
-                return ((_buyBase - storedGems) / base_factor) * base_factor;
+                return _buyBase - storedGems;
         }
         else
         {

@@ -27,15 +27,15 @@ public class StoreTests
     static GameProcess Island(string dir, string ntp = null, string url = null) { return GameProcess.LoggedIn(dir, url, ntp); }
 
     /// <summary>A returning player (10 diamonds) on the island with an unlocked piggy bank holding the given
-    /// diamonds; the server's config sets the bank's base to 50 and its limit to 200, and its NTP the clock.</summary>
-    static GameProcess PiggyBankPlayer(Server server, int storedGems)
+    /// diamonds; the server's config sets the bank's base to 50, its limit to 200 and its base factor, and its NTP the clock.</summary>
+    static GameProcess PiggyBankPlayer(Server server, int storedGems, int baseFactor = 1)
     {
         string ntp = "127.0.0.1:" + server.NtpPort;
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         server.PiggyBank = new JsonArray(new JsonObject
         {
             ["id"] = 1, ["unlockLevel"] = 1011, ["unlockStartTime"] = now - 3600, ["unlockEndTime"] = now + 7 * 86400, ["duration"] = 7 * 86400,
-            ["open"] = 1, ["buyBase"] = 50, ["limit"] = 200, ["baseFactor"] = 1, ["limitFactor"] = 1, ["maxBuyCount"] = -1, ["shopItemId"] = 4005,
+            ["open"] = 1, ["buyBase"] = 50, ["limit"] = 200, ["baseFactor"] = baseFactor, ["limitFactor"] = 1, ["maxBuyCount"] = -1, ["shopItemId"] = 4005,
         });
         string dir = ReturningPlayer(300, 10, 5, ntp, server.Url);
         GameProcess.PatchSave(dir, save => save["piggybank"]["piggyBankData"]["piggy-bank-1"] = new JsonObject
@@ -427,16 +427,19 @@ public class StoreTests
         }
     }
 
-    [Fact]
-    public void WinningALevelPutsItsBonusDiamondsIntoAnUnlockedPiggyBankUpToItsBase()
+    [Theory]
+    [InlineData(1)]
+    [InlineData(3)]
+    public void WinningALevelPutsItsBonusDiamondsIntoAnUnlockedPiggyBankUpToItsBase(int baseFactor)
     {
         using (Server server = Server.Start(0, 0))
         {
-            using (GameProcess game = PiggyBankPlayer(server, 45))
+            using (GameProcess game = PiggyBankPlayer(server, 45, baseFactor))
             {
                 Assert.Contains("Level/Prefabs/level_successful", game.RobotPlaysTheNextLevel());
                 game.Quit();
-                // Level 1021 pays 10 bonus diamonds (level.json); below the bank's base of 50 only the 5 that reach it are stored.
+                // Level 1021 pays 10 bonus diamonds (level.json), times the base factor; below the bank's base of 50 only
+                // the 5 that reach it are stored, also when the factor does not divide them.
                 JsonNode save = game.Save();
                 Assert.Equal(20, GameProcess.Sum(save["currency"]["sc"], "d1", "d2"));
                 Assert.Equal(50, (int)save["piggybank"]["piggyBankData"]["piggy-bank-1"]["storedGems"]);
