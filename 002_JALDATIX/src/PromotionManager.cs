@@ -9,6 +9,8 @@ public class PromotionManager : Singleton<PromotionManager>
 {
     private readonly List<TablePromotion> m_Promotions = new List<TablePromotion>();
 
+    private readonly HashSet<string> m_Claiming = new HashSet<string>();
+
     private bool m_IsOpened;
 
     private bool m_Init;
@@ -73,7 +75,7 @@ public class PromotionManager : Singleton<PromotionManager>
             return false;
         }
 
-        if (m_NextPromotion != null)
+        if (m_NextPromotion != null && promotionItems.Contains(m_NextPromotion))
         {
             if (m_NextPic != null)
             {
@@ -205,6 +207,8 @@ public class PromotionManager : Singleton<PromotionManager>
 
         // lt stamps the last promotion time that the coolDownLater gate measures from.
         currentPro.lt = Utils.TotalSeconds();
+        // cur was changed in place; assigning it back marks it for the delta upload too.
+        currentPro.cur = currentPro.cur;
         Application.OpenURL(m_NextPromotion.url);
     }
 
@@ -293,6 +297,7 @@ public class PromotionManager : Singleton<PromotionManager>
         if (storage.cur.Contains(name))
         {
             storage.cur.Remove(name);
+            storage.cur = storage.cur;
         }
         storage.lt = Utils.TotalSeconds();
         storage.IsDirty = true;
@@ -331,8 +336,13 @@ public class PromotionManager : Singleton<PromotionManager>
         // runs.
         if (data.reward > 0)
         {
+            if (!m_Claiming.Add(data.appName))
+            {
+                return;
+            }
             GameUtils.ShowTextureMsgBox(1, data.reward, JALDATIX.Slots3.L(EnumTextKey.key_promotion_reward), () =>
             {
+                m_Claiming.Remove(data.appName);
                 Claimed(data.appName);
                 Singleton<DiamondManager>.Instance.AddDiamond(data.reward, "promotion_reward");
             });
@@ -350,6 +360,7 @@ public class PromotionManager : Singleton<PromotionManager>
         if (currentPro.cur.Contains(name))
         {
             currentPro.cur.Remove(name);
+            currentPro.cur = currentPro.cur;
         }
         currentPro.IsDirty = true;
     }
