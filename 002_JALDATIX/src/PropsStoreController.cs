@@ -24,6 +24,7 @@ public class PropsStoreController : UISubPopWindow
     TableProps table;
     bool m_IsBuyed;
     bool m_IsPopStore;
+    bool m_IsCallBackSent;
     void SetData(TableProps tp)
     {
         table = tp;
@@ -67,6 +68,8 @@ public class PropsStoreController : UISubPopWindow
         // Cleared on every open, so a gem-store detour from an earlier use cannot suppress the
         // callback in OnHideBack.
         m_IsPopStore = false;
+        m_IsBuyed = false;
+        m_IsCallBackSent = false;
         int index = -1;
 
         if (arg == null)
@@ -140,9 +143,10 @@ public class PropsStoreController : UISubPopWindow
         ()=> {
             if (m_Para != null && m_Para.m_CallBack != null)
             {
-                // The callback fires here with true. It may fire again from OnHideBack when Close
+                // The callback fires here with true. OnHideBack does not fire it again when Close
                 // hides the popup.
                 m_Para.m_CallBack(m_IsBuyed);
+                m_IsCallBackSent = true;
             }
             Close();
         
@@ -163,7 +167,7 @@ public class PropsStoreController : UISubPopWindow
     {
         base.OnHideBack();
         m_Effect.SetActive(false);
-        if (m_Para != null && m_Para.m_CallBack != null && !m_IsPopStore)
+        if (m_Para != null && m_Para.m_CallBack != null && !m_IsPopStore && !m_IsCallBackSent)
         {
             m_Para.m_CallBack(m_IsBuyed);
         }
