@@ -109,7 +109,7 @@ public class Prototype : MouseDragger
                 orderObj = transform.GetComponent< SpriteRenderer >();
             }
 
-            if(orderObj == null && orderObj.transform.childCount > 1)
+            if(orderObj != null && orderObj.transform == transform && transform.childCount > 1)
             {
                 orderObj = orderObj.transform.GetChild(1).GetComponent<SpriteRenderer>();
             }
