@@ -65,6 +65,9 @@ public class PrototypeContent : MouseDragger
                 if (!selectedSr)
                 {
                     selectedSr = new GameObject("selected").AddComponent<SpriteRenderer>();
+#if UNITY_EDITOR
+                    selectedSr.sprite = UnityEditor.AssetDatabase.LoadAssetAtPath<Sprite>(selectedIcon);
+#endif
                 }
 
                 selectedSr.drawMode = SpriteDrawMode.Sliced;
