@@ -47,9 +47,9 @@ public class PrototypeText : MonoBehaviour
                         return;
                     }
                     break;
-                // Overlay keeps vPos as it is, so the label goes to the last computed point, zero
-                // at first.
+                // Overlay places the label at the target's screen point.
                 case CanvasMode.Overlay:
+                    vPos = Camera.main.WorldToScreenPoint(m_Target.position);
                     break;
                 // World mode never moves the label.
                 case CanvasMode.World:
