@@ -138,9 +138,9 @@ public static class ResourceManager
         var path = string.Format("Assets/Games/Res/{0}/Background/{1}", assetPath, bgName);
 
         GameObject bg = null;
-        // The kind of background is chosen by the map folder name: a folder ending in ".prefab"
+        // The kind of background is chosen by the background name: a name ending in ".prefab"
         // means an instantiated prefab, anything else means a sprite wrapped in a new object.
-        if (assetPath.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase))
+        if (bgName.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase))
         {
             LoadAsyncWithAssetPath<GameObject>(path, prefab =>
             {
