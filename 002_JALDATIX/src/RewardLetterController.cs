@@ -67,8 +67,10 @@ public class RewardLetterController : UIPopWindow
             // for both id and count.
             foreach (KeyValuePair<string, int> pair in m_Reward.content)
             {
-                if (int.TryParse(pair.Key, out m_ItemId))
+                int _parsedId;
+                if (int.TryParse(pair.Key, out _parsedId))
                 {
+                    m_ItemId = _parsedId;
                     m_ItemCount = pair.Value;
                 }
             }
