@@ -75,6 +75,7 @@ public class ScreenShotUtility : MonoBehaviour
 
     IEnumerator MakeScreenShotEx()
     {
+        var oActive = m_Rect.gameObject.activeSelf;
         if (!m_Rect.gameObject.activeSelf)
         {
             m_Rect.gameObject.SetActive(true);
@@ -98,6 +99,10 @@ public class ScreenShotUtility : MonoBehaviour
         float scaleFactor = 1.0f;
         var originalLayer = m_Rect.gameObject.layer;
         var oParent = m_Rect.parent;
+        var oSibling = m_Rect.GetSiblingIndex();
+        var oAnchorMin = m_Rect.anchorMin;
+        var oAnchorMax = m_Rect.anchorMax;
+        var oSizeDelta = m_Rect.sizeDelta;
         var oPosition = m_Rect.transform.position;
         var oScale = m_Rect.transform.localScale;
 
@@ -145,12 +150,17 @@ public class ScreenShotUtility : MonoBehaviour
 
         //< REVERT
         m_Rect.gameObject.layer = originalLayer;
-        // The panel goes back to its old parent, position and scale before the callback runs, so
-        // the on-screen UI is restored.
+        // The panel goes back to its old parent, sibling index, anchors, size, position, scale and
+        // active state before the callback runs, so the on-screen UI is restored.
         m_Rect.SetParent(oParent);
+        m_Rect.SetSiblingIndex(oSibling);
         m_Rect.Reset();
+        m_Rect.anchorMin = oAnchorMin;
+        m_Rect.anchorMax = oAnchorMax;
+        m_Rect.sizeDelta = oSizeDelta;
         m_Rect.position = oPosition;
         m_Rect.localScale = oScale;
+        m_Rect.gameObject.SetActive(oActive);
 
         Canvas.ForceUpdateCanvases();
 
