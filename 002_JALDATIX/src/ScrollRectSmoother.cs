@@ -36,6 +36,11 @@ public class ScrollRectSmoother : MonoBehaviour
         }
     }
 
+    void OnDisable()
+    {
+        isRunning = false;
+    }
+
     IEnumerator SmoothScroll()
     {
         Vector2 ap = rectTrans.anchoredPosition;
