@@ -50,7 +50,7 @@ public class StateAnimatorController : MonoBehaviour
     {
         // On an inactive object the animation never plays, so the callback fires at once instead
         // of never.
-        if (gameObject.activeSelf)
+        if (gameObject.activeInHierarchy)
         {
             // A pending callback is replaced and will not fire.
             this.onAnimationEnded = onAnimationEnded;
@@ -58,6 +58,7 @@ public class StateAnimatorController : MonoBehaviour
         }
         else
         {
+            ChangeState(state);
             if (onAnimationEnded != null)
             {
                 onAnimationEnded(state);
@@ -74,9 +75,10 @@ public class StateAnimatorController : MonoBehaviour
         Debug.Log("LevelTargetAnimation: ended.");
         if (onAnimationEnded != null)
         {
-            // The callback is cleared after use so each one fires at most once.
-            onAnimationEnded(state);
+            // The callback is cleared before it is invoked so each one fires at most once.
+            Action<int> callback = onAnimationEnded;
             onAnimationEnded = null;
+            callback(state);
         }
     }
 
