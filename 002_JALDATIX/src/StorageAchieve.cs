@@ -107,12 +107,12 @@ public class StorageAchieve : StorageItem
 
     /// <summary>
     /// Steps are written under indexed paths, e.g. "storage.x.steps.2" for the third step, so the
-    /// paths depend on list order. A replaced list that only sets the item flag writes no list
-    /// here.
+    /// paths depend on list order. A replaced list sets the item flag, so the whole record is
+    /// written here.
     /// </summary>
     public void ToJsonLite(string key, JSONNode N)
     {
-        if(isFirstCreated)
+        if(isFirstCreated || flag.isDirty)
         {
             isFirstCreated = false;
             N[key] = ToJson();
