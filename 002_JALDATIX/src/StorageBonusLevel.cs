@@ -14,7 +14,7 @@ public class StorageBonusLevel : StorageItem
     private int _s;
     private int _r;
     /// <summary>
-    /// This list has no flag of its own. Its changes are seen through each element's IsDirty.
+    /// Replacing this list raises lvsFlag. Other changes are seen through each element's IsDirty.
     /// </summary>
     private List<StorageBonusLevelData> _lvs = new List<StorageBonusLevelData>();
     private List<int> _bs = new List<int>();
@@ -22,6 +22,7 @@ public class StorageBonusLevel : StorageItem
 
     protected StorageDirtyFlag sFlag = new StorageDirtyFlag();
     protected StorageDirtyFlag rFlag = new StorageDirtyFlag();
+    protected StorageDirtyFlag lvsFlag = new StorageDirtyFlag();
     protected StorageDirtyFlag bsFlag = new StorageDirtyFlag();
     protected StorageDirtyFlag rcFlag = new StorageDirtyFlag();
 
@@ -80,8 +81,9 @@ public class StorageBonusLevel : StorageItem
         {
             if (IsDirtyActive && StorageDirtyFlag.isDirtyActive)
             {
-                // Replacing the list raises only the record-level flag. Partial updates for lvs
-                // come from the elements themselves.
+                // Replacing the list raises its own flag, so the whole list is sent. Other partial
+                // updates for lvs come from the elements themselves.
+                lvsFlag.isDirty = true;
                 IsDirty = true;
             }
 
@@ -156,6 +158,11 @@ public class StorageBonusLevel : StorageItem
                 return true;
             }
 
+            if (lvsFlag.isDirty)
+            {
+                return true;
+            }
+
             // The list can be null after an assignment. Each loop over it is guarded, and an
             // element that is dirty makes the whole record dirty.
             if (lvs != null)
@@ -190,6 +197,7 @@ public class StorageBonusLevel : StorageItem
             flag.isAutoDirty = value;
             sFlag.isAutoDirty = value;
             rFlag.isAutoDirty = value;
+            lvsFlag.isAutoDirty = value;
             // The value fans out to the child records too, so they stay in step with this record's
             // flags.
             if (lvs != null)
@@ -217,6 +225,11 @@ public class StorageBonusLevel : StorageItem
             }
 
             if (rFlag.isAutoDirty)
+            {
+                return true;
+            }
+
+            if (lvsFlag.isAutoDirty)
             {
                 return true;
             }
@@ -251,6 +264,7 @@ public class StorageBonusLevel : StorageItem
         base.MergeDirty();
         sFlag.Merge();
         rFlag.Merge();
+        lvsFlag.Merge();
         // Children are merged and reset with this record so that their flags follow the same
         // cycle.
         if (lvs != null)
@@ -269,6 +283,7 @@ public class StorageBonusLevel : StorageItem
         base.CacheAndResetDirty();
         sFlag.CacheAndReset();
         rFlag.CacheAndReset();
+        lvsFlag.CacheAndReset();
         if (lvs != null)
         {
             for (int i = 0; i < lvs.Count; i++)
@@ -303,7 +318,19 @@ public class StorageBonusLevel : StorageItem
                 N[childKey] = r;
             }
 
-            if (lvs != null)
+            if (lvsFlag.isDirty)
+            {
+                if (lvs != null)
+                {
+                    string childKey = string.Format("{0}.{1}", key, "lvs");
+                    N[childKey] = new JSONArray();
+                    for (int i = 0; i < lvs.Count; i++)
+                    {
+                        N[childKey][-1] = lvs[i].ToJson();
+                    }
+                }
+            }
+            else if (lvs != null)
             {
                 for (int i = 0; i < lvs.Count; i++)
                 {
