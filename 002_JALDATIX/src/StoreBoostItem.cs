@@ -22,12 +22,13 @@ public class StoreBoostItem : SuperScrollView.LoopListViewItem2
         SubTopItems.Refresh(props[0], storeController, this);
         if (props.Count == 2)
         {
+            SubBottomItems.gameObject.SetActive(true);
             SubBottomItems.Refresh(props[1], storeController, this);
         }
         else
         {
-            // The bottom slot is never reactivated here, so a recycled row that once held a single
-            // entry keeps it hidden even when later given two.
+            // The bottom slot is hidden here and reactivated above when a recycled row is later
+            // given two entries.
             SubBottomItems.gameObject.SetActive(false);
         }
     }
