@@ -150,11 +150,11 @@ public class StoreDiamond
     /// </summary>
     public int GetDiamoundListConut()
     {
-        // First page count is fixed: 2 package rows plus ceil(3/2)=2 diamond rows, giving 4, even
-        // if fewer products exist.
+        // First page count: one row per shown package plus ceil(n/2) rows for n shown diamond
+        // offers, at most 2 + ceil(3/2) = 4.
         if (DiamondFirstPage)
         {
-            return FirstPagePackageCount + (int) System.Math.Ceiling(((float)FirstPageNormalCount) / 2);
+            return m_FirstPageShowPackage.Count + (int) System.Math.Ceiling(((float)m_FirstPageShowNormal.Count) / 2);
         }
         // Full list: one row per package plus ceil(n/2) rows for n diamond offers; 5 offers give 3
         // rows.
@@ -221,7 +221,7 @@ public class StoreDiamond
 
         if (DiamondFirstPage)
         {
-            return GetDiamondViewItem(listView, index, FirstPagePackageCount, m_FirstPageShowPackage, m_FirstPageShowNormal);
+            return GetDiamondViewItem(listView, index, m_FirstPageShowPackage.Count, m_FirstPageShowPackage, m_FirstPageShowNormal);
         }
         return GetDiamondViewItem(listView, index, m_ProductsPackage.Count, m_ProductsPackage, m_ProductsNormal);
     }
