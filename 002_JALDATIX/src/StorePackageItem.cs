@@ -90,13 +90,14 @@ public class StorePackageItem : StoreItem
                     item.gameObject.SetActive(true);
                     item.transform.SetParent(BoostGrid.transform);
                     item.transform.Reset();
-                    // The callback can run after the loop; it reads rewards[i] with the loop
-                    // variable, so the value depends on when it runs.
+                    // The callback can run after the loop, so it reads the reward through a
+                    // copy of the index taken for this iteration.
+                    int rewardIndex = i;
                     ResourceManager.LoadCommonAtlas(( atlas) =>
                     {
                         item.GetComponent<StorePackageBoost>().SetData(
                             atlas.GetSprite(propsTable.icon),
-                            rewards[i].RandomValue,
+                            rewards[rewardIndex].RandomValue,
                             propsTable.id);
                     });
                 }
