@@ -69,8 +69,8 @@ public class TargetMask : MonoBehaviour
     {
         _targetRadius = Mathf.Max(rectTransform.rect.width, rectTransform.rect.height) / 2;
         worldCenter = new Vector2(rectTransform.transform.position.x, rectTransform.transform.position.y);
-        worldCenter.x += (0.5f - rectTransform.pivot.x) * rectTransform.rect.width;
-        worldCenter.y += (0.5f - rectTransform.pivot.y) * rectTransform.rect.height;
+        worldCenter.x += (0.5f - rectTransform.pivot.x) * rectTransform.rect.width * rectTransform.lossyScale.x;
+        worldCenter.y += (0.5f - rectTransform.pivot.y) * rectTransform.rect.height * rectTransform.lossyScale.y;
 
         Vector2 localPos = Vector2.zero;
         localPos = transform.InverseTransformPoint(worldCenter);
@@ -82,6 +82,8 @@ public class TargetMask : MonoBehaviour
         _currentRadius = _targetRadius * 1.5f;
         material.SetFloat("_Silder", _currentRadius);
 
+        _dsp = description;
+        _targetObj = rectTransform.gameObject;
         Show();
         ShowText();
         if (onTimeout != null)
