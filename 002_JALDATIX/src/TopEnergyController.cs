@@ -69,7 +69,7 @@ public class TopEnergyController : TopIconController
         {
             energyIcon.enabled = true;
             m_EnergyCountDownImage.gameObject.SetActive(false);
-            m_EnergyTimeText.text = energyNum.ToString() + "/" + Singleton<Globals>.Instance.V.energyMax.ToString();
+            m_EnergyText.text = energyNum.ToString() + "/" + Singleton<Globals>.Instance.V.energyMax.ToString();
             m_EnergyUnlimited.SetActive(Singleton<EnergyManager>.Instance.IsEnergyUnlimit());
             if (_isPrevUnlimited)
             {
