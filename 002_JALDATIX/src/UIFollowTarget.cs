@@ -52,6 +52,7 @@ public class UIFollowTarget : MonoBehaviour
                     }
                     break;
                 case CanvasMode.Overlay:
+                    vPos = m_GameCamera.WorldToScreenPoint(m_Target.position);
                     trans.position = vPos;
                     break;
             }
