@@ -104,17 +104,17 @@ public class UIGuider : SingletonOnce<UIGuider>, IEventHandler<GuideSkipEvent>
     {
         if (GMask == null || GMask.gameObject.activeSelf == false)
             return;
+        var anyTmp = onTouchAny;
         if (onTouchMask != null && GMask.IsTouchMask(g.Position))
         {
             var tmp = onTouchMask;
             onTouchMask = null;
             tmp.Invoke();
         }
-        if (onTouchAny != null)
+        if (anyTmp != null && onTouchAny == anyTmp)
         {
-            var tmp = onTouchAny;
             onTouchAny = null;
-            tmp.Invoke();
+            anyTmp.Invoke();
         }
     }
 
