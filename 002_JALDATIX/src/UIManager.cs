@@ -261,7 +261,7 @@ public class UIManager : Singleton<UIManager>
             // The opening animation event fires only when the stack was empty, i.e. the first pop
             // window in a series.
             CheckTopUIAnimation(true);
-            OnPopWindowHideEnded(null);
+            OnPopWindowHideEnded(m_TopPopWindow);
         }
         else
         {
@@ -392,6 +392,7 @@ public class UIManager : Singleton<UIManager>
     {
         if (m_TopPopWindow != null)
         {
+            m_OpenWindows.Remove(m_TopPopWindow.name);
             m_TopPopWindow.Release();
             
             m_PopUpWindows.Remove(m_TopPopWindow);
@@ -791,9 +792,9 @@ public class UIManager : Singleton<UIManager>
             {
                 if (obj != null)
                 {
-                    // If every Hide arrived before the load finished, the count is 0 and the
-                    // loaded spinner is discarded.
-                    if (m_IndicatorShowCount > 0)
+                    // If every Hide arrived before the load finished (count 0), or an earlier load
+                    // already put a spinner up, the loaded one is discarded.
+                    if (m_IndicatorShowCount > 0 && m_Indicatorwindow == null)
                     {
                         m_Indicatorwindow = obj.GetComponent<ProgressIndicatorController>();
                         m_Indicatorwindow.transform.SetParent(UIRoot.Instance.m_Indicator, false);
