@@ -40,7 +40,8 @@ public class UIMsgBox : UIPopWindow
 
     protected UIMsgBoxArg m_arg; // MsgArg
     /// <summary>
-    /// When set, hiding does not free the window.
+    /// When set, ClearAllWindows keeps this box (ShowMsgBox with destroyOnLoad false); a button
+    /// click still frees it.
     /// </summary>
     protected bool m_DontAutoDestroy;// 自动隐藏不释放
     public bool DontAutoDestroy { get { return m_DontAutoDestroy; } set { m_DontAutoDestroy = value; } }
@@ -75,6 +76,7 @@ public class UIMsgBox : UIPopWindow
     protected override void OnOpened(object arg)
     {
         base.OnOpened(arg);
+        m_IsClosed = false;
 
         // The argument must be a UIMsgBoxArg; any other type leaves m_arg null and the next line
         // throws.
