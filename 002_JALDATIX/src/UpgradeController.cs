@@ -274,7 +274,7 @@ public class UpgradeController : MonoBehaviour, IEventHandler<GuideSkipEvent>
         {
             int guideUpgradeId = TableManager.GetGuideByID(50005).extraId;
             // With no item matching the guide's target id, currRow ends equal to the list count,
-            // one past the last row.
+            // and the row selected above is kept.
             currRow = 0;
             foreach (var item in m_CanUpgrade)
             {
@@ -285,7 +285,8 @@ public class UpgradeController : MonoBehaviour, IEventHandler<GuideSkipEvent>
                 ++currRow;
             }
 
-            m_SelectRow = currRow;
+            if (currRow < m_CanUpgrade.Count)
+                m_SelectRow = currRow;
         }
         else
         {
@@ -792,6 +793,7 @@ public class UpgradeController : MonoBehaviour, IEventHandler<GuideSkipEvent>
         {
             Singleton<LogMan>.Instance.UserStepRecord(UserStepType.FifthUpgradeSkip);
             m_AfterGuide = true;
+            m_HasGuide = false;
         }
         EventManager.Instance.Unsubscribe<GuideSkipEvent>(this);
     }
