@@ -126,11 +126,11 @@ public class UpgradeTableData
         if (m_UpgradeDic.ContainsKey(itemId))
         {
             UpgradeData itemData = m_UpgradeDic[itemId];
-            // The bound uses the row count, so levels must run 1..n with no gaps; a level missing
-            // inside that range makes the indexer throw.
+            // The bound uses the row count, so levels must run 1..n with no gaps; a level with no
+            // row gives null.
             if (itemData != null && level <= itemData.m_TableDatas.Count)
             {
-                tableUpgrade = itemData.m_TableDatas[level];
+                itemData.m_TableDatas.TryGetValue(level, out tableUpgrade);
             }
         }
         return tableUpgrade;
@@ -147,7 +147,7 @@ public class UpgradeTableData
             {
                 if(level <= item.Value.m_TableDatas.Count)
                 {
-                    tableUpgrade = item.Value.m_TableDatas[level];
+                    item.Value.m_TableDatas.TryGetValue(level, out tableUpgrade);
                     break;
                 }
             }
