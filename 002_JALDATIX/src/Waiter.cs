@@ -141,7 +141,7 @@ public class Waiter : LiteRole
             {
                 renderer.Walk(MapDirection.Left);
             }                
-            else if(cooker.CookData.role_direction == 1)
+            else if(cooker.CookData.role_direction == (int)MapDirection.Right)
             {
                 renderer.Walk(MapDirection.Right);
             }
