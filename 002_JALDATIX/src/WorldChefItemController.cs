@@ -27,6 +27,7 @@ public class WorldChefItemController : LoopScrollViewExtern.LoopScrollItem
 
     private bool m_IsSelf = false;
     private WorldChefItemBoxController m_CurrentBox;
+    private string m_AvatarFbid;
 
     private WorldchefLeaderBoardController m_Parent;
     
@@ -103,13 +104,14 @@ public class WorldChefItemController : LoopScrollViewExtern.LoopScrollItem
     private void SetBox(ActivityWorldChef activity, int rank)
     {
         int boxType = activity.GetChefRewardCfg().GetBoxType(rank);
+        m_CurrentBox = null;
         for (var index = 0; index < BoxNodes.Length; index++)
         {
             // Box types are 1-based; type 0, no reward band, hides every box.
             BoxNodes[index].gameObject.SetActive(index == boxType - 1);
             if (index == boxType - 1)
             {
-                // A reused row keeps the previous box if its new rank has no box type.
+                // A rank with no box type leaves the row without a current box.
                 m_CurrentBox = BoxNodes[index];
             }
         }
@@ -117,6 +119,7 @@ public class WorldChefItemController : LoopScrollViewExtern.LoopScrollItem
     
     private void SetAvata(string fbid, int playerId)
     {
+        m_AvatarFbid = fbid;
         if (string.IsNullOrEmpty(fbid))
         {
             RandomAvata(playerId);
@@ -138,7 +141,7 @@ public class WorldChefItemController : LoopScrollViewExtern.LoopScrollItem
                 {
                     // The load is async and the row may have been reused for another player, so
                     // the result is applied only if it matches the requested id.
-                    if (this != null && gameObject != null && imageSprite != null && tag == fbid)
+                    if (this != null && gameObject != null && imageSprite != null && tag == fbid && fbid == m_AvatarFbid)
                     {
                         Avatar.sprite = imageSprite;
                         if (!m_Parent.m_IconCache.ContainsKey(fbid))
