@@ -696,7 +696,7 @@ public class WorldController2 : SingletonOnce<WorldController2>, IEventHandler<A
 	}
 	private System.Action CheckDailyBonus(System.Action nextStep = null)
 	{
-		if (SingletonOnce<WorldController>.Instance != null && !SingletonOnce<WorldController>.Instance.IsInStoryGuide() && Singleton<DailyBonusManager>.Instance.CanShowDailyBonus())
+		if (!IsInStoryGuide() && Singleton<DailyBonusManager>.Instance.CanShowDailyBonus())
 		{
 			System.Action oldStep = nextStep;
 			return delegate
