@@ -34,8 +34,8 @@ public class WorldUnlockNextController : UIPopWindow
         var data = arg as WorldUnlockNextController.PopupArg;
 
         this.rounds = TableManager.GetRoundsByID(data.roundsId);
-        // When the rounds or the next rounds is missing the popup keeps its prefab texts, but
-        // OnUnlock will still dereference them.
+        // When the rounds or the next rounds is missing the popup keeps its prefab texts, and
+        // OnUnlock skips the parts that need them.
         if (rounds == null)
             return;
         this.unlockRounds = Singleton<MainDataManager>.Instance.GetNextRounds(rounds.id);
@@ -76,11 +76,18 @@ public class WorldUnlockNextController : UIPopWindow
         isClickedUnlock = true;
 
         //记录领取Key
+        if (this.rounds != null)
         {
             var mapStorage = SingletonPersistent<StorageManager>.Instance.GetStorage().mapProxy.GetStorageMap(this.rounds.mapId, true);
             // Stored stage only moves forward, so replaying an older unlock cannot lower progress.
             if (mapStorage.stage < rounds.id)
                 mapStorage.stage = rounds.id;
+        }
+
+        if (this.rounds == null || this.unlockRounds == null)
+        {
+            OnBtnClose();
+            return;
         }
 
         if (this.unlockRounds.mapId != this.rounds.mapId)
