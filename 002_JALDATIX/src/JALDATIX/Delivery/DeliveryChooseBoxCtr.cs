@@ -37,7 +37,9 @@ namespace JALDATIX.Delivery
             }
             UpdateUi();
             
-            // A repeating one-second timer; it is stopped on both Hide and OnDestroy.
+            // A repeating one-second timer; it is stopped on both Hide and OnDestroy, and before a
+            // second Show starts another.
+            _nextRefreshTimeTimer.Stop();
             _nextRefreshTimeTimer = Timer.Start(1, UpdateRefreshTime, true);
         }
 
