@@ -92,13 +92,14 @@ namespace JALDATIX.Challenge {
 
 		/// <summary>
 		/// Plays the pending progress count on the icon once, then zeroes it. With nothing pending,
-		/// flyOver runs at once. With no icon, the count is still dropped and flyOver is not
-		/// called.
+		/// flyOver runs at once. With no icon, the count is still dropped and flyOver runs at once.
 		/// </summary>
 		private void FlyProgress(Action flyOver){
 			if (_challengeFlyProgressCnt > 0) {
 				if (Icon) {
 					Icon.FlyReward (_challengeFlyProgressCnt, flyOver);
+				} else if (flyOver != null) {
+					flyOver ();
 				}
 				_challengeFlyProgressCnt = 0;
 			} else {
