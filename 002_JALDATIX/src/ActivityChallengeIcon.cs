@@ -38,7 +38,7 @@ public class ActivityChallengeIcon : ActivityEntranceIcon {
     void FlyProgressOver() {
         // Unity's overloaded bool is false once the object is destroyed, so the timer does nothing
         // after the icon is gone.
-        if (!gameObject) {
+        if (!this) {
             return;
         }
         if (_onFlyOver != null) {

@@ -380,7 +380,7 @@ namespace JALDATIX.Challenge
             _leftTimeTimer.Stop();
             Timer.Start(1.0f, () =>
             {
-               if (!gameObject)
+               if (!this)
                   return;
                Close();
                if (_challenge.CanAutoPop(Singleton<BackgroundDataManager>.Instance.IslandShowCount))

@@ -144,7 +144,7 @@ namespace JALDATIX.Challenge
       private void ShowWinOrLoseImageAnimOver()
       {
          // This timer callback can run after the item is destroyed.
-         if (!gameObject)
+         if (!this)
             return;
          
          if (_isWin)
