@@ -63,7 +63,9 @@ public class MethodsGarbage : MethodsProto
             // Coins are clamped at zero, so a fine never makes the balance negative, though the
             // full fine is still counted in the statistics.
             levelResult.Coin = Mathf.Max(0, levelResult.Coin - dropPrice);
-            LevelManager.Instance.GetGameBehaviour().GetLevelHeadLeftController().OnProgressChanged(false);
+            var headLeftController = LevelManager.Instance.GetGameBehaviour().GetLevelHeadLeftController();
+            if (headLeftController != null)
+                headLeftController.OnProgressChanged(false);
             var pos = content.transform.position;
             if (content.check != null)
             {
