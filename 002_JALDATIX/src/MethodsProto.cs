@@ -459,7 +459,7 @@ public class MethodsProto : Methods
             var areaList = LevelManager.Instance.GetMap().GetMapAreas();
             foreach (var area in areaList)
             {
-                if (startOutputCount < canOutputCount)
+                if (startOutputCount < canOutputCount && area.CookContent != null)
                 {
                     int resultCount = 0;
                     area.CookContent.StartFromMethod(nextId, outputId, canOutputCount - startOutputCount, nextContents, out resultCount);
