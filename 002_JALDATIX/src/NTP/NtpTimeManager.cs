@@ -185,7 +185,8 @@ namespace NTP
             _isRequesting = true;
             try
             {
-                IPEndPoint iPEndPoint = new IPEndPoint(Dns.GetHostEntry(url).AddressList[0], port);
+                IPAddress ipv4Address = Array.Find(Dns.GetHostAddresses(url), a => a.AddressFamily == AddressFamily.InterNetwork);
+                IPEndPoint iPEndPoint = new IPEndPoint(ipv4Address, port);
                 client = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 _leftClient.Add(client);
                 // The same closing callback runs on success and on failure. It closes the socket
