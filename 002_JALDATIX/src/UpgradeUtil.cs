@@ -151,7 +151,10 @@ public class UpgradeUtil : Singleton<UpgradeUtil>
                     showCount = true;
                     // The cost of the next step is the entry at index currentLevel, so level 2
                     // pays m_TableDatas[2].costCoin.
-                    int needCoin = data.m_TableDatas[currentLevel].costCoin;
+                    TableUpgrade next;
+                    if (!data.m_TableDatas.TryGetValue(currentLevel, out next))
+                        continue;
+                    int needCoin = next.costCoin;
                     if (CoinManager.Instance.GetCoin() >= needCoin)
                     {
                         hasMoney = true;
@@ -190,7 +193,10 @@ public class UpgradeUtil : Singleton<UpgradeUtil>
                 int currentLevel = upgradeTableData.GetCurrentLevel(data.m_Type, data.m_TargetId);
                 if (currentLevel < data.m_MaxLevel)
                 {
-                    int needCoin = data.m_TableDatas[currentLevel].costCoin;
+                    TableUpgrade next;
+                    if (!data.m_TableDatas.TryGetValue(currentLevel, out next))
+                        continue;
+                    int needCoin = next.costCoin;
                     if (CoinManager.Instance.GetCoin() >= needCoin)
                     {
                         UpgradeNum++;
@@ -389,7 +395,9 @@ public class UpgradeUtil : Singleton<UpgradeUtil>
                 {
                     if (considerMoney)
                     {
-                        TableUpgrade tableUpgrade1 = data.m_TableDatas[level];
+                        TableUpgrade tableUpgrade1;
+                        if (!data.m_TableDatas.TryGetValue(level, out tableUpgrade1))
+                            return false;
                         int costCoin = tableUpgrade1.costCoin;
                         int costMedal = tableUpgrade1.costMedal;
                         if (CoinManager.Instance.GetCoin() >= costCoin && MedalManager.Instance.GetMedal() >= costMedal)
