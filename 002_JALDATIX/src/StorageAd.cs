@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Ad-view counters: two lists of per-id entries plus a reset time and the rm value. Only
-/// adResetTime and rm have field flags.
+/// Ad-view counters: two lists of per-id entries plus a reset time and the rm value, each with
+/// a field flag.
 /// </summary>
 public class StorageAd : StorageItem
 {
@@ -19,12 +19,14 @@ public class StorageAd : StorageItem
     private long _adResetTime = -1;
     private int _rm;
 
+    protected StorageDirtyFlag adCountFlag = new StorageDirtyFlag();
+    protected StorageDirtyFlag rewardCountFlag = new StorageDirtyFlag();
     protected StorageDirtyFlag adResetTimeFlag = new StorageDirtyFlag();
     protected StorageDirtyFlag rmFlag = new StorageDirtyFlag();
 
     /// <summary>
-    /// Replacing the list marks only the record flag. ToJsonLite has no key for the list itself, so
-    /// a replaced or resized list is written only through each entry's own changes.
+    /// Replacing a list raises its own flag, so ToJsonLite writes that list whole; other changes
+    /// are written through each entry's own changes.
     /// </summary>
     public List<StorageAdItem> adCount
     {
@@ -33,6 +35,7 @@ public class StorageAd : StorageItem
         {
             if (IsDirtyActive && StorageDirtyFlag.isDirtyActive)
             {
+                adCountFlag.isDirty = true;
                 IsDirty = true;
             }
             _adCount = value;
@@ -45,6 +48,7 @@ public class StorageAd : StorageItem
         {
             if (IsDirtyActive && StorageDirtyFlag.isDirtyActive)
             {
+                rewardCountFlag.isDirty = true;
                 IsDirty = true;
             }
             _rewardCount = value;
@@ -104,6 +108,7 @@ public class StorageAd : StorageItem
                         return true;
                 }
             }
+            if (adCountFlag.isDirty || rewardCountFlag.isDirty) return true;
             if (adResetTimeFlag.isDirty) return true;
             if (rmFlag.isDirty) return true;
 
@@ -139,6 +144,7 @@ public class StorageAd : StorageItem
                         return true;
                 }
             }
+            if (adCountFlag.isAutoDirty || rewardCountFlag.isAutoDirty) return true;
             if (adResetTimeFlag.isAutoDirty) return true;
             if (rmFlag.isAutoDirty) return true;
             return false;
@@ -160,6 +166,8 @@ public class StorageAd : StorageItem
                     this.rewardCount[i].IsAutoDirty = value;
                 }
             }
+            adCountFlag.isAutoDirty = value;
+            rewardCountFlag.isAutoDirty = value;
             adResetTimeFlag.isAutoDirty = value;
             rmFlag.isAutoDirty = value;
         }
@@ -191,6 +199,8 @@ public class StorageAd : StorageItem
                 this.rewardCount[i].MergeDirty();
             }
         }
+        adCountFlag.Merge();
+        rewardCountFlag.Merge();
         adResetTimeFlag.Merge();
         rmFlag.Merge();
     }
@@ -212,13 +222,15 @@ public class StorageAd : StorageItem
                 this.rewardCount[i].CacheAndResetDirty();
             }
         }
+        adCountFlag.CacheAndReset();
+        rewardCountFlag.CacheAndReset();
         adResetTimeFlag.CacheAndReset();
         rmFlag.CacheAndReset();
     }
 
     /// <summary>
-    /// List entries are addressed by index, such as "ad.adCount.2" for the third entry. Adding or
-    /// removing entries shifts these keys, and the saved array length is not updated here.
+    /// List entries are addressed by index, such as "ad.adCount.2" for the third entry; a replaced
+    /// list is written whole, as "ad.adCount".
     /// </summary>
     public void ToJsonLite(string key, JSONNode N)
     {
@@ -229,7 +241,16 @@ public class StorageAd : StorageItem
         }
         else
         {
-            if (adCount != null)
+            if (adCountFlag.isDirty)
+            {
+                var k = string.Format("{0}.{1}", key, "adCount");
+                N[k] = new JSONArray();
+                for (int i = 0; adCount != null && i < adCount.Count; i++)
+                {
+                    N[k][-1] = adCount[i].ToJson();
+                }
+            }
+            else if (adCount != null)
             {
                 for (int i = 0; i < adCount.Count; i++)
                 {
@@ -237,7 +258,16 @@ public class StorageAd : StorageItem
                     adCount[i].ToJsonLite(k, N);
                 }
             }
-            if (rewardCount != null)
+            if (rewardCountFlag.isDirty)
+            {
+                var k = string.Format("{0}.{1}", key, "rewardCount");
+                N[k] = new JSONArray();
+                for (int i = 0; rewardCount != null && i < rewardCount.Count; i++)
+                {
+                    N[k][-1] = rewardCount[i].ToJson();
+                }
+            }
+            else if (rewardCount != null)
             {
                 for (int i = 0; i < rewardCount.Count; i++)
                 {
