@@ -185,7 +185,8 @@ namespace NTP
             _isRequesting = true;
             try
             {
-                IPEndPoint iPEndPoint = new IPEndPoint(Dns.GetHostEntry(url).AddressList[0], port);
+                IPAddress ipv4Address = Array.Find(Dns.GetHostAddresses(url), a => a.AddressFamily == AddressFamily.InterNetwork);
+                IPEndPoint iPEndPoint = new IPEndPoint(ipv4Address, port);
                 client = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 _leftClient.Add(client);
                 // The same closing callback runs on success and on failure. It closes the socket
@@ -419,7 +420,8 @@ namespace NTP
                 byte[] array = new byte[48];
                 array[0] = 27;
 
-                IPEndPoint iPEndPoint = new IPEndPoint(Dns.GetHostEntry(url).AddressList[0], port);
+                IPAddress ipv4Address = Array.Find(Dns.GetHostAddresses(url), a => a.AddressFamily == AddressFamily.InterNetwork);
+                IPEndPoint iPEndPoint = new IPEndPoint(ipv4Address, port);
                 socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 // Caps each server at 5 seconds, so one unresponsive address cannot stall the
                 // whole list.
