@@ -153,7 +153,7 @@ public class ActivityBonusLevel : IconActivity
         // The list is assigned back to itself, so the property setter runs after the in-place Add.
         data.bs = data.bs;
 
-        var desc = JALDATIX.Slots3.L("ui_common_reward_desc");
+        var desc = JALDATIX.Localization.L("ui_common_reward_desc");
         GameUtils.ShowRewardPack(rewardId, "bonus_level_reward", desc, callback);
         return;
     }

@@ -69,8 +69,8 @@ public class ActivityBonusLevelController : UIPopWindow {
             controller.m_RefreshButton.gameObject.SetActive(false);
             controller.m_CountdownNode.SetActive(true);
             controller.m_RefreshNode.SetActive(false);
-            controller.m_TimeDescText.text = JALDATIX.Slots3.L(EnumTextKey.UI_starlevel_endin);
-            controller.m_DescText.text = JALDATIX.Slots3.L(EnumTextKey.UI_starlevel_title1);
+            controller.m_TimeDescText.text = JALDATIX.Localization.L(EnumTextKey.UI_starlevel_endin);
+            controller.m_DescText.text = JALDATIX.Localization.L(EnumTextKey.UI_starlevel_title1);
             for (int i = 0; i < controller.m_BoxAnimators.Length; ++i) {
                 if (controller.activity.IsBonusBoxClaimed(i)) {
                     controller.m_BoxAnimators[i].SetInteger("state", 2);
@@ -108,8 +108,8 @@ public class ActivityBonusLevelController : UIPopWindow {
             controller.m_RefreshButton.gameObject.SetActive(true);
             controller.m_CountdownNode.SetActive(false);
             controller.m_RefreshNode.SetActive(true);
-            controller.m_TimeDescText.text = JALDATIX.Slots3.L(EnumTextKey.UI_starlevel_refreshin);
-            controller.m_DescText.text = JALDATIX.Slots3.L(EnumTextKey.UI_starlevel_title2);
+            controller.m_TimeDescText.text = JALDATIX.Localization.L(EnumTextKey.UI_starlevel_refreshin);
+            controller.m_DescText.text = JALDATIX.Localization.L(EnumTextKey.UI_starlevel_title2);
             for (int i = 0; i < controller.m_BoxAnimators.Length; ++i) {
                 controller.m_BoxAnimators[i].SetInteger("state", 0);
             }

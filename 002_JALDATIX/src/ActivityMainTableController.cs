@@ -33,7 +33,7 @@ public class ActivityMainTableController : MonoBehaviour
 		DarkImg.sprite = atlas.GetSprite(data.darkImg);
 		LightImg.sprite = atlas.GetSprite(data.lightImg);
 
-		string name = JALDATIX.Slots3.L(data.name);
+		string name = JALDATIX.Localization.L(data.name);
 		DarkText.text = name;
 		LightText.text = name;
 

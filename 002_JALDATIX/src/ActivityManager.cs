@@ -178,7 +178,7 @@ public class ActivityManager : Singleton<ActivityManager>
             WorldLevelData data = Singleton<MainDataManager>.Instance.GetLevelDataById(m_LimitLevel);
             if (data != null && data.stages != null && data.stages.Count > 0)
             {
-                HintText.Create(string.Format(JALDATIX.Slots3.L(EnumTextKey.ui_upgrade_unlock), data.stages[0].display), pos);
+                HintText.Create(string.Format(JALDATIX.Localization.L(EnumTextKey.ui_upgrade_unlock), data.stages[0].display), pos);
             }
         }
     }

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 /// <summary>
 /// Weekly chef tournament: a warm-up count must be reached before scores go to the leaderboard,

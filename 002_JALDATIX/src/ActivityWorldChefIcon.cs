@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 public class ActivityWorldChefIcon : ActivityEntranceIcon
 {

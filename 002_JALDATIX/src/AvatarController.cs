@@ -4,7 +4,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.U2D;
 using UnityEngine.UI;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 /// <summary>
 /// Dress-up popup. It keeps the wearing state (one clothes item, one hairstyle, several adornments)

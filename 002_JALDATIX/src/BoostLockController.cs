@@ -1,5 +1,5 @@
 using UnityEngine;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 
 /// <summary>

@@ -37,7 +37,7 @@ public class ChooseProfileItem : MonoBehaviour
 			stageName = levelData.stages[0].display;
 		}
 
-		m_LevelText.text = string.Format("{0} {1}", JALDATIX.Slots3.L(EnumTextKey.common_level), stageName);
+		m_LevelText.text = string.Format("{0} {1}", JALDATIX.Localization.L(EnumTextKey.common_level), stageName);
         m_DiamondTxt.text = data.currency.sc.d.ToString();
         m_CoinText.text = data.currency.sc.c.ToString();
     }

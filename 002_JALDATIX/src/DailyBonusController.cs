@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using JALDATIX.Framework.TimerUtil;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 /**
  * Daily Bonus 界面， 包括7D 和累计奖励

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.U2D;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 public class DailyBonusDayPattern : MonoBehaviour
 {

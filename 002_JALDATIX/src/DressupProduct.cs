@@ -144,7 +144,7 @@ public class DressupProduct : MonoBehaviour
         {
             m_NodeLocked.SetActive(true);
             // A locked item shows its desc text instead of a price.
-            m_TextLocked.text = JALDATIX.Slots3.L(m_Table.desc);
+            m_TextLocked.text = JALDATIX.Localization.L(m_Table.desc);
         }
         else
         {
@@ -156,11 +156,11 @@ public class DressupProduct : MonoBehaviour
         // default one, and default items take the unlimited branch.
         if (validityDays == -1 || m_IsDefault)
         {
-            m_TextDuration.text = JALDATIX.Slots3.L(EnumTextKey.UI_dress_unlimited);
+            m_TextDuration.text = JALDATIX.Localization.L(EnumTextKey.UI_dress_unlimited);
         }
         else if (validityDays > 0)
         {
-            m_TextDuration.text = string.Format(JALDATIX.Slots3.L(EnumTextKey.UI_dress_validity), validityDays);
+            m_TextDuration.text = string.Format(JALDATIX.Localization.L(EnumTextKey.UI_dress_validity), validityDays);
         }
 
         // Only timed, non-default items can be extended.

@@ -37,11 +37,11 @@ public class DressupProductButton : MonoBehaviour
         m_TextUse.gameObject.SetActive(true);
         if(isWearing)
         {
-            m_TextUse.text = JALDATIX.Slots3.L(EnumTextKey.UI_dress_putoff);
+            m_TextUse.text = JALDATIX.Localization.L(EnumTextKey.UI_dress_putoff);
         }
         else
         {
-            m_TextUse.text = JALDATIX.Slots3.L(EnumTextKey.ui_more_use_text);
+            m_TextUse.text = JALDATIX.Localization.L(EnumTextKey.ui_more_use_text);
         }
     }
 }

@@ -14,7 +14,7 @@ public class DressupShareController : UISubPopWindow
         var texture = arg as Texture2D;
         m_ImageGraphic.texture = texture;
         m_ImageGraphicShare.texture = texture;
-        m_TextRating.text = string.Format(JALDATIX.Slots3.L(EnumTextKey.UI_sharepane_rating), Singleton<Globals>.Instance.V.ratingNum);
+        m_TextRating.text = string.Format(JALDATIX.Localization.L(EnumTextKey.UI_sharepane_rating), Singleton<Globals>.Instance.V.ratingNum);
     }
 
     public void OnShare()

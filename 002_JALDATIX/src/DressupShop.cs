@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System.Collections.Generic;
 using System;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 
 /// <summary>

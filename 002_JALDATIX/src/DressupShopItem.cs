@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 /// <summary>
 /// One price option in the dressup shop, showing currency icon, price and duration.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 [Serializable]
 public class EnergyBuy

@@ -645,7 +645,7 @@ public class FriendController : UIPopWindow
                     string desc = "";
                     if (prop != null && !string.IsNullOrEmpty(prop.title))
                     {
-                        desc = string.Format(JALDATIX.Slots3.L(EnumTextKey.key_props_get), rewardEnergy, prop.title.L());
+                        desc = string.Format(JALDATIX.Localization.L(EnumTextKey.key_props_get), rewardEnergy, prop.title.L());
                     }
                     GameUtils.ShowTextureMsgBox(3, rewardEnergy, desc, () =>
                     {

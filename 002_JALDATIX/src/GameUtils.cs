@@ -1013,8 +1013,8 @@ public static class GameUtils
                         ResourceManager.LoadCommonAtlas((atlas) =>
                         {
                             var couponSprite = atlas.GetSprite(couponTable.icon);
-                            var desc = string.Format(JALDATIX.Slots3.L(EnumTextKey.UI_dress_tips_equal), JALDATIX.Slots3.L(table.name));
-                            Singleton<UIManager>.Instance.ShowMsgBoxWithTexture(couponSprite, coupon, desc, JALDATIX.Slots3.L(EnumTextKey.common_ok));
+                            var desc = string.Format(JALDATIX.Localization.L(EnumTextKey.UI_dress_tips_equal), JALDATIX.Localization.L(table.name));
+                            Singleton<UIManager>.Instance.ShowMsgBoxWithTexture(couponSprite, coupon, desc, JALDATIX.Localization.L(EnumTextKey.common_ok));
                         });
                     };
                 }

@@ -473,8 +473,8 @@ public class HttpManager : Singleton<HttpManager>
         if (!this.m_AskLoggingIn)
         {
             this.m_AskLoggingIn = true;
-            string @string = JALDATIX.Slots3.L(EnumTextKey.key_error_tips_offline);
-            Singleton<UIManager>.Instance.ShowMsgBox(string.Format(@string, errorCode), JALDATIX.Slots3.L(EnumTextKey.ui_facebook_login), delegate (object arg)
+            string @string = JALDATIX.Localization.L(EnumTextKey.key_error_tips_offline);
+            Singleton<UIManager>.Instance.ShowMsgBox(string.Format(@string, errorCode), JALDATIX.Localization.L(EnumTextKey.ui_facebook_login), delegate (object arg)
                 {
                     this.m_AskLoggingIn = false;
                     this.ForceReConnect();

@@ -90,7 +90,7 @@ public class IslandTopController : UITopWindow, IEventHandler<OfflineStateChange
 
         if (instance.IsEnergyFull() || instance.IsEnergyUnlimit())
         {
-            Singleton<UIManager>.Instance.ShowMsgBox(JALDATIX.Slots3.L("ui_energy_flowtips_fill"), JALDATIX.Slots3.L(EnumTextKey.common_ok));
+            Singleton<UIManager>.Instance.ShowMsgBox(JALDATIX.Localization.L("ui_energy_flowtips_fill"), JALDATIX.Localization.L(EnumTextKey.common_ok));
         }
         else
         {

@@ -297,7 +297,7 @@ public class LevelBeginBufferController : MonoBehaviour
         {
             if (m_UnlimitedNode.activeSelf)
             {
-                TipText.Create(TipType.Up, JALDATIX.Slots3.L(EnumTextKey.ui_unlimited_booster_tip), m_LockNode.transform.position);
+                TipText.Create(TipType.Up, JALDATIX.Localization.L(EnumTextKey.ui_unlimited_booster_tip), m_LockNode.transform.position);
                 return;
             }
 
@@ -351,7 +351,7 @@ public class LevelBeginBufferController : MonoBehaviour
 
     public void OnLongClick()
     {
-        TipText.ShowAndHide(TipType.Up, JALDATIX.Slots3.L(m_PropsData.tips), m_LockNode.transform.position, (TipText obj) =>
+        TipText.ShowAndHide(TipType.Up, JALDATIX.Localization.L(m_PropsData.tips), m_LockNode.transform.position, (TipText obj) =>
         {
             m_TipText = obj;
         });

@@ -329,15 +329,15 @@ public class LevelBeginController : MonoBehaviour, IEventHandler<GuideSkipEvent>
             {
                 if (Singleton<UpgradeUtil>.Instance.CanRecommendForBtnTip(m_BeginData.map.id, upgradeType, true))
                 {
-                    string text = JALDATIX.Slots3.L(EnumTextKey.UI_upgrade_tip2);
+                    string text = JALDATIX.Localization.L(EnumTextKey.UI_upgrade_tip2);
                     if (upgradeType == UpgradeType.Food)
                     {
-                        text = JALDATIX.Slots3.L(EnumTextKey.UI_upgrade_tip1);
+                        text = JALDATIX.Localization.L(EnumTextKey.UI_upgrade_tip1);
                     }
                     // Records when the prompt was shown so the 30 unit cooldown above holds until
                     // it runs out.
                     LocalStorage.SetInt("popUpgrade", NewTimeUtils.GetLocalNowTime());
-                    Singleton<UIManager>.Instance.ShowMsgBox(text, JALDATIX.Slots3.L(EnumTextKey.common_upgrade), delegate (object btnIndex)
+                    Singleton<UIManager>.Instance.ShowMsgBox(text, JALDATIX.Localization.L(EnumTextKey.common_upgrade), delegate (object btnIndex)
                     {
                         // Button index 0 opens the upgrade tab instead of starting; any other
                         // button starts the level.
@@ -350,7 +350,7 @@ public class LevelBeginController : MonoBehaviour, IEventHandler<GuideSkipEvent>
                         {
                             startLevel();
                         }
-                    }, true, true, JALDATIX.Slots3.L(EnumTextKey.common_upgrade));
+                    }, true, true, JALDATIX.Localization.L(EnumTextKey.common_upgrade));
                 }
                 else
                 {

@@ -37,8 +37,8 @@ public class LoginState : ConnectState
             {
                 Debug.LogError("mg login failed");
                 Singleton<UIManager>.Instance.HideIndicator();
-                var offlineInfo = string.Format(JALDATIX.Slots3.L(EnumTextKey.key_error_tips_offline), 0);
-                Singleton<UIManager>.Instance.ShowMsgBox(offlineInfo,   JALDATIX.Slots3.L(EnumTextKey.ui_facebook_login), arg =>
+                var offlineInfo = string.Format(JALDATIX.Localization.L(EnumTextKey.key_error_tips_offline), 0);
+                Singleton<UIManager>.Instance.ShowMsgBox(offlineInfo,   JALDATIX.Localization.L(EnumTextKey.ui_facebook_login), arg =>
                 {
                     Singleton<LoginManager>.Instance.Start();
                 }, true, false);

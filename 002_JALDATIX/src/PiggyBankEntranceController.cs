@@ -52,7 +52,7 @@ public class PiggyBankEntranceController : MonoBehaviour, IEventHandler<PiggyBan
         {
             if (Singleton<PiggyBankMan>.Instance.isStoredGemsFull())
             {
-                label_stored_gems.text = JALDATIX.Slots3.L(EnumTextKey.UI_hourlybonus_collect_button_full);
+                label_stored_gems.text = JALDATIX.Localization.L(EnumTextKey.UI_hourlybonus_collect_button_full);
             }
             else
             {

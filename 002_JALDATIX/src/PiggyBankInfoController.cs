@@ -29,7 +29,7 @@ public class PiggyBankInfoController : UIPopWindow
     private void updateTimeLabel()
     {
         string time_str = Utils.GetLetterTime(PiggyBankMan.Instance.getProgressingTimeLeft(), true);
-        timeLabel.text = JALDATIX.Slots3.L(EnumTextKey.UI_christmas_end_time) + time_str;
+        timeLabel.text = JALDATIX.Localization.L(EnumTextKey.UI_christmas_end_time) + time_str;
     }
 
     public void onClose()

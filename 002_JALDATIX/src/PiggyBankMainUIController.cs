@@ -33,11 +33,11 @@ public class PiggyBankMainUIController : UIPopWindow, IEventHandler<PiggyBankCla
 
         if (PiggyBankMan.Instance.isStoredGemsFull())
         {
-            label_tip.text = JALDATIX.Slots3.L(EnumTextKey.UI_piggy_bank_desc2);
+            label_tip.text = JALDATIX.Localization.L(EnumTextKey.UI_piggy_bank_desc2);
         }
         else
         {
-            label_tip.text = string.Format(JALDATIX.Slots3.L(EnumTextKey.UI_piggy_bank_desc1), cfg.buyBase);
+            label_tip.text = string.Format(JALDATIX.Localization.L(EnumTextKey.UI_piggy_bank_desc1), cfg.buyBase);
         }
 
         // enabled only stops clicks; the gray tint is applied once here and is not undone if

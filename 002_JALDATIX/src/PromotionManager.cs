@@ -340,7 +340,7 @@ public class PromotionManager : Singleton<PromotionManager>
             {
                 return;
             }
-            GameUtils.ShowTextureMsgBox(1, data.reward, JALDATIX.Slots3.L(EnumTextKey.key_promotion_reward), () =>
+            GameUtils.ShowTextureMsgBox(1, data.reward, JALDATIX.Localization.L(EnumTextKey.key_promotion_reward), () =>
             {
                 m_Claiming.Remove(data.appName);
                 Claimed(data.appName);

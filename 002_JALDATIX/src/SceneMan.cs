@@ -145,7 +145,7 @@ public class SceneMan : SingletonPersistent<SceneMan> {
         }
 
         if (loadingController)
-            loadingController.SetProgressDescText(Slots3.L(EnumTextKey.key_loading_font));
+            loadingController.SetProgressDescText(Localization.L(EnumTextKey.key_loading_font));
 
         // onProgress is first called with 0 and then gets its own last return value each frame.
         // The loop only ends once it returns 100 or more. With a post phase the first phase fills

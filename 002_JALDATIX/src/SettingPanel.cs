@@ -54,11 +54,11 @@ public class SettingPanel : SettingPanelBase, IEventHandler<ReadComplainEvent>
     {
         if(!isLogin)
         {
-            m_FBText.text = JALDATIX.Slots3.L(EnumTextKey.ui_facebook_login);
+            m_FBText.text = JALDATIX.Localization.L(EnumTextKey.ui_facebook_login);
         }
         else
         {
-            m_FBText.text = JALDATIX.Slots3.L(EnumTextKey.ui_setting_fanpage);
+            m_FBText.text = JALDATIX.Localization.L(EnumTextKey.ui_setting_fanpage);
         }
     }
 

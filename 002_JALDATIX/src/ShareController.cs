@@ -35,7 +35,7 @@ public class ShareController : UIPopWindow
         // Clamps the index to the link list, so with 5 sprites and 3 links index 4 uses link 2.
         index = Mathf.Min(index, links.Length - 1);
         m_ShareLink = links[index];
-        m_RateNum.text = string.Format(JALDATIX.Slots3.L(EnumTextKey.UI_sharepane_rating), Singleton<Globals>.Instance.V.ratingNum);
+        m_RateNum.text = string.Format(JALDATIX.Localization.L(EnumTextKey.UI_sharepane_rating), Singleton<Globals>.Instance.V.ratingNum);
         
         string sharestr = "";
         Storage sto = SingletonPersistent<StorageManager>.Instance.GetStorage();
@@ -49,7 +49,7 @@ public class ShareController : UIPopWindow
             {
                 display = levelData.stages[0].display;
             }
-            sharestr = string.Format(JALDATIX.Slots3.L(EnumTextKey.UI_sharepanel_desc), display);
+            sharestr = string.Format(JALDATIX.Localization.L(EnumTextKey.UI_sharepanel_desc), display);
         }
         m_DisplayDesc.text = sharestr;
         m_ShareDesc.text = sharestr;

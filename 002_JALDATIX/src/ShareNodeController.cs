@@ -44,7 +44,7 @@ public class ShareNodeController : MonoBehaviour
             // and message index-1; an empty list makes the range 1 to 1 and the lookup throws.
             int _randomIndex = Random.Range(1, m_MessageList.Count + 1);
             string _imgUrl = Config.GetServerURL(ServerURLType.SHARE_URL) + string.Format("share{0:D2}.html", _randomIndex);
-            string _message = JALDATIX.Slots3.L(m_MessageList[_randomIndex - 1]);
+            string _message = JALDATIX.Localization.L(m_MessageList[_randomIndex - 1]);
         }
     }
 

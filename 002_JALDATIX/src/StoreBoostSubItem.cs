@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 /// <summary>
 /// One booster cell in the store: shows owned count, price, icon and lock state, and buys with gems

@@ -385,14 +385,14 @@ public class StoreDaily
         switch (type)
         {
             case StoreDailyBoxType.FreeBox:
-                name = Slots3.L(EnumTextKey.UI_dailydeals_content1);
+                name = Localization.L(EnumTextKey.UI_dailydeals_content1);
                 break;
             case StoreDailyBoxType.CoinBox:
-                name = Slots3.L(EnumTextKey.UI_dailydeals_content2);
+                name = Localization.L(EnumTextKey.UI_dailydeals_content2);
                 break;
             case StoreDailyBoxType.CoinPropBox:
             case StoreDailyBoxType.DiamondPropBox:
-                name = Slots3.L(EnumTextKey.UI_dailydeals_content4);
+                name = Localization.L(EnumTextKey.UI_dailydeals_content4);
                 break;
             default:
                 break;
@@ -407,14 +407,14 @@ public class StoreDaily
         {
             case StoreDailyBoxType.FreeBox:
             case StoreDailyBoxType.FreeAdBox:
-                tip = Slots3.L(EnumTextKey.UI_dailydeals_tips1);
+                tip = Localization.L(EnumTextKey.UI_dailydeals_tips1);
                 break;
             case StoreDailyBoxType.CoinBox:
-                tip = Slots3.L(EnumTextKey.UI_dailydeals_tips2);
+                tip = Localization.L(EnumTextKey.UI_dailydeals_tips2);
                 break;
             case StoreDailyBoxType.CoinPropBox:
             case StoreDailyBoxType.DiamondPropBox:
-                tip = Slots3.L(EnumTextKey.UI_dailydeals_tips4);
+                tip = Localization.L(EnumTextKey.UI_dailydeals_tips4);
                 break;
             default:
                 break;

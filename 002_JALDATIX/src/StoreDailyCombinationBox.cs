@@ -119,14 +119,14 @@ public class StoreDailyCombinationBox : LoopListViewItem2
         int cost = m_StoreDaily.GetPrice(m_BoxType, m_Index);
         if (count > 0)
         {
-            LeftText.text = string.Format(Slots3.L(EnumTextKey.UI_dailydeals_left), count);
+            LeftText.text = string.Format(Localization.L(EnumTextKey.UI_dailydeals_left), count);
             CostText.text = cost.ToString();
         }
 
         OffNode.SetActive(m_BoxType == StoreDaily.StoreDailyBoxType.DiamondPropBox && count > 0);
         if (m_BoxType == StoreDaily.StoreDailyBoxType.DiamondPropBox)
         {
-            OffText.text = string.Format(Slots3.L(EnumTextKey.UI_dailydeals_off), m_Storage.dpOff.ToString() + "%");
+            OffText.text = string.Format(Localization.L(EnumTextKey.UI_dailydeals_off), m_Storage.dpOff.ToString() + "%");
             // Shown price = floor(base * dpOff / 100); e.g. base 45 at 80 gives 36. The integer
             // division already floors.
             cost = Mathf.FloorToInt(cost * m_Storage.dpOff / 100);
@@ -175,7 +175,7 @@ public class StoreDailyCombinationBox : LoopListViewItem2
                         nessCoin.Add((int)CurrencyType.COIN, cost - Singleton<CoinManager>.Instance.GetCoin());
                         // Passes OnBuy as the retry, so after converting the shortfall the
                         // purchase is attempted again.
-                        w.SetData(nessCoin, Slots3.L(EnumTextKey.UI_dress_nocoins_title), Slots3.L(EnumTextKey.UI_dress_buycoins), OnBuy, "buy_dailydeals_extra",string.Empty, BuyFail);
+                        w.SetData(nessCoin, Localization.L(EnumTextKey.UI_dress_nocoins_title), Localization.L(EnumTextKey.UI_dress_buycoins), OnBuy, "buy_dailydeals_extra",string.Empty, BuyFail);
                     }
                 });
             }

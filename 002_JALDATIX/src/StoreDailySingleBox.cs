@@ -58,12 +58,12 @@ public class StoreDailySingleBox : LoopListViewItem2
         FreeNode.SetActive(m_BoxType == StoreDaily.StoreDailyBoxType.FreeBox && count > 0);
         FreeAdNode.SetActive(m_BoxType == StoreDaily.StoreDailyBoxType.FreeAdBox && count > 0);
         // Diamond-priced box reads as sold out; the free kinds read as claimed.
-        PurchasedText.text = Slots3.L(m_BoxType == StoreDaily.StoreDailyBoxType.CoinBox ? EnumTextKey.UI_dailydeals_soldout : EnumTextKey.common_clamed);
+        PurchasedText.text = Localization.L(m_BoxType == StoreDaily.StoreDailyBoxType.CoinBox ? EnumTextKey.UI_dailydeals_soldout : EnumTextKey.common_clamed);
         CostDiamondNode.SetActive(m_BoxType == StoreDaily.StoreDailyBoxType.CoinBox);
         CostCoinNode.SetActive(false);
         if (count > 0)
         {
-            LeftText.text = string.Format(Slots3.L(EnumTextKey.UI_dailydeals_left), count);
+            LeftText.text = string.Format(Localization.L(EnumTextKey.UI_dailydeals_left), count);
             // The ad box also writes a price text, but its cost node is hidden.
             if (m_BoxType != StoreDaily.StoreDailyBoxType.FreeBox)
             {
@@ -105,7 +105,7 @@ public class StoreDailySingleBox : LoopListViewItem2
             }
             else
             {
-                Singleton<UIManager>.Instance.ShowMsgBox(Slots3.L(EnumTextKey.ui_energyadsprepare), Slots3.L(EnumTextKey.common_ok), null, true, true);
+                Singleton<UIManager>.Instance.ShowMsgBox(Localization.L(EnumTextKey.ui_energyadsprepare), Localization.L(EnumTextKey.common_ok), null, true, true);
             }
         }
         else if (m_BoxType == StoreDaily.StoreDailyBoxType.CoinBox)

@@ -58,7 +58,7 @@ public class StoreItem : LoopListViewItem2
             //钻石
             if (product.productType == 0)
             {
-                GameUtils.ShowTextureMsgBox(1, product.amount, string.Format(JALDATIX.Slots3.L(EnumTextKey.ui_purchase_success), product.amount), () =>
+                GameUtils.ShowTextureMsgBox(1, product.amount, string.Format(JALDATIX.Localization.L(EnumTextKey.ui_purchase_success), product.amount), () =>
                 {
                     m_StoreController.CloseAfterBuyFinished();
                 });

@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 using UnityEngine.UI;
 using JALDATIX.Framework;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 public class UnityChannelPurchaseReceipt
 {

@@ -65,7 +65,7 @@ public class StoreNormalSubItem : MonoBehaviour
             DiscountNode.SetActive(m_Product.discount > 0);
             if (m_Product.discount > 0)
             {
-                DiscountText.text = string.Format(JALDATIX.Slots3.L("ui_store_discount"), m_Product.discount);
+                DiscountText.text = string.Format(JALDATIX.Localization.L("ui_store_discount"), m_Product.discount);
             }
             
             PriceText.text = m_NormalItem.GetPrice(m_Product);

@@ -36,7 +36,7 @@ public class StorePackageItem : StoreItem
         if (products.Count > 0)
         {
             m_Product = products[0];
-            NameText.text = JALDATIX.Slots3.L(m_Product.name);
+            NameText.text = JALDATIX.Localization.L(m_Product.name);
             PriceText.text = GetPrice(m_Product);
             BestNode.SetActive(m_Product.best_deal == 1);
             PopNode.SetActive(m_Product.best_deal == 2);

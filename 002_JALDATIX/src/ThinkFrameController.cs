@@ -21,7 +21,7 @@ public class ThinkFrameController : CanvasItemPositionFitter
 	/// </summary>
 	public void Show(string slogan, System.Action onClosed)
 	{
-		m_SloganText.text = JALDATIX.Slots3.L(slogan);
+		m_SloganText.text = JALDATIX.Localization.L(slogan);
 		StartCoroutine(DelayCallback());
 		// Set after the coroutine starts, but the coroutine waits before reading it, so the
 		// callback is still seen.

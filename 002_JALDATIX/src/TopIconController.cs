@@ -122,7 +122,7 @@ public class TopIconController : MonoBehaviour, IEventHandler<CurrencyChangedEve
 
     public void OnCoin()
     {
-        TipText.Create(TipType.Down, JALDATIX.Slots3.L(EnumTextKey.UI_top_coins_desc), m_TipNode ? m_TipNode.transform.position : gameObject.transform.position);
+        TipText.Create(TipType.Down, JALDATIX.Localization.L(EnumTextKey.UI_top_coins_desc), m_TipNode ? m_TipNode.transform.position : gameObject.transform.position);
     }
 
     public void OnEnergy()
@@ -132,7 +132,7 @@ public class TopIconController : MonoBehaviour, IEventHandler<CurrencyChangedEve
         _energyMgr.FitEnergy();
         if (_energyMgr.IsEnergyFull() || _energyMgr.IsEnergyUnlimit())
         {
-            Singleton<UIManager>.Instance.ShowMsgBox(JALDATIX.Slots3.L("ui_energy_flowtips_fill"), JALDATIX.Slots3.L(EnumTextKey.common_ok), null, true);
+            Singleton<UIManager>.Instance.ShowMsgBox(JALDATIX.Localization.L("ui_energy_flowtips_fill"), JALDATIX.Localization.L(EnumTextKey.common_ok), null, true);
         }
         else   //打开能量购买界面
         {
@@ -152,7 +152,7 @@ public class TopIconController : MonoBehaviour, IEventHandler<CurrencyChangedEve
     {
         if (m_Type == CurrencyChangedEvent.CurrencyType.Coupon)
         {
-            TipText.Create(TipType.Down, JALDATIX.Slots3.L(EnumTextKey.common_tips_needvoucher), m_TipNode ? m_TipNode.transform.position : gameObject.transform.position);
+            TipText.Create(TipType.Down, JALDATIX.Localization.L(EnumTextKey.common_tips_needvoucher), m_TipNode ? m_TipNode.transform.position : gameObject.transform.position);
         }
     }
 

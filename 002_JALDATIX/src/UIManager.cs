@@ -599,7 +599,7 @@ public class UIManager : Singleton<UIManager>
                 {
                     UITextureMsgBox.UITextureMsgBoxArg arg = new UITextureMsgBox.UITextureMsgBoxArg();
                     arg.content = content;
-                    arg.btnText = Slots3.L(EnumTextKey.UI_worldchef_leaguehelptap);
+                    arg.btnText = Localization.L(EnumTextKey.UI_worldchef_leaguehelptap);
                     arg.rewardList = rewardList;
                     window.m_CallBack = callBack;
                     window.Open(arg);
@@ -652,7 +652,7 @@ public class UIManager : Singleton<UIManager>
     /// <param name="title"></param>
     public void ShowNetworkMsgBox(EnumTextKey content, EnumTextKey btnText,EnumTextKey title,Action callback = null)
     {
-        ShowNetworkMsgBox(Slots3.L(content), Slots3.L(btnText), Slots3.L(title), callback);
+        ShowNetworkMsgBox(Localization.L(content), Localization.L(btnText), Localization.L(title), callback);
     }
     /// <summary>
     /// 显示网络异常框

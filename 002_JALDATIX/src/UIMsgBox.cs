@@ -90,7 +90,7 @@ public class UIMsgBox : UIPopWindow
             {
                 // An empty title falls back to the shared notice title and is written back into
                 // the argument.
-                m_arg.title = Slots3.L(EnumTextKey.ui_common_title_notice);
+                m_arg.title = Localization.L(EnumTextKey.ui_common_title_notice);
             }
             txtTitle.text = m_arg.title;
         }

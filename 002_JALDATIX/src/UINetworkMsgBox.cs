@@ -21,7 +21,7 @@ public class UINetworkMsgBox : UIMsgBox
         {
             if (string.IsNullOrEmpty(m_arg.title))
             {
-                m_arg.title = Slots3.L(EnumTextKey.ui_common_title_notice);
+                m_arg.title = Localization.L(EnumTextKey.ui_common_title_notice);
             }
             txtTitle.text = m_arg.title;
         }
@@ -30,7 +30,7 @@ public class UINetworkMsgBox : UIMsgBox
         {
             if (string.IsNullOrEmpty(m_arg.btnText))
             {
-                m_arg.btnText = Slots3.L(EnumTextKey.common_ok);
+                m_arg.btnText = Localization.L(EnumTextKey.common_ok);
             }
             UIUtils.SetButtonText(buttons[0], m_arg.btnText);
             UIUtils.SetActive(buttons[0], true);

@@ -17,7 +17,7 @@ public class UIShowBoxBtnAnimator : MonoBehaviour
     public void Show(bool isOpen)
     {
         m_Animator.SetTrigger("show");
-        m_Text.text = isOpen ? Slots3.L(EnumTextKey.UI_openchest_open) : Slots3.L(EnumTextKey.UI_openchest_claim);
+        m_Text.text = isOpen ? Localization.L(EnumTextKey.UI_openchest_open) : Localization.L(EnumTextKey.UI_openchest_claim);
     }
 
     /// <summary>

@@ -59,7 +59,7 @@ public class ValentineController : UIPopWindow, IEventHandler<StorePackagePurcha
         if (arg == null)
             return;
         m_pack = arg as FestivalPack;
-        OffText.text = string.Format("50%\n{0}", JALDATIX.Slots3.L(EnumTextKey.UI_packdesc_off));
+        OffText.text = string.Format("50%\n{0}", JALDATIX.Localization.L(EnumTextKey.UI_packdesc_off));
         string pid = m_pack.ProductList[0].pid;
         m_Product = TableManager.GetShop(obj => obj.product_id == pid);
         TimeText.text = "";
@@ -97,7 +97,7 @@ public class ValentineController : UIPopWindow, IEventHandler<StorePackagePurcha
         }
         vs.stage = idx;
         vs.count = remain;
-        DescText.text = string.Format(JALDATIX.Slots3.L(EnumTextKey.UI_limitedpack_amount),remain+"/"+valentineCfg.maxTotal);
+        DescText.text = string.Format(JALDATIX.Localization.L(EnumTextKey.UI_limitedpack_amount),remain+"/"+valentineCfg.maxTotal);
         // Saving step and count makes later opens drop only for steps elapsed since this one.
         LocalStorage.SetGlobalString(VALENTINESTORAGE + m_pack.GetInstanceId(),JsonUtility.ToJson(vs));
     }

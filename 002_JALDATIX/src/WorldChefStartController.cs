@@ -1,7 +1,7 @@
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 public class WorldChefStartController : UIPopWindow
 {

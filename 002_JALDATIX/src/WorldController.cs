@@ -391,7 +391,7 @@ public class WorldController : SingletonOnce<WorldController>,  IEventHandler<Ma
                 return () => {
                     fbbind.reward = 1;
 
-                    var title = JALDATIX.Slots3.L(EnumTextKey.UI_fbpanel_reward_new);
+                    var title = JALDATIX.Localization.L(EnumTextKey.UI_fbpanel_reward_new);
 
                     var propsList = new List<Props>();
 
@@ -525,12 +525,12 @@ public class WorldController : SingletonOnce<WorldController>,  IEventHandler<Ma
                     {
                         builder.Append("\r\n");
                     }
-                    builder.Append(JALDATIX.Slots3.L(list[i].name));
+                    builder.Append(JALDATIX.Localization.L(list[i].name));
                 }
                 string message = string.Format("{0}\r\n{1}",
-                    JALDATIX.Slots3.L(EnumTextKey.UI_dress_expirednotice),
-                    string.Format(JALDATIX.Slots3.L(EnumTextKey.key_tips_avatar_expired), builder.ToString()));
-                Singleton<UIManager>.Instance.ShowMsgBox(message, JALDATIX.Slots3.L(EnumTextKey.common_ok), (object arg) => {
+                    JALDATIX.Localization.L(EnumTextKey.UI_dress_expirednotice),
+                    string.Format(JALDATIX.Localization.L(EnumTextKey.key_tips_avatar_expired), builder.ToString()));
+                Singleton<UIManager>.Instance.ShowMsgBox(message, JALDATIX.Localization.L(EnumTextKey.common_ok), (object arg) => {
                     nextStep?.Invoke();
                 }, true, true);
             }

@@ -753,7 +753,7 @@ public class WorldController2 : SingletonOnce<WorldController2>, IEventHandler<A
 					// Marked as claimed before the reward is shown, so it is granted only once
 					// even if the chain runs again.
 					fbbind.reward = 1;
-					string stringText = Slots3.L(EnumTextKey.UI_fbpanel_reward_new);
+					string stringText = Localization.L(EnumTextKey.UI_fbpanel_reward_new);
 					List<Props> reward = new List<Props>();
 					reward.Add(new Props
                     {
@@ -830,12 +830,12 @@ public class WorldController2 : SingletonOnce<WorldController2>, IEventHandler<A
 						// Expired avatar names are joined one per line under the notice text.
 						builder.Append("\r\n");
 					}
-					builder.Append(Slots3.L(avatars[i].name));
+					builder.Append(Localization.L(avatars[i].name));
 				}
-				string msg = string.Format("{0}\r\n{1}", Slots3.L(EnumTextKey.UI_dress_expirednotice), string.Format(Slots3.L(EnumTextKey.key_tips_avatar_expired), builder.ToString()));
+				string msg = string.Format("{0}\r\n{1}", Localization.L(EnumTextKey.UI_dress_expirednotice), string.Format(Localization.L(EnumTextKey.key_tips_avatar_expired), builder.ToString()));
             
 			
-				Singleton<UIManager>.Instance.ShowMsgBox(msg, Slots3.L(EnumTextKey.common_ok), delegate (object arg) {
+				Singleton<UIManager>.Instance.ShowMsgBox(msg, Localization.L(EnumTextKey.common_ok), delegate (object arg) {
 					if (nextStep != null)
 					{
 						nextStep();

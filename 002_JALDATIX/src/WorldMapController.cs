@@ -186,9 +186,9 @@ public class WorldMapController : MonoBehaviour
             if (this && _clickToDownload)
             {
                 _clickToDownload = false;
-                var desc = JALDATIX.Slots3.L(EnumTextKey.download_fail_desc);
-                var title = JALDATIX.Slots3.L(EnumTextKey.download_fail_title);
-                var retry = JALDATIX.Slots3.L(EnumTextKey.common_retry);
+                var desc = JALDATIX.Localization.L(EnumTextKey.download_fail_desc);
+                var title = JALDATIX.Localization.L(EnumTextKey.download_fail_title);
+                var retry = JALDATIX.Localization.L(EnumTextKey.common_retry);
                 Singleton<UIManager>.Instance.ShowMsgBox(desc, retry, (object btnIndex) => {
                     if ((int)btnIndex == 0 && this)
                     {

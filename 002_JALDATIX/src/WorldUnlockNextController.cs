@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using JALDATIX.Framework;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 
 public class WorldUnlockNextController : UIPopWindow

@@ -1,7 +1,7 @@
 using UnityEngine;
 using JALDATIX.Framework;
 using UnityEngine.UI;
-using static JALDATIX.Slots3;
+using static JALDATIX.Localization;
 
 //解锁新的地图界面显示控制器
 public class WorldUnlockNextMapController : UIPopWindow

@@ -108,8 +108,8 @@ public class WorldchefLeaderBoardController : UIPopWindow
         {
             // On failure the list, log and reward steps are skipped, and only a message box is
             // shown.
-            var msg = Slots3.L(EnumTextKey.UI_worldchef_failtips1);
-            Singleton<UIManager>.Instance.ShowMsgBox(msg, Slots3.L(EnumTextKey.common_ok));
+            var msg = Localization.L(EnumTextKey.UI_worldchef_failtips1);
+            Singleton<UIManager>.Instance.ShowMsgBox(msg, Localization.L(EnumTextKey.common_ok));
             return;
         }
         

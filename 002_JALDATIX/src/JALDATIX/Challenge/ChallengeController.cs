@@ -216,7 +216,7 @@ namespace JALDATIX.Challenge
          {
             resultText.text =
                Singleton<LanguageManager>.Instance.GetStringByKey(EnumTextKey.UI_challenge_windesc);
-            string extDesc = Slots3.L("ui_common_reward_desc");
+            string extDesc = Localization.L("ui_common_reward_desc");
             GameUtils.ShowReward(_rewardId, "challenge_reward", extDesc,
                () =>
                {

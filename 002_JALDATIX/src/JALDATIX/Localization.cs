@@ -2,7 +2,7 @@ namespace JALDATIX {
     /// <summary>
     /// Shorthand for looking up localized text by enum key.
     /// </summary>
-    public class Slots3 {
+    public class Localization {
         public static string L(EnumTextKey key) {
             return Singleton< LanguageManager >.Instance.GetStringByKey( key );
         }
