@@ -137,7 +137,7 @@ public class Waiter : LiteRole
         // queued.
         if (cooker && foodList.Count <= 1 && taskQueue.Count <= 0)
         {
-            if(cooker.CookData.role_direction == 1)
+            if(cooker.CookData.role_direction == (int)MapDirection.Left)
             {
                 renderer.Walk(MapDirection.Left);
             }                
