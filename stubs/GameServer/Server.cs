@@ -24,7 +24,7 @@ namespace GameServer
         public const string DefaultAppSecret = "YOUR_APP_SECRET";
 
         /// <summary>The httperrorcode table as the game ships it, relative to the repository root.</summary>
-        public const string GameCodesPath = "002_JALDATIX/Assets/StreamingAssets/data_common.ab/httperrorcode.json";
+        public const string GameCodesPath = "JALDATIX/Assets/StreamingAssets/data_common.ab/httperrorcode.json";
 
         private partial class Player
         {
