@@ -360,7 +360,6 @@ public class PromotionManager : Singleton<PromotionManager>
         if (currentPro.cur.Contains(name))
         {
             currentPro.cur.Remove(name);
-            currentPro.cur = currentPro.cur;
         }
         currentPro.IsDirty = true;
     }
