@@ -614,7 +614,7 @@ UI_worldchef_helptext2,
     , key_map2_name
     , key_map3_name
 
-    , key_map4_name = 786
+    , key_map4_name = 799
 
     , UI_upgrade_map1_cooker_fryer_name_text = 748,
     UI_upgrade_map1_cooker_drinkmaker_name_text, 
