@@ -19,12 +19,12 @@ public class ToggleItem : MonoBehaviour
 
     public void SetSelected(bool selected, bool hasAnimation)
     {
-        // Before Start runs the animator can be null; the requested state is stored and applied in
-        // Start instead.
+        // The requested state is stored so that Start applies it again; before Start the animator
+        // can be null, and it is only applied there.
+        m_Selected = selected;
+        m_HasAnimation = hasAnimation;
         if (m_Animator == null)
         {
-            m_Selected = selected;
-            m_HasAnimation = hasAnimation;
             return;
         }
         if (selected)
