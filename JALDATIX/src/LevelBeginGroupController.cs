@@ -117,7 +117,7 @@ public class LevelBeginGroupController : MonoBehaviour, IEventHandler<GuideSkipE
                                     // The load is asynchronous, so the panel may already be
                                     // destroyed; the loaded key is then destroyed instead of being
                                     // parented to nothing.
-                                    if (transform)
+                                    if (this)
                                     {
                                         var keyPrefab = obj.GetComponent<WorldFlyKeyController>();
                                         var key = keyPrefab.transform;
@@ -302,7 +302,7 @@ public class LevelBeginGroupController : MonoBehaviour, IEventHandler<GuideSkipE
     private void InitLevelDatas()
     {
         _levelDatas = new List<WorldLevelData>(10);
-        // Returning true goes on visiting; the walk stops at the first locked rounds, so
+        // Returning true ends the walk, which stops at the first locked rounds; so
         // _currRounds ends as the last unlocked rounds and the list holds only levels before that
         // point.
         _mapData.Visit(levelData =>
