@@ -74,8 +74,8 @@ public class WorldUnlockNextMapController : UIPopWindow
     }
 
     /// <summary>
-    /// This replaces the base hide handling rather than calling it, so it can grant the new-map
-    /// reward afterwards and pass the close callback m_CallBack along.
+    /// This replaces the base hide handling rather than calling it, so that a close grants the
+    /// new-map reward and passes the close callback m_CallBack along; a plain hide grants nothing.
     /// </summary>
     public override void OnHideBack()
     {
@@ -83,6 +83,7 @@ public class WorldUnlockNextMapController : UIPopWindow
         if (m_IsClose == true)
         {
             Singleton<UIManager>.Instance.ClosePopWindow(this);
+            GameUtils.ShowReward(Singleton<Globals>.Instance.V.newMapReward, "new_map", "", m_CallBack, false, "-1");
         }
         else
         {
@@ -93,8 +94,6 @@ public class WorldUnlockNextMapController : UIPopWindow
 
             Singleton<UIManager>.Instance.OnPopWindowHideEnded(this);
         }
-
-        GameUtils.ShowReward(Singleton<Globals>.Instance.V.newMapReward, "new_map", "", m_CallBack, false, "-1");
     }
 
     public void OnShare()
