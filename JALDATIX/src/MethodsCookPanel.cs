@@ -81,7 +81,6 @@ public class MethodsCookPanel : MethodsCook
 
     public override void TakeOutput(Waiter executer)
     {
-        MinusOutput(canOutputCount);
         base.TakeOutput(executer);
 
         if (!HaveOutput())
